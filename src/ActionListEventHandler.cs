@@ -1,0 +1,4 @@
+/// <summary>
+/// Despite the name, subscribers receive RewardSettings rather than a list of actions.
+/// </summary>
+public delegate void ActionListEventHandler(RewardSettings rewardSettings);

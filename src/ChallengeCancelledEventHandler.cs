@@ -1,0 +1,4 @@
+/// <summary>
+/// Callback receiving the ChallengeCancelledResult when a challenge is cancelled.
+/// </summary>
+public delegate void ChallengeCancelledEventHandler(ChallengeCancelledResult result);

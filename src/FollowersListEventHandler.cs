@@ -1,0 +1,4 @@
+/// <summary>
+/// playerId accompanies the list so subscribers know whose followers were returned.
+/// </summary>
+public delegate void FollowersListEventHandler(FollowersList followersList, string playerId);

@@ -1,0 +1,4 @@
+/// <summary>
+/// Callback receiving the full NotificationList on each invocation.
+/// </summary>
+public delegate void NotificationListHandler(NotificationList notifications);

@@ -1,0 +1,4 @@
+/// <summary>
+/// No arguments: the invocation itself signals that a pong arrived.
+/// </summary>
+public delegate void PongEventHandler();
