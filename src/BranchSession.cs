@@ -6,8 +6,6 @@ using UnityEngine.UI;
 
 using Facebook.Unity;
 
-using Accessors;
-using Analytics;
 
 public class BranchSession : MonoBehaviour
 {

@@ -11,7 +11,7 @@ public class GameManager : MonoBehaviour {
 	public BackgroundMatchController backgroundMatchController;
 	public ProfileBarController profileBar;
 	private bool isTutorialFirstMatch = false;
-	private bool opponentIsBot = false;
+	private bool opponentIsBot { get { return Accessor.Data.opponentIsBot; } set { Accessor.Data.opponentIsBot = value; } }
 	private bool postLogin = false;
 	private bool refreshDuels = false;
 
@@ -1597,7 +1597,7 @@ public class GameManager : MonoBehaviour {
         match.MergeMetadata(true);
 	
         // If match is waiting for player to answer or for player to accept a match
-        matchIsReady = match.state == MatchState.UNDEFINED ||
+        matchIsReady = match.state == DirectMatchState.UNDEFINED ||
 	      (match.matchState == MatchState.ACCEPTED && match.IsDirectMatchReady (Accessor.Data.player.Id)) || //MatchState.ACCEPTED is returned even if player has all rounds played and waits for opponent to complete theirs
 	      match.isRoundTimeout;
 
@@ -1746,7 +1746,7 @@ public class GameManager : MonoBehaviour {
       }
       
       // Analytics dispatch for following an player
-      SegmentAnalytics.FollowEvent action = isFollow ? SegmentAnalytics.FollowEvent.Follow : SegmentAnalytics.FollowEvent.UnFollow;
+      SegmentAnalytics.FollowEvent action = isFollow ? SegmentAnalytics.FollowEvent.Follow : SegmentAnalytics.FollowEvent.Unfollow;
       SegmentAnalytics.SendFollowEvent(action, followeeId);
       
       NotificationBarController.CheckForAchievements(followship.followshipItem);

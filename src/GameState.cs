@@ -24,5 +24,10 @@ public enum GameState
 	MatchForfeited,
 	MatchEnded,
 	NotConnected,
-	Disconnected
+	Disconnected,
+	ChallengeDeclined,
+	ChallengeClicked,
+	SendingRandomChallenge,
+	ChallengeTimedOut,
+	ClockTimedOut
 }

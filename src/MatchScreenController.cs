@@ -179,7 +179,7 @@ public class MatchScreenController : ScreenBaseController {
 		duelDesciption.SetBool("showDuelDescription", true);
 
         // The opponent is not notified when we created this duel and it has not started yet.
-        if (Accessor.Data.chosenDuel.matchState == DirectMatchState.notStarted && Accessor.Data.chosenDuel.metadata.creatorId == Accessor.Data.player.Id)
+        if (Accessor.Data.chosenDuel.state == DirectMatchState.notStarted && Accessor.Data.chosenDuel.metadata.creatorId == Accessor.Data.player.Id)
             return;
 
         Accessor.GameService.NotifyOpponentOfDirectMatchStatus(Accessor.Data.player.Id, Accessor.Data.chosenDuel.Id, Accessor.Data.chosenDuel.timestamp);

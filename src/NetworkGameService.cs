@@ -206,7 +206,7 @@ public class NetworkGameService {
 	}
 	
 	public void SendChallenge ( string playerId, string language, string packId, Bot bot,
-			List<string> onlyLocalisedPacksPlayingLanguagesList)
+			List<string> onlyLocalisedPacksPlayingLanguagesList = null)
 	{
 		string languageLower = language.ToLower();
 		var body = new Dictionary<string, object> {

@@ -112,7 +112,7 @@ public class PackDisplayController : MonoBehaviour
 		{
 			SendMessageUpwards("FireTrigger", "Buttons");
 			Accessor.ScreenViewManager.Show<PackInfoScreenController>();
-			var type = pack.IsOwned ? PackInfoScreenController.Type.Play : PackInfoScreenController.Type.Info;
+			var type = pack.IsOwned ? PackInfoScreenController.Type.DetailUnlocked : PackInfoScreenController.Type.DetailLocked;
 			Accessor.ScreenViewManager.GetController<PackInfoScreenController>().Show(type, isTutorialPack);
 		}
 	}

@@ -1,0 +1,9 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class PackUnlockedResult
+{
+    public string PackId { get; set; }
+    public Currencies Currency { get; set; }
+}
