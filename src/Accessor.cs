@@ -1,14 +1,16 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-using UnityEngine.UI;
-
+/// <summary>Service locator handed to every screen and overlay; the last one created is Accessor.instance.</summary>
 public class Accessor
 {
-    public static Accessor instance;   // read as global::Accessor.instance; nothing in src assigns it
-    public DataAccessor Data { get; set; }
-    public NetworkGameService GameService { get; set; }
-    public SettingsManager Settings { get; set; }
-    public ViewManager<ScreenBaseController> ScreenViewManager { get; set; }
-    public ViewManager<OverlayBaseController> OverlayViewManager { get; set; }
+	public static Accessor instance;
+
+	public DataAccessor Data { get; set; }
+	public NetworkGameService GameService { get; set; }
+	public SettingsManager Settings { get; set; }
+	public ViewManager<ScreenBaseController> ScreenViewManager { get; set; }
+	public ViewManager<OverlayBaseController> OverlayViewManager { get; set; }
+
+	public Accessor()
+	{
+		instance = this;
+	}
 }

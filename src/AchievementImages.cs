@@ -1,5 +1,4 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
-public class AchievementImages { public string big; }                              // (name unconstrained)
+public class AchievementImages
+{
+	public string big;   // image URL
+}

@@ -1,11 +1,25 @@
-using System;
 using System.Collections.Generic;
-using UnityEngine;
+using System.Linq;
 
 public class AchievementsList
 {
-    public List<Achievement> achievementsList;
-    public Achievement GetById(string id) { throw null; }
-    public Achievement[] GetPlayerTitles(List<string> playerAchievements) { throw null; }
-    public Achievement[] GetPlayerAchievements(List<string> playerAchievements) { throw null; }
+	public List<Achievement> achievementsList;
+
+	public Achievement GetById(string id)
+	{
+		return achievementsList == null ? null : achievementsList.FirstOrDefault(a => a.id == id);
+	}
+
+	// The player's level titles, highest first.
+	public Achievement[] GetPlayerTitles(List<string> playerAchievements)
+	{
+		return GetPlayerAchievements(playerAchievements).Where(a => a.attributeName == "level").OrderByDescending(a => a.attributeLevel).ToArray();
+	}
+
+	// The listed achievements the player holds, in list order.
+	public Achievement[] GetPlayerAchievements(List<string> playerAchievements)
+	{
+		if (achievementsList == null || playerAchievements == null) return new Achievement[0];
+		return achievementsList.Where(a => playerAchievements.Contains(a.id)).ToArray();
+	}
 }

@@ -1,8 +1,4 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
 public class ActionRewards : HasRewards
 {
-    public Player Player { get; set; }
+	public Player Player { get; set; }
 }

@@ -1,5 +1,9 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
+/// <summary>One player's answer in one round; ChoiceNum 0 means the round timed out.</summary>
+public class Answer
+{
+	public int ChoiceNum { get; set; }
+	public bool IsCorrect { get; set; }
+	public int Points { get; set; }
 
-public class Answer { }   // (name unconstrained) only null-compared and string-concatenated
+	public override string ToString() { return "choice " + ChoiceNum + (IsCorrect ? " (correct, " : " (incorrect, ") + Points + " points)"; }
+}

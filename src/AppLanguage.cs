@@ -1,10 +1,7 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
+/// <summary>A language offered on the server settings screen.</summary>
 public class AppLanguage
 {
-    public string isoCode;
-    public string languageName;
-    public bool isTest;
+	public string isoCode;
+	public string languageName;
+	public bool isTest;   // loads translations/test/<iso>.json
 }

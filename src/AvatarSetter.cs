@@ -1,9 +1,13 @@
-using System;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
 public static class AvatarSetter
 {
-    public static void Set(Image image, Sprite sprite) { }
+	/// <summary>Shows the sprite in the image; null clears and hides it.</summary>
+	public static void Set(Image image, Sprite sprite)
+	{
+		if (image == null) return;
+		image.sprite = sprite;
+		image.enabled = sprite != null;
+	}
 }

@@ -1,10 +1,20 @@
-using System;
-using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 
+/// <summary>
+/// The match background: glows positive or negative on a right or wrong answer and the match
+/// result, and goes back to neutral on Reset. Each type is an animator trigger of the same name.
+/// </summary>
 public class BackgroundMatchController : MonoBehaviour
 {
-    public enum AnimationType { Positive, Negative, Reset }
-    public void Animate(AnimationType type) { }
+	public enum AnimationType { Positive, Negative, Reset }
+
+	public Animator animator;
+
+	public AnimationType State { get; private set; } = AnimationType.Reset;
+
+	public void Animate(AnimationType type)
+	{
+		State = type;
+		animator.SetTrigger(type.ToString());
+	}
 }

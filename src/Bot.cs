@@ -1,5 +1,8 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
+/// <summary>A bot opponent from bots.json.</summary>
+public class Bot
+{
+	public string Id { get; set; }
+	public string Name { get; set; }
 
-public class Bot { public string Id { get; set; } }
+	public override string ToString() { return "Bot " + Id + " (" + Name + ")"; }
+}

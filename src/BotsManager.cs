@@ -1,14 +1,41 @@
-using System;
 using System.Collections.Generic;
-using UnityEngine;
-using UnityEngine.UI;
+using Newtonsoft.Json;
 
+/// <summary>The bots from the CDN's bots.json: { ChallengeTimeoutSecs, CorrectAnswerPct (0..1), Bots: [ { Id, Name } ] }.</summary>
 public class BotsManager
 {
-    public static BotsManager Instance { get { throw null; } }
-    public double CorrectAnswerPct { get { throw null; } }
-    public void Init(string json) { }
-    public bool IsBot(string playerId) { throw null; }
-    public int ChallengeTimeoutSecs() { throw null; }
-    public Bot NextBot() { throw null; }
+	static BotsManager instance;
+	public static BotsManager Instance { get { return instance ?? (instance = new BotsManager()); } }
+
+	class BotsConfig
+	{
+		public int ChallengeTimeoutSecs = 8;
+		public double CorrectAnswerPct = 0.5;
+		public List<Bot> Bots = new List<Bot>();
+	}
+
+	BotsConfig config = new BotsConfig();
+	int next;
+
+	/// <summary>Share of rounds a bot answers correctly (0..1).</summary>
+	public double CorrectAnswerPct { get { return config.CorrectAnswerPct; } }
+
+	public void Init(string json)
+	{
+		config = JsonConvert.DeserializeObject<BotsConfig>(json) ?? new BotsConfig();
+		if (config.Bots == null) config.Bots = new List<Bot>();
+		next = 0;
+	}
+
+	public bool IsBot(string playerId) { return config.Bots.Exists(bot => bot.Id == playerId); }
+
+	/// <summary>Seconds a challenge waits for a human opponent before a bot takes it.</summary>
+	public int ChallengeTimeoutSecs() { return config.ChallengeTimeoutSecs; }
+
+	/// <summary>The bots in turn (null when there are none).</summary>
+	public Bot NextBot()
+	{
+		if (config.Bots.Count == 0) return null;
+		return config.Bots[next++ % config.Bots.Count];
+	}
 }

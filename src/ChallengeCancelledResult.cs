@@ -1,5 +1,4 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
-public class ChallengeCancelledResult { public int NumCancelled { get; set; } }
+public class ChallengeCancelledResult
+{
+	public int NumCancelled { get; set; }
+}

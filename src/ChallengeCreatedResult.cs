@@ -1,5 +1,4 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
-public class ChallengeCreatedResult { public string packId { get; set; } }
+public class ChallengeCreatedResult
+{
+	public string packId { get; set; }
+}

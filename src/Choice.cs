@@ -1,5 +1,5 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
-public class Choice { public bool IsCorrect { get; set; } }   // (name unconstrained)
+public class Choice
+{
+	public string Text { get; set; }
+	public bool IsCorrect { get; set; }
+}

@@ -1,5 +1,8 @@
-using System;
 using System.Collections.Generic;
-using UnityEngine;
 
-public class ClientEvent { }
+/// <summary>A client-side event reported to POST /player/{id}/events.</summary>
+public class ClientEvent
+{
+	public ClientEventType Type { get; set; }
+	public Dictionary<string, string> Data { get; set; }
+}

@@ -1,9 +1,7 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
 public class Currencies
 {
-    public int Soft { get; set; }
-    public int Hard { get; set; }
+	public int Soft { get; set; }
+	public int Hard { get; set; }
+
+	public override string ToString() { return "Soft " + Soft + ", Hard " + Hard; }
 }

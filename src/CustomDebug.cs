@@ -1,12 +1,9 @@
-using System;
-using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 
 public static class CustomDebug
 {
-    public static void Log(string message) { }
-    public static void LogInfo(string message) { }
-    public static void LogWarning(string message) { }
-    public static void LogError(string message) { }
+	public static void Log(string message) { Debug.Log(message); }
+	public static void LogInfo(string message) { Debug.Log(message); }
+	public static void LogWarning(string message) { Debug.LogWarning(message); }
+	public static void LogError(string message) { Debug.LogError(message); }
 }

@@ -1,104 +1,210 @@
 using System;
 using System.Collections.Generic;
-using UnityEngine;
-using UnityEngine.UI;
 
+/// <summary>The session's state: fields the game reads and writes, and the values derived from them.</summary>
 public class DataAccessor
 {
-    public enum LastScreenStatuses { Profile, Leaderboard, Followers, Followees }
-    public delegate void WarmPacksCacheCallback(float index, float count);
+	public enum LastScreenStatuses { Profile, Leaderboard, Followers, Followees }
+	public delegate void WarmPacksCacheCallback(float index, float count);
 
-    // player / opponent
-    public Player player;
-    public Player otherPlayer;
-    public Player opponent;
-    public string opponentId;
-    public string opponentName;
-    public bool opponentIsBot;
-    public bool fetchOtherPlayer;
-    public string FacebookId { get { throw null; } }
-    public string GameCenterId { get { throw null; } }
-    public LinkedIds linkedIds;
-    public string languageISOCode;
-    public List<string> onlyLocalisedPacksPlayingLanguages;
+	// player / opponent
+	Player _player;
+	string previousPlayerId;
+	/// <summary>The signed-in player; its id and auth token are stored (PlayerPrefsWrapper) so the next start resumes it.</summary>
+	public Player player {
+		get { return _player; }
+		set {
+			previousPlayerId = _player != null ? _player.Id : null;
+			// The linked profiles are client-side only: a player from the server keeps the session's ones.
+			if (value != null && _player != null) {
+				if (value.facebookProfile == null) value.facebookProfile = _player.facebookProfile;
+				if (value.gameCenterProfile == null) value.gameCenterProfile = _player.gameCenterProfile;
+			}
+			_player = value;
+			if (value != null && !string.IsNullOrEmpty(value.Id) && !string.IsNullOrEmpty(value.AuthToken)) {
+				PlayerPrefsWrapper.PlayerId = value.Id;
+				PlayerPrefsWrapper.AuthToken = value.AuthToken;
+			}
+		}
+	}
+	public Player otherPlayer;
+	public Player opponent;
+	public string opponentId;
+	public string opponentName;
+	public bool opponentIsBot;
+	public bool fetchOtherPlayer;
+	public string FacebookId { get { return player != null && player.facebookProfile != null ? player.facebookProfile.Id : null; } }
+	public string GameCenterId { get { return player != null && player.gameCenterProfile != null ? player.gameCenterProfile.Id : null; } }
+	public LinkedIds linkedIds;
+	public string languageISOCode;
+	/// <summary>Languages whose players get only packs localised for them (none).</summary>
+	public List<string> onlyLocalisedPacksPlayingLanguages = new List<string>();
 
-    // packs
-    public Packs packs;
-    public Packs otherPlayersPacks;
-    public Packlists packlists;
-    public Pack selectedPack;
-    public Pack customTutorialPack;
-    public string tutorialPackId;
-    public bool randomPackChosen;
-    public List<Pack> featuredPackList;
-    public List<Pack> freePackList;
-    public List<Pack> FeaturedPackList { get { throw null; } }
-    public List<Pack> FreePackList { get { throw null; } }
-    public List<Pack> FreeAndFeaturedPackList { get { throw null; } }
+	// packs
+	public Packs packs;
+	public Packs otherPlayersPacks;
+	public Packlists packlists;
+	public Pack selectedPack;
+	public Pack customTutorialPack;
+	public bool randomPackChosen;
+	public List<Pack> featuredPackList;
+	public List<Pack> freePackList;
 
-    // match
-    public Match match;
-    public MatchEndedResult result;
-    public MatchEndedResult opponentResult;
-    public ScoreUpdate opponentScoreUpdate;
-    public bool opponenentDisconnected;
-    public bool opponenentDisconnectedAndLost;
-    public float waitingForOpponentConnectionBackTime;
-    public float waitingForOpponentTimeStep;
+	/// <summary>The first-game tutorial's pack: the first free pack, else the first owned pack, else the first pack.</summary>
+	public string tutorialPackId {
+		get {
+			if (packs == null || packs.List == null || packs.List.Count == 0) return null;
+			if (FreePackList.Count > 0) return FreePackList[0].Id;
+			foreach (Pack pack in packs.List) {
+				if (pack.IsOwned) return pack.Id;
+			}
+			return packs.List[0].Id;
+		}
+	}
 
-    // duels
-    public bool directMatchLogic;
-    public DirectMatch chosenDuel;
-    public DirectMatchList directMatchList;
-    public DirectMatchList directMatchListHistory;
+	public List<Pack> FeaturedPackList {
+		get { return featuredPackList ?? (featuredPackList = packlists.FeaturedPacksFromAllPacks(packs)); }
+	}
 
-    // social
-    public FolloweesList followeeList;
-    public FolloweesList friendsList;
-    public FollowersList followersList;
-    public VerifiedFollowee verifiedFollowee;
+	public List<Pack> FreePackList {
+		get { return freePackList ?? (freePackList = packlists.FreePacksFromList(packs.List)); }
+	}
 
-    // leaderboards
-    public Leaderboard leaderboard;
-    public LeaderboardsPlayer leaderboardPlayer;
-    public bool leaderboardFetched;
-    public int leaderboardPosition;
-    public int leaderboardsTopAmount;
-    public bool openLeaderboardsFromSummary;
-    public LastScreenStatuses lastFetchedScreen;
+	public List<Pack> FreeAndFeaturedPackList {
+		get {
+			var list = new List<Pack>(FeaturedPackList);
+			foreach (Pack pack in FreePackList) {
+				if (!list.Contains(pack)) list.Add(pack);
+			}
+			return list;
+		}
+	}
 
-    // achievements / rewards
-    public AchievementsList allAchievements;
-    public Dictionary<string, Reward> currentRewards;
-    public List<string> rewardItems;
-    public RewardSettings rewardSettings;
-    public bool tutorialSecondPartMoneyGiven;
+	// match
+	public Match match;
+	public MatchEndedResult result;
+	/// <summary>The opponent's side of result.</summary>
+	public MatchEndedResult opponentResult {
+		get { return result != null && result.Opponents != null && result.Opponents.Count > 0 ? result.Opponents[0] : null; }
+	}
+	public ScoreUpdate opponentScoreUpdate;
+	public bool opponenentDisconnected;
+	public bool opponenentDisconnectedAndLost;
+	/// <summary>Seconds to wait for a disconnected opponent before the next round, polled every waitingForOpponentTimeStep.</summary>
+	public float waitingForOpponentConnectionBackTime = 10f;
+	public float waitingForOpponentTimeStep = 0.5f;
 
-    // connection
-    public int callbacksLeft;
-    public bool connectionLost;
-    public bool connectionBroken;
-    public bool fakeDisconnect;
-    public float connectionLostFor;
-    public float connectionWaitBeforeRetry;
-    public float connectionDropTimeout;
-    public GameError gameError;
+	// duels
+	public bool directMatchLogic;
+	public DirectMatch chosenDuel;
+	public DirectMatchList directMatchList;
+	public DirectMatchList directMatchListHistory;
 
-    // branch links
-    public string refererId;
-    public string giftRedeemCode;
-    public bool playerInvitedFromLink;
-    public bool playerRewardWithGiftFromLink;
-    public bool playerShouldFollowReferer;
+	// social
+	public FolloweesList followeeList;
+	public FolloweesList friendsList;
+	public FollowersList followersList;
+	public VerifiedFollowee verifiedFollowee;
 
-    public string GetRewardForAction(string action) { throw null; }
-    public bool IsConnected() { throw null; }
-    public bool IsOpponentConnected() { throw null; }
-    public bool LoggedInWithLinkedId() { throw null; }
-    public string PlayerIdToStr(string playerId) { throw null; }
-    public bool PlayerLevelledUpAfterMatchBeforeRewardsApplied() { throw null; }
-    public int PlayerPointsFromMatch() { throw null; }
-    public int PlayerXPFromMatch() { throw null; }
-    public void UpdateMatchScore(ScoreUpdate scoreUpdate) { }
-    public void WarmPacksCache(WarmPacksCacheCallback onStep, Action onComplete) { }
+	// leaderboards
+	public Leaderboard leaderboard;
+	public LeaderboardsPlayer leaderboardPlayer;
+	public bool leaderboardFetched;
+	public int leaderboardPosition;
+	public int leaderboardsTopAmount = 10;
+	public bool openLeaderboardsFromSummary;
+	public LastScreenStatuses lastFetchedScreen;
+
+	// achievements / rewards
+	public AchievementsList allAchievements;
+	public Dictionary<string, Reward> currentRewards;
+	/// <summary>Reward items in the order their overlays are shown.</summary>
+	public List<string> rewardItems = new List<string> { "SOFT_CURRENCY", "HARD_CURRENCY", "PACK" };
+	public RewardSettings rewardSettings;
+	public bool tutorialSecondPartMoneyGiven;
+
+	// connection
+	public int callbacksLeft;
+	public bool connectionLost;
+	public bool connectionBroken;
+	public bool fakeDisconnect;
+	public float connectionLostFor;
+	/// <summary>Seconds between reconnect attempts, and the total after which the connection counts as lost.</summary>
+	public float connectionWaitBeforeRetry = 5f;
+	public float connectionDropTimeout = 30f;
+	public GameError gameError;
+
+	// branch links
+	public string refererId;
+	public string giftRedeemCode;
+	public bool playerInvitedFromLink;
+	public bool playerRewardWithGiftFromLink;
+	public bool playerShouldFollowReferer;
+
+	public DataAccessor()
+	{
+		// A stored player (id and auth token) is resumed by the next session.
+		string id = PlayerPrefsWrapper.PlayerId, token = PlayerPrefsWrapper.AuthToken;
+		if (!string.IsNullOrEmpty(id) && !string.IsNullOrEmpty(token)) {
+			_player = new Player { Id = id, AuthToken = token };
+		}
+	}
+
+	/// <summary>The coins the server's action list gives for the action ("0" when unknown).</summary>
+	public string GetRewardForAction(string action)
+	{
+		return (rewardSettings != null ? rewardSettings.GetReward(action) : 0).ToString();
+	}
+
+	public bool IsConnected() { return !connectionLost && !connectionBroken; }
+
+	public bool IsOpponentConnected() { return !opponenentDisconnected; }
+
+	/// <summary>True when the session answered with another account than the one asked for, found by a linked Facebook/Game Center id.</summary>
+	public bool LoggedInWithLinkedId()
+	{
+		return linkedIds != null && linkedIds.HasIds && player != null && player.Id != previousPlayerId;
+	}
+
+	public string PlayerIdToStr(string playerId)
+	{
+		if (player != null && playerId == player.Id) return "player " + playerId;
+		return (opponentIsBot ? "bot " : "opponent ") + playerId;
+	}
+
+	public bool PlayerLevelledUpAfterMatchBeforeRewardsApplied()
+	{
+		return player != null && player.Level != null && player.XP + PlayerXPFromMatch() >= player.Level.NextLevelXP;
+	}
+
+	public int PlayerPointsFromMatch()
+	{
+		int points;
+		return result != null && result.Score != null && result.Score.TryGetValue(player.Id, out points) ? points : 0;
+	}
+
+	public int PlayerXPFromMatch() { return result != null ? result.SumRewardsByItem("XP") : 0; }
+
+	/// <summary>Applies an answer's score update to the match; the opponent's is kept for the glow.</summary>
+	public void UpdateMatchScore(ScoreUpdate scoreUpdate)
+	{
+		match.ApplyScoreUpdate(scoreUpdate);
+		if (opponent != null && scoreUpdate.PlayerId == opponent.Id) opponentScoreUpdate = scoreUpdate;
+	}
+
+	/// <summary>Loads every pack's image into TextureCache (bundled TextureStorage art first); onStep after each, then onComplete.</summary>
+	public void WarmPacksCache(WarmPacksCacheCallback onStep, Action onComplete)
+	{
+		int count = packs.List.Count, done = 0;
+		if (count == 0) {
+			onComplete();
+			return;
+		}
+		foreach (Pack pack in packs.List) {
+			TextureCache.GetAsSprite(pack.Image, sprite => {
+				onStep(done, count);
+				if (++done == count) onComplete();
+			});
+		}
+	}
 }

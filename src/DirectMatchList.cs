@@ -1,5 +1,6 @@
-using System;
 using System.Collections.Generic;
-using UnityEngine;
 
-public class DirectMatchList { public List<DirectMatch> List { get; set; } }
+public class DirectMatchList
+{
+	public List<DirectMatch> List { get; set; }
+}

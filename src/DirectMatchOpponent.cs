@@ -1,5 +1,6 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
-public class DirectMatchOpponent { public string id { get; set; } public string name { get; set; } }   // (name unconstrained)
+public class DirectMatchOpponent
+{
+	public string id { get; set; }
+	public string name { get; set; }
+	public string avatarURL { get; set; }
+}

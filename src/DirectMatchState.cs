@@ -1,10 +1,9 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
+/// <summary>This player's state in a duel.</summary>
 public enum DirectMatchState
 {
-    UNDEFINED,   // needed only if GameManager.cs:1600 is mended to DirectMatchState.UNDEFINED
-    Invited,
-    notStarted
+	UNDEFINED,
+	Invited,      // invited and not yet accepted
+	notStarted,   // created or accepted, no round answered yet
+	Started,
+	Finished
 }

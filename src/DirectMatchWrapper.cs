@@ -1,5 +1,4 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
-public class DirectMatchWrapper { public DirectMatch playerMatch { get; set; } }
+public class DirectMatchWrapper
+{
+	public DirectMatch playerMatch { get; set; }
+}

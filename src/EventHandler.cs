@@ -1,6 +1,2 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-using UnityEngine.UI;
-
-public delegate void EventHandler();   // global; shadows System.EventHandler in NetworkGameService/GameManager
+// Global parameterless handler; shadows System.EventHandler in NetworkGameService/GameManager.
+public delegate void EventHandler();

@@ -1,12 +1,8 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
 public class FolloweeListItem
 {
-    public string followeeId;
-    public string avatarURL;
-    public string name;
-    public int xp;
-    public Level level;
+	public string followeeId;
+	public string avatarURL;
+	public string name;
+	public int xp;
+	public Level level;
 }

@@ -1,10 +1,18 @@
-using System;
 using System.Collections.Generic;
-using UnityEngine;
 
 public class FolloweesList
 {
-    public List<FolloweeListItem> List { get; set; }
-    public void AddFollowee(Player player) { }
-    public void RemoveFollowee(Player player) { }
+	public List<FolloweeListItem> List { get; set; }
+
+	public void AddFollowee(Player player)
+	{
+		if (List == null) List = new List<FolloweeListItem>();
+		if (List.Exists(i => i.followeeId == player.Id)) return;
+		List.Add(new FolloweeListItem { followeeId = player.Id, name = player.Name, avatarURL = player.avatarURL, xp = player.XP, level = player.Level });
+	}
+
+	public void RemoveFollowee(Player player)
+	{
+		if (List != null) List.RemoveAll(i => i.followeeId == player.Id);
+	}
 }

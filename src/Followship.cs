@@ -1,5 +1,4 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
-public class Followship { public FollowshipItem followshipItem; }
+public class Followship
+{
+	public FollowshipItem followshipItem;
+}

@@ -1,9 +1,5 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
-public class FollowshipItem : HasRewards                                           // (name unconstrained)
+public class FollowshipItem : HasRewards
 {
-    public string followeeId;
-    public string followerId;
+	public string followeeId;
+	public string followerId;
 }

@@ -1,15 +1,25 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-using UnityEngine.UI;
+using UnityEngine.SocialPlatforms;
 
+/// <summary>
+/// Game Center sign-in. On Android there is no Game Center: Init reports Authenticate with no user
+/// on the next frame, and the game goes on to create its session.
+/// </summary>
 public class GameCenterWrapper
 {
-    public enum GameCenterMessageType { Authenticate }
-    public struct GameCenterMessage
-    {
-        public object user;   // type unconstrained: null-checked and passed to new ProfilePrototype(...)
-    }
-    public static void Init() { }
-    public static void ShowLeaderboardUI(string leaderboardId, UnityEngine.SocialPlatforms.TimeScope timeScope) { }
+	public enum GameCenterMessageType { Authenticate }
+
+	public struct GameCenterMessage
+	{
+		public object user;   // null: no Game Center user
+	}
+
+	public static void Init()
+	{
+		Wait.Run(0f, () => Messenger.TriggerMessage(GameCenterMessageType.Authenticate.ToString(), new GameCenterMessage { user = null }));
+	}
+
+	public static void ShowLeaderboardUI(string leaderboardId, TimeScope timeScope)
+	{
+		CustomDebug.Log("Game Center leaderboard " + leaderboardId + " (" + timeScope + ") is not available on this platform");
+	}
 }

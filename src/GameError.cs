@@ -1,15 +1,21 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
-public class GameError
+public class GameError : GameEvent
 {
-    public static class Types
-    {
-        public const string HTTP_ERROR = "HTTP_ERROR";
-        public const string WS_ERROR = "WS_ERROR";
-    }
-    public GameError(string command, string errorType, string message) { }
-    public string Command { get; set; }
-    public string ErrorType { get; set; }
+	public static class Types
+	{
+		public const string HTTP_ERROR = "HTTP_ERROR";
+		public const string WS_ERROR = "WS_ERROR";
+	}
+
+	public string Command { get; set; }
+	public string Message { get; set; }
+
+	public GameError(string command, string errorType, string message)
+	{
+		Event = "ERROR";
+		Command = command;
+		ErrorType = errorType;
+		Message = message;
+	}
+
+	public override string ToString() { return "GameError(" + Command + ", " + ErrorType + "): " + Message; }
 }

@@ -1,9 +1,6 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
+/// <summary>The envelope of every server message: its Event name (and ErrorType on "ERROR").</summary>
 public class GameEvent
 {
-    public string Event { get; set; }
-    public string ErrorType { get; set; }
+	public string Event { get; set; }
+	public string ErrorType { get; set; }
 }

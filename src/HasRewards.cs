@@ -1,8 +1,20 @@
-using System;
 using System.Collections.Generic;
-using UnityEngine;
 
-public class HasRewards   // class or interface; only .Rewards is read
+/// <summary>Rewards: group (e.g. "ACHIEVEMENTS", "PROMO", an action name) -> item ("SOFT_CURRENCY", "XP", an achievement id...) -> reward.</summary>
+public class HasRewards
 {
-    public Dictionary<string, Dictionary<string, Reward>> Rewards { get; set; }
+	public Dictionary<string, Dictionary<string, Reward>> Rewards { get; set; }
+
+	// Sum of IntValue of this item over all reward groups.
+	public int SumRewardsByItem(string item)
+	{
+		int sum = 0;
+		if (Rewards == null) return sum;
+		foreach (var group in Rewards.Values)
+		{
+			Reward r;
+			if (group != null && group.TryGetValue(item, out r) && r != null) sum += r.IntValue;
+		}
+		return sum;
+	}
 }

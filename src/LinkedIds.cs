@@ -1,10 +1,19 @@
-using System;
 using System.Collections.Generic;
-using UnityEngine;
+using System.Linq;
 
+/// <summary>Social ids sent with LOGIN and POST /sessions, keyed by LinkedIdType name.</summary>
 public class LinkedIds
 {
-    public void Add(LinkedIdType type, string id) { }
-    public bool HasIds { get { throw null; } }
-    public Dictionary<string, string> Ids { get { throw null; } }   // type unconstrained: only serialized
+	public Dictionary<string, string> Ids { get; private set; }
+
+	public LinkedIds() { Ids = new Dictionary<string, string>(); }
+
+	public bool HasIds { get { return Ids.Count > 0; } }
+
+	public void Add(LinkedIdType type, string id)
+	{
+		if (!string.IsNullOrEmpty(id)) Ids[type.ToString()] = id;
+	}
+
+	public override string ToString() { return "LinkedIds(" + string.Join(", ", Ids.Select(kv => kv.Key + "=" + kv.Value)) + ")"; }
 }

@@ -1,10 +1,9 @@
 using System;
-using System.Collections.Generic;
-using UnityEngine;
-using UnityEngine.UI;
 
+/// <summary>Marks a const string as the fallback text of a translation key (Localizer.Get(Key, value)).</summary>
 [AttributeUsage(AttributeTargets.Field)]
 public class LocalizedAttribute : Attribute
 {
-    public LocalizedAttribute(string key) { }
+	public string Key { get; private set; }
+	public LocalizedAttribute(string key) { Key = key; }
 }

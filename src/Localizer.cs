@@ -1,13 +1,26 @@
-using System;
 using System.Collections.Generic;
-using UnityEngine;
-using UnityEngine.UI;
 
+/// <summary>Translations loaded from the CDN's translations/&lt;iso&gt;.json; Get falls back to the given text.</summary>
 public class Localizer
 {
-    public delegate void UpdateLocalizationHandler();
-    public static Localizer Instance { get { throw null; } }
-    public event UpdateLocalizationHandler updateLocalizationEvent;
-    public string Get(string key, string defaultValue) { throw null; }
-    public void ApplyData(Dictionary<string, string> data) { }
+	public delegate void UpdateLocalizationHandler();
+
+	static Localizer instance;
+	public static Localizer Instance { get { return instance ?? (instance = new Localizer()); } }
+
+	public event UpdateLocalizationHandler updateLocalizationEvent;
+
+	Dictionary<string, string> translations = new Dictionary<string, string>();
+
+	public string Get(string key, string defaultValue)
+	{
+		string value;
+		return key != null && translations.TryGetValue(key, out value) && !string.IsNullOrEmpty(value) ? value : defaultValue;
+	}
+
+	public void ApplyData(Dictionary<string, string> data)
+	{
+		translations = data ?? new Dictionary<string, string>();
+		if (updateLocalizationEvent != null) updateLocalizationEvent();
+	}
 }

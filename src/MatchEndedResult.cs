@@ -1,17 +1,24 @@
-using System;
 using System.Collections.Generic;
-using UnityEngine;
+using System.Linq;
 
-public class MatchEndedResult
+/// <summary>A finished match from one player's side; Opponents hold the other side(s) with the same keys.</summary>
+public class MatchEndedResult : HasRewards
 {
-    public string MatchId { get; set; }
-    public MatchResult Result { get; set; }
-    public Dictionary<string, int> Score { get; set; }
-    public List<MatchOpponent> Opponents { get; set; }
-    public string PackId { get; set; }
-    public Level PackLevel { get; set; }
-    public Dictionary<string, int> Answers { get; set; }
-    public int LeaderboardPosition { get; set; }
-    public int LeaderboardRating { get; set; }
-    public int SumRewardsByItem(string item) { throw null; }
+	public string MatchId { get; set; }
+	public string PackId { get; set; }
+	public MatchResult Result { get; set; }
+	public Dictionary<string, int> Score { get; set; }
+	public Player Player { get; set; }   // the player after the match
+	public Level PackLevel { get; set; }
+	public int PackXP { get; set; }
+	public Dictionary<string, int> Answers { get; set; }   // "correct", "incorrect"
+	public int LeaderboardPosition { get; set; }
+	public int LeaderboardRating { get; set; }
+	public List<MatchOpponent> Opponents { get; set; }
+
+	public override string ToString()
+	{
+		return "MatchEndedResult " + MatchId + ": " + Result + ", score " + (Score == null ? "-" : string.Join(", ", Score.Select(kv => kv.Key + ":" + kv.Value)))
+			+ ", XP +" + SumRewardsByItem("XP") + ", coins +" + SumRewardsByItem("SOFT_CURRENCY");
+	}
 }

@@ -1,5 +1,4 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
-public class MatchOpponent { public Player Player { get; set; } }   // (name unconstrained)
+/// <summary>The opponent's side of a match result (same keys as the player's own result).</summary>
+public class MatchOpponent : MatchEndedResult
+{
+}

@@ -1,10 +1,24 @@
 using System;
 using System.Collections.Generic;
-using UnityEngine;
-using UnityEngine.UI;
 
+/// <summary>String-keyed message bus: every handler registered for a key gets each message sent with it.</summary>
 public static class Messenger
 {
-    public static void RegisterForMessage(string messageType, Action<object> handler) { }
-    public static void TriggerMessage(string messageType, object message) { }
+	static readonly Dictionary<string, List<Action<object>>> handlers = new Dictionary<string, List<Action<object>>>();
+
+	public static void RegisterForMessage(string messageType, Action<object> handler)
+	{
+		List<Action<object>> list;
+		if (!handlers.TryGetValue(messageType, out list)) handlers[messageType] = list = new List<Action<object>>();
+		list.Add(handler);
+	}
+
+	public static void TriggerMessage(string messageType, object message)
+	{
+		List<Action<object>> list;
+		if (!handlers.TryGetValue(messageType, out list)) return;
+		// Handlers of destroyed objects (e.g. a GameManager from an earlier scene) are dropped.
+		list.RemoveAll(h => h.Target is UnityEngine.Object o && o == null);
+		foreach (var handler in list.ToArray()) handler(message);
+	}
 }

@@ -1,12 +1,22 @@
-using System;
 using System.Collections.Generic;
-using UnityEngine;
+using System.Linq;
 
 public class Notification
 {
-    public Notification(NotificationType type, Dictionary<string, string> meta) { }
-    public NotificationType type;
-    public Dictionary<string, string> Meta { get; set; }
-    public long Timestamp { get; set; }
-    public bool IsEqual(Notification other) { throw null; }
+	public NotificationType type;
+	public Dictionary<string, string> Meta { get; set; }
+	public long Timestamp { get; set; }   // Unix ms
+
+	public Notification(NotificationType type, Dictionary<string, string> meta)
+	{
+		this.type = type;
+		Meta = meta ?? new Dictionary<string, string>();
+		Timestamp = TimeTools.UtcNow();
+	}
+
+	public bool IsEqual(Notification other)
+	{
+		return other != null && type == other.type && Timestamp == other.Timestamp &&
+			Meta.Count == other.Meta.Count && Meta.All(kv => { string v; return other.Meta.TryGetValue(kv.Key, out v) && v == kv.Value; });
+	}
 }

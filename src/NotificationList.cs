@@ -1,5 +1,8 @@
-using System;
 using System.Collections.Generic;
-using UnityEngine;
 
-public class NotificationList { public List<Notification> Notifications { get; set; } }
+public class NotificationList
+{
+	public List<Notification> Notifications { get; set; }
+
+	public override string ToString() { return "NotificationList(" + (Notifications == null ? 0 : Notifications.Count) + ")"; }
+}

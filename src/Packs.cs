@@ -1,10 +1,18 @@
-using System;
 using System.Collections.Generic;
-using UnityEngine;
 
 public class Packs
 {
-    public List<Pack> List { get; set; }
-    public float UnlockedRatio { get { throw null; } }
-    public void UnlockPack(string packId) { }
+	public List<Pack> List { get; set; }
+
+	// Percent (0..100) of the packs the player owns.
+	public float UnlockedRatio
+	{
+		get { return List == null || List.Count == 0 ? 0f : List.FindAll(p => p.IsOwned).Count * 100f / List.Count; }
+	}
+
+	public void UnlockPack(string packId)
+	{
+		Pack pack = List == null ? null : List.GetByID(packId);
+		if (pack != null) pack.IsOwned = true;
+	}
 }

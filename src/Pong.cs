@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
-public class Pong { }
+public class Pong : GameEvent
+{
+}

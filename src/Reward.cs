@@ -1,9 +1,6 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
+/// <summary>An amount (currencies, XP) or an id (pack, achievement).</summary>
 public class Reward
 {
-    public int IntValue { get; set; }
-    public string StringValue { get; set; }
+	public int IntValue { get; set; }
+	public string StringValue { get; set; }
 }

@@ -1,9 +1,14 @@
-using System;
 using System.Collections.Generic;
-using UnityEngine;
 
 public class ScoreUpdate
 {
-    public int RoundNum { get; set; }
-    public int ChoiceNum { get; set; }
+	public string MatchId { get; set; }
+	public string PlayerId { get; set; }
+	public int RoundNum { get; set; }
+	public int ChoiceNum { get; set; }
+	public bool IsCorrect { get; set; }
+	public int Points { get; set; }
+	public Dictionary<string, int> Score { get; set; }
+
+	public override string ToString() { return "ScoreUpdate " + PlayerId + " round " + RoundNum + " choice " + ChoiceNum; }
 }

@@ -1,11 +1,10 @@
-using System;
-using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class ScreenBaseController : ViewController
 {
-    public float ScreenEnabledTime { get { throw null; } }
-    public virtual void OnBackgrounded() { }
-    public virtual void OnForegrounded(int? backgroundedSecs) { }
+	/// <summary>Time.time when the ViewManager last showed this screen.</summary>
+	public float ScreenEnabledTime { get; internal set; }
+
+	public virtual void OnBackgrounded() { }
+	public virtual void OnForegrounded(int? backgroundedSecs) { }
 }

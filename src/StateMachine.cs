@@ -27,8 +27,7 @@ public class StateMachine : MonoBehaviour
 
     /// <summary>
     /// Key is the source state; the value is the set of allowed targets. Any in a set allows every
-    /// target. A state with no key, such as WaitingForPlayer or MatchResumed, accepts no transition
-    /// at all.
+    /// target. A state with no key accepts no transition at all.
     /// </summary>
     private void Start()
     {
@@ -52,10 +51,15 @@ public class StateMachine : MonoBehaviour
         validTransitions.Add(GameState.RoundInProgress, new HashSet<GameState> {GameState.Answered, GameState.MatchEnded, GameState.Disconnected, GameState.MatchResumed, GameState.RoundStart});
         // Answered may move to itself, and each such move runs its entry handler again.
         validTransitions.Add(GameState.Answered, new HashSet<GameState> {GameState.Answered, GameState.MatchEnded, GameState.Disconnected, GameState.MatchResumed, GameState.RoundStart});
+        validTransitions.Add(GameState.WaitingForPlayer, new HashSet<GameState> {GameState.Answered, GameState.MatchEnded, GameState.Disconnected, GameState.MatchResumed, GameState.RoundStart});
+        validTransitions.Add(GameState.WaitingForOpponent, new HashSet<GameState> {GameState.Answered, GameState.MatchEnded, GameState.Disconnected, GameState.MatchResumed, GameState.RoundStart});
+        validTransitions.Add(GameState.MatchResumed, new HashSet<GameState> { GameState.Any});
         validTransitions.Add(GameState.ClockTimedOut, new HashSet<GameState> {GameState.RoundStart, GameState.MatchEnded, GameState.Disconnected, GameState.NotConnected});
 
         validTransitions.Add(GameState.MatchEnded, new HashSet<GameState> { GameState.StartingMatch, GameState.RoundStart, GameState.RoundInProgress, GameState.WaitingForPlayer, GameState.WaitingForOpponent, GameState.Answered });
         validTransitions.Add(GameState.NotConnected, new HashSet<GameState> { GameState.Any});
+        validTransitions.Add(GameState.LoggedIn, new HashSet<GameState> { GameState.Any});
+        validTransitions.Add(GameState.UnlockingPack, new HashSet<GameState> { GameState.Any});
         validTransitions.Add(GameState.GameStarted, new HashSet<GameState> { GameState.NotConnected});
 
         validTransitions.Add(GameState.MatchForfeited, new HashSet<GameState> { GameState.Any});

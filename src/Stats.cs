@@ -1,5 +1,4 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
-public class Stats { public StatsFields Overall { get; set; } }            // (name unconstrained)
+public class Stats
+{
+	public StatsFields Overall { get; set; }
+}

@@ -1,11 +1,7 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
 public class StreakFields
 {
-    public int Wins { get; set; }
-    public int LongestWins { get; set; }
-    public int CorrectAnswers { get; set; }
-    public int LongestCorrectAnswers { get; set; }
+	public int Wins { get; set; }
+	public int LongestWins { get; set; }
+	public int CorrectAnswers { get; set; }
+	public int LongestCorrectAnswers { get; set; }
 }

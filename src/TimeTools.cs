@@ -1,9 +1,10 @@
 using System;
-using System.Collections.Generic;
-using UnityEngine;
-using UnityEngine.UI;
 
 public static class TimeTools
 {
-    public static long UtcNow() { throw null; }
+	// Unix epoch milliseconds (the unit of every server timestamp).
+	public static long UtcNow()
+	{
+		return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+	}
 }

@@ -1,5 +1,7 @@
-using System;
 using System.Collections.Generic;
-using UnityEngine;
 
-public class VerifiedFollowee { public Dictionary<string, bool> verifiedDict; }
+/// <summary>verifiedDict: player id -> whether the requesting player follows them.</summary>
+public class VerifiedFollowee
+{
+	public Dictionary<string, bool> verifiedDict;
+}

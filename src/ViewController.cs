@@ -1,10 +1,13 @@
-using System;
-using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 
+/// <summary>Base of screens and overlays; the ViewManager hands each its Accessor.</summary>
 public class ViewController : MonoBehaviour
 {
-    public Accessor Accessor { get; set; }
-    public void PlaySound(string triggerName) { }
+	public Accessor Accessor { get; set; }
+
+	/// <summary>Sends the sound trigger to the audio receiver on the GameManager object (an ancestor).</summary>
+	public void PlaySound(string triggerName)
+	{
+		SendMessageUpwards("FireTrigger", triggerName);
+	}
 }

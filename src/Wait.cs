@@ -1,9 +1,13 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 
 public static class Wait
 {
-    public static void Run(float seconds, Action action) { }
+	/// <summary>Runs the action on the main thread once the given seconds have passed; callable from any thread.</summary>
+	public static void Run(float seconds, Action action)
+	{
+		float due = Time.time + seconds;
+		MainThreadRunner.Ensure();
+		MainThreadRunner.Post(() => MainThreadRunner.When(() => Time.time >= due, action));
+	}
 }

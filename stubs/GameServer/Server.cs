@@ -1,0 +1,239 @@
+// Stand-in for the game server and CDN: HTTP (CDN files, REST) and the WebSocket on 127.0.0.1, plus Program.Main.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using WebSocketSharp;
+using WebSocketSharp.Server;
+
+namespace GameServer
+{
+	public partial class Server
+	{
+		// Knobs (plain settable; defaults suit a person playing)
+		public int DuelRoundTimeoutSeconds = 300;        // a duel turn untouched this long may be skipped by the other player
+		public int LiveAnswerTimeoutSeconds = 20;        // a disconnected player's round in a live match times out after this
+		public string DataFolder;                        // default: <app folder>/data
+		public Random Rng = new Random();
+		public Action<string> Log;                       // one line per request / socket message (Program sets Console.WriteLine)
+
+		public ServerState State { get; private set; }
+		public int Port { get; private set; }
+
+		HttpServer http;
+		Timer timer;
+		BlockingCollection<KeyValuePair<Sock, string>> outbox;
+		readonly Dictionary<string, Sock> sockets = new Dictionary<string, Sock>();   // logged-in player id -> socket
+
+		public Server()
+		{
+			DataFolder = Path.Combine(AppContext.BaseDirectory, "data");
+		}
+
+		/// <summary>Starts on 127.0.0.1 (port 0 = a free port) and returns the port.</summary>
+		public int Start(int port)
+		{
+			var data = GameData.Load(DataFolder);
+			State = new ServerState { Data = data, LowestAppVersion = data.Settings.lowestAppVersion };
+			foreach (var b in data.Bots) {
+				State.Players[b.id] = new PlayerRec { Id = b.id, Name = b.name, IsBot = true, AvatarUrl = b.avatarUrl, XP = b.xp, Ctime = Now() };
+			}
+			if (port == 0) {
+				var l = new TcpListener(IPAddress.Loopback, 0);
+				l.Start();
+				port = ((IPEndPoint)l.LocalEndpoint).Port;
+				l.Stop();
+			}
+			Port = port;
+			outbox = new BlockingCollection<KeyValuePair<Sock, string>>();
+			var queue = outbox;
+			new Thread(() => {
+				foreach (var m in queue.GetConsumingEnumerable()) m.Key.Push(m.Value);
+			}) { IsBackground = true, Name = "GameServer sender" }.Start();
+			http = new HttpServer(IPAddress.Loopback, port);
+			http.Log.Output = (d, f) => { };
+			http.OnGet += (s, e) => Handle(e);
+			http.OnPost += (s, e) => Handle(e);
+			http.AddWebSocketService<Sock>("/lanrilix2", s => s.server = this);
+			http.Start();
+			timer = new Timer(_ => Locked(Tick), null, 500, 500);
+			return port;
+		}
+
+		public void Stop()
+		{
+			timer?.Dispose();
+			http?.Stop();
+			outbox?.CompleteAdding();
+			if (State != null) lock (State) sockets.Clear();
+		}
+
+		public static long Now() { return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(); }
+
+		void Locked(Action a)
+		{
+			try { lock (State) a(); }
+			catch (Exception ex) { Log?.Invoke("ERROR " + ex); }
+		}
+
+		// Queue a WS message to a player's socket (if connected); sent in order by the sender thread.
+		void SendTo(string playerId, object message)
+		{
+			Sock s;
+			if (playerId != null && sockets.TryGetValue(playerId, out s)) Send(s, message);
+		}
+
+		void Send(Sock s, object message)
+		{
+			string json = message as string ?? JsonConvert.SerializeObject(message);
+			if (!outbox.IsAddingCompleted) outbox.Add(new KeyValuePair<Sock, string>(s, json));
+		}
+
+		bool Connected(string playerId) { return sockets.ContainsKey(playerId); }
+
+		// ---------------- HTTP ----------------
+
+		class Reply { public int Status = 200; public string Type = "application/json"; public byte[] Body; }
+
+		void Handle(HttpRequestEventArgs e)
+		{
+			var req = e.Request;
+			string path = req.Url.AbsolutePath;
+			string body = null;
+			if (req.HttpMethod == "POST") using (var r = new StreamReader(req.InputStream, Encoding.UTF8)) body = r.ReadToEnd();
+			Reply reply;
+			try {
+				reply = Serve(req.HttpMethod, path, req.QueryString, body);
+			} catch (Exception ex) {
+				Log?.Invoke("ERROR " + ex);
+				reply = new Reply { Status = 500, Type = "text/plain", Body = Encoding.UTF8.GetBytes(ex.Message) };
+			}
+			Log?.Invoke(req.HttpMethod + " " + req.RawUrl + " -> " + reply.Status + (body != null ? " " + Short(body) : ""));
+			var res = e.Response;
+			res.KeepAlive = false;   // websocket-sharp mishandles reused connections
+			res.StatusCode = reply.Status;
+			res.ContentType = reply.Type;
+			res.ContentLength64 = reply.Body.Length;
+			res.OutputStream.Write(reply.Body, 0, reply.Body.Length);
+			res.Close();
+		}
+
+		static string Short(string s) { s = s.Replace("\n", " "); return s.Length > 160 ? s.Substring(0, 160) + "..." : s; }
+
+		Reply Serve(string method, string path, System.Collections.Specialized.NameValueCollection query, string body)
+		{
+			const string cdn = "/config/lanrilix-universe/", api = "/lanrilix2/v2";
+			if (path.StartsWith(cdn) && path.EndsWith(".json")) {
+				string file = Path.Combine(DataFolder, "cdn", path.Substring(cdn.Length).Replace("..", ""));
+				return File.Exists(file) ? new Reply { Body = File.ReadAllBytes(file) }
+					: new Reply { Status = 404, Type = "text/plain", Body = Encoding.UTF8.GetBytes("not found") };
+			}
+			if (path.StartsWith(api + "/")) {
+				var seg = Array.ConvertAll(path.Substring(api.Length + 1).TrimEnd('/').Split('/'), Uri.UnescapeDataString);
+				JObject input = string.IsNullOrEmpty(body) ? new JObject() : JObject.Parse(body);
+				object result = null;
+				Locked(() => result = Api(method, seg, query, input));
+				if (result == null) return new Reply { Status = 404, Type = "text/plain", Body = Encoding.UTF8.GetBytes("no such endpoint") };
+				return new Reply { Body = Encoding.UTF8.GetBytes(result as string ?? JsonConvert.SerializeObject(result)) };
+			}
+			// Every other GET is an image (pack art, achievements, avatars, share icon): a blank placeholder.
+			return new Reply { Type = "image/png", Body = BlankPng };
+		}
+
+		static readonly byte[] BlankPng = MakePng(16, 16);
+
+		// A white opaque RGBA PNG.
+		static byte[] MakePng(int w, int h)
+		{
+			var raw = new MemoryStream();
+			for (int y = 0; y < h; y++) {
+				raw.WriteByte(0);
+				for (int x = 0; x < w * 4; x++) raw.WriteByte(255);
+			}
+			var z = new MemoryStream();
+			using (var zs = new ZLibStream(z, CompressionLevel.Optimal, true)) raw.WriteTo(zs);
+			var png = new MemoryStream();
+			png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
+			var ihdr = new MemoryStream();
+			foreach (int v in new[] { w, h }) ihdr.Write(BE(v), 0, 4);
+			ihdr.Write(new byte[] { 8, 6, 0, 0, 0 }, 0, 5);
+			Chunk(png, "IHDR", ihdr.ToArray());
+			Chunk(png, "IDAT", z.ToArray());
+			Chunk(png, "IEND", new byte[0]);
+			return png.ToArray();
+		}
+
+		static byte[] BE(int v) { return new[] { (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v }; }
+
+		static void Chunk(Stream s, string type, byte[] data)
+		{
+			var td = new byte[4 + data.Length];
+			Encoding.ASCII.GetBytes(type).CopyTo(td, 0);
+			data.CopyTo(td, 4);
+			uint crc = 0xFFFFFFFF;
+			foreach (byte b in td) {
+				crc ^= b;
+				for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
+			}
+			s.Write(BE(data.Length), 0, 4);
+			s.Write(td, 0, td.Length);
+			s.Write(BE((int)~crc), 0, 4);
+		}
+
+		// ---------------- WebSocket ----------------
+
+		public class Sock : WebSocketBehavior
+		{
+			internal Server server;
+			public string PlayerId;
+			protected override void OnMessage(MessageEventArgs e) { server.OnSocketMessage(this, e.Data); }
+			protected override void OnClose(CloseEventArgs e) { server.OnSocketClosed(this); }
+			public void Push(string json)
+			{
+				try { if (State == WebSocketState.Open) Send(json); } catch (Exception) { }
+			}
+		}
+
+		void OnSocketMessage(Sock s, string data)
+		{
+			Log?.Invoke("WS " + (s.PlayerId ?? "-") + " " + Short(data));
+			Locked(() => {
+				if (data.Trim() == "PING") { Send(s, new { Event = "PONG" }); return; }
+				Command(s, JObject.Parse(data));
+			});
+		}
+
+		void OnSocketClosed(Sock s)
+		{
+			Log?.Invoke("WS " + (s.PlayerId ?? "-") + " closed");
+			Locked(() => {
+				Sock current;
+				if (s.PlayerId == null || !sockets.TryGetValue(s.PlayerId, out current) || current != s) return;
+				sockets.Remove(s.PlayerId);
+				Disconnected(s.PlayerId);
+			});
+		}
+	}
+
+	public static class Program
+	{
+		public static void Main(string[] args)
+		{
+			var server = new Server { Log = Console.WriteLine };
+			int port = server.Start(args.Length > 0 ? int.Parse(args[0]) : 8080);
+			Console.WriteLine("Game server stand-in on http://127.0.0.1:" + port + " (CDN /config/..., REST /lanrilix2/v2, WebSocket /lanrilix2). Ctrl+C or end of input stops it.");
+			var done = new ManualResetEventSlim();
+			Console.CancelKeyPress += (s, e) => { e.Cancel = true; done.Set(); };
+			new Thread(() => { while (Console.In.ReadLine() != null) { } done.Set(); }) { IsBackground = true }.Start();
+			done.Wait();
+			server.Stop();
+		}
+	}
+}
