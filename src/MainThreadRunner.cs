@@ -28,8 +28,12 @@ public class MainThreadRunner : MonoBehaviour
 		}
 	}
 
-	/// <summary>Runs the action on the main thread during the next frame; callable from any thread.</summary>
-	public static void Post(Action action) { posted.Enqueue(action); }
+	/// <summary>Runs the action on the main thread during the next frame; callable from any thread. Dropped if the runner is replaced meanwhile.</summary>
+	public static void Post(Action action)
+	{
+		int generation = Generation;
+		posted.Enqueue(() => { if (generation == Generation) action(); });
+	}
 
 	/// <summary>Main thread: runs job in the first frame in which isReady() returns true.</summary>
 	public static void When(Func<bool> isReady, Action job) {
