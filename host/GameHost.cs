@@ -121,13 +121,14 @@ public class GameHost
 		}
 		catch (Exception e)
 		{
-			output = "error: " + ((e as TargetInvocationException)?.InnerException ?? e);
+			// a command that can't be carried out: its message; an exception in game code: as Unity logs it
+			output = "error: " + (e is ArgumentException || e is FormatException ? e.Message : (object)((e as TargetInvocationException)?.InnerException ?? e));
 		}
 		for (int i = 0; i < 5; i++) Frame();
 		return output;
 	}
 
-	// The current screen and overlay, then every shown text under them and under the two bars: "path: text".
+	// The current screen and overlay, then every shown text and input under them and under the two bars ("path: text"), and disabled buttons.
 	string Screen()
 	{
 		var root = GameObject.Find("GameManager");
@@ -142,7 +143,7 @@ public class GameHost
 			sb.AppendLine("[" + part.GetType().Name + "]");
 			foreach (var c in part.GetComponentsInChildren<Component>())
 			{
-				string text = c is InputField input ? input.text : c is Text t && t.enabled && t.text != "" ? t.text : null;
+				string text = c is InputField input ? input.text : c is Text t && t.enabled && t.text != "" ? t.text : c is Button b && !b.interactable ? "(disabled)" : null;
 				if (text != null) sb.AppendLine("  " + PathOf(c.transform, part.transform) + ": " + text.Replace("\n", "\\n"));
 			}
 		}

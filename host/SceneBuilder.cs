@@ -18,7 +18,7 @@ public class SceneBuilder
 		{ "FolloweeListScreenController.followeeObj", "^ FollowPosition ProfileRing" },
 		{ "FollowerListScreenController.followerObj", "^ FollowPosition ProfileRing" },
 		{ "LeaderboardsScreenController.leaderboardObj", "^ LeaderboardsPosition" },
-		{ "MatchScreenController.card", "^ Animator" },
+		{ "MatchScreenController.card", "^ #CardTag Animator" },
 		{ "NotificationBarController.notificationTemplate", "^ NotificationItem Animator" },
 		{ "PackBaseScreenController.packDisplayController", "^" },
 		{ "PackScreenController.packPrototype", "^ PackDisplayController" },
@@ -67,7 +67,7 @@ public class SceneBuilder
 		go.SetActive(false);
 		var loading = go.AddComponent<LoadingController>();
 		loading.RenvoBexLogo = go.AddComponent<Image>();
-		// 30 steps of 0.05 s before scene 1 loads, 20 more while it loads: a 2.5 s splash instead of 60 s.
+		// 30 steps of 0.05 s: scene 1 loads after 1.5 s instead of 60 s.
 		loading.alphaFadingDelta = 0.02f;
 		loading.alphaPauseFadingDelta = 0.05f;
 		go.SetActive(true);
@@ -105,14 +105,15 @@ public class SceneBuilder
 
 	void SetSceneValues()
 	{
+		// the scoring the game server stand-in applies (stubs/GameServer/data/settings.json)
 		var settings = Get<SettingsManager>();
-		settings.correctAnswerPointsDifficulty1 = 100;
-		settings.correctAnswerPointsDifficulty2 = 150;
-		settings.correctAnswerPointsDifficulty3 = 200;
-		settings.finishedMatchXP = 50;
+		settings.correctAnswerPointsDifficulty1 = 10;
+		settings.correctAnswerPointsDifficulty2 = 20;
+		settings.correctAnswerPointsDifficulty3 = 30;
+		settings.finishedMatchXP = 20;
 		settings.finishedMatchCurrency = 50;
 		settings.victoryXPBonus = 50;
-		settings.victoryBonusCurrency = 50;
+		settings.victoryBonusCurrency = 100;
 		settings.friendListLength = 100;
 
 		var sns = Get<SNS>();
@@ -140,7 +141,7 @@ public class SceneBuilder
 		match.cardSlideOutDelaySecs = 0.5f;
 		match.cardSlideInTimeoutSecs = 0.5f;
 		foreach (var bar in Everywhere<TopBarController>()) bar.pointsBarUpdateTime = 0.5f;
-		Get<PlayerCustomizationScreenController>().maxNameLength = 16;
+		Get<PlayerCustomizationScreenController>().maxNameLength = 20; // the server refuses longer names too
 		Get<ShareMaster>().screenshotFlash.length = 0.5f;
 
 		// Buttons and change handlers the scene wires to code.

@@ -43,8 +43,8 @@ namespace GameServer
 						Send(s, Error(cmd, "INVALID", "not your match"));
 						break;
 					}
-					if (!Answer(m, who, (int?)c["roundNum"] ?? 0, cmd == "ANSWER" ? (int?)c["choiceNum"] ?? 0 : 0, s))
-						Send(s, Error(cmd, "INVALID", "round not open for " + who));
+					// A repeated, late or out-of-turn answer is ignored.
+					if (!Answer(m, who, (int?)c["roundNum"] ?? 0, cmd == "ANSWER" ? (int?)c["choiceNum"] ?? 0 : 0, s)) Log?.Invoke("ignored " + cmd + " of " + who);
 					break;
 				case "RESUME_MATCH":
 					if (m == null || !m.PlayerIds.Contains(me.Id)) { Send(s, Error(cmd, "MATCH_NOT_FOUND", "no match")); break; }
@@ -59,6 +59,7 @@ namespace GameServer
 			State.Challenges.RemoveAll(x => x.PlayerId == me.Id);
 			string packId = (string)c["packId"], tag = c["tags"] is JArray t && t.Count > 0 ? (string)t[0] : null, language = (string)c["language"];
 			string botId = (string)c["opponentId"];
+			if (tag == "") tag = null;
 			if (packId == null) {
 				var owned = State.Data.Packs.Where(d => me.OwnedPacks.Contains(d.id)).ToList();
 				var pool = tag == null ? owned : owned.Where(d => d.tags.Any(x => string.Equals(x, tag, StringComparison.OrdinalIgnoreCase))).ToList();
@@ -148,7 +149,6 @@ namespace GameServer
 					round = m.AnsweredCount(playerId) + 1;
 					Answer(m, playerId, round, 0, null);
 				}
-				if (m.State == "FINISHED") return ScoreUpdateView(m, playerId, round);
 			} else if (!Answer(m, playerId, round, 0, null)) {
 				return Error("ANSWERED", "INVALID", "round not open");
 			}
@@ -158,8 +158,12 @@ namespace GameServer
 		void Disconnected(string playerId)
 		{
 			State.Challenges.RemoveAll(x => x.PlayerId == playerId);
-			foreach (var m in State.Matches.Values.Where(x => !x.IsDuel && x.State == "RUNNING" && x.PlayerIds.Contains(playerId)))
-				SendTo(m.Opponent(playerId), new { Event = "OPPONENT_DISCONNECTED" });
+			// Only the opponent's latest live match counts (older running ones were abandoned).
+			foreach (var m in State.Matches.Values.Where(x => !x.IsDuel && x.State == "RUNNING" && x.PlayerIds.Contains(playerId)).ToList()) {
+				string other = m.Opponent(playerId);
+				if (State.Matches.Values.Where(x => !x.IsDuel && x.PlayerIds.Contains(other)).OrderBy(x => x.Created).Last() == m)
+					SendTo(other, new { Event = "OPPONENT_DISCONNECTED" });
+			}
 		}
 
 		// Every half second: a disconnected player's live round times out once the opponent answered it long enough ago.

@@ -6,6 +6,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using Newtonsoft.Json;
@@ -20,6 +21,7 @@ namespace GameServer
 		// Knobs (plain settable; defaults suit a person playing)
 		public int DuelRoundTimeoutSeconds = 300;        // a duel turn untouched this long may be skipped by the other player
 		public int LiveAnswerTimeoutSeconds = 20;        // a disconnected player's round in a live match times out after this
+		public int? BotChallengeTimeoutSeconds;          // when set, served bots.json says this instead of its ChallengeTimeoutSecs
 		public string DataFolder;                        // default: <app folder>/data
 		public Random Rng = new Random();
 		public Action<string> Log;                       // one line per request / socket message (Program sets Console.WriteLine)
@@ -37,13 +39,14 @@ namespace GameServer
 			DataFolder = Path.Combine(AppContext.BaseDirectory, "data");
 		}
 
-		/// <summary>Starts on 127.0.0.1 (port 0 = a free port) and returns the port.</summary>
+		/// <summary>Starts on 127.0.0.1 (port 0 = a free port) and returns the port. Starting again after Stop keeps the state.</summary>
 		public int Start(int port)
 		{
-			var data = GameData.Load(DataFolder);
-			State = new ServerState { Data = data, LowestAppVersion = data.Settings.lowestAppVersion };
-			foreach (var b in data.Bots) {
-				State.Players[b.id] = new PlayerRec { Id = b.id, Name = b.name, IsBot = true, AvatarUrl = b.avatarUrl, XP = b.xp, Ctime = Now() };
+			if (State == null) {
+				var data = GameData.Load(DataFolder);
+				State = new ServerState { Data = data, LowestAppVersion = data.Settings.lowestAppVersion };
+				foreach (var b in data.Bots)
+					State.Players[b.id] = new PlayerRec { Id = b.id, Name = b.name, IsBot = true, AvatarUrl = b.avatarUrl, XP = b.xp, Ctime = Now() };
 			}
 			if (port == 0) {
 				var l = new TcpListener(IPAddress.Loopback, 0);
@@ -57,8 +60,8 @@ namespace GameServer
 			new Thread(() => {
 				foreach (var m in queue.GetConsumingEnumerable()) m.Key.Push(m.Value);
 			}) { IsBackground = true, Name = "GameServer sender" }.Start();
-			http = new HttpServer(IPAddress.Loopback, port);
-			http.Log.Output = (d, f) => { };
+			http = new HttpServer(IPAddress.Loopback, port) { ReuseAddress = true };
+			http.Log.Output = (d, f) => Log?.Invoke("WSLIB " + d.ToString());
 			http.OnGet += (s, e) => Handle(e);
 			http.OnPost += (s, e) => Handle(e);
 			http.AddWebSocketService<Sock>("/lanrilix2", s => s.server = this);
@@ -132,14 +135,19 @@ namespace GameServer
 			const string cdn = "/config/lanrilix-universe/", api = "/lanrilix2/v2";
 			if (path.StartsWith(cdn) && path.EndsWith(".json")) {
 				string file = Path.Combine(DataFolder, "cdn", path.Substring(cdn.Length).Replace("..", ""));
-				return File.Exists(file) ? new Reply { Body = File.ReadAllBytes(file) }
-					: new Reply { Status = 404, Type = "text/plain", Body = Encoding.UTF8.GetBytes("not found") };
+				if (!File.Exists(file)) return new Reply { Status = 404, Type = "text/plain", Body = Encoding.UTF8.GetBytes("not found") };
+				if (path.EndsWith("/bots.json") && BotChallengeTimeoutSeconds != null) {
+					var bots = JObject.Parse(File.ReadAllText(file));
+					bots["ChallengeTimeoutSecs"] = BotChallengeTimeoutSeconds.Value;
+					return new Reply { Body = Encoding.UTF8.GetBytes(bots.ToString()) };
+				}
+				return new Reply { Body = File.ReadAllBytes(file) };
 			}
 			if (path.StartsWith(api + "/")) {
 				var seg = Array.ConvertAll(path.Substring(api.Length + 1).TrimEnd('/').Split('/'), Uri.UnescapeDataString);
 				JObject input = string.IsNullOrEmpty(body) ? new JObject() : JObject.Parse(body);
 				object result = null;
-				Locked(() => result = Api(method, seg, query, input));
+				lock (State) result = Api(method, seg, query, input);
 				if (result == null) return new Reply { Status = 404, Type = "text/plain", Body = Encoding.UTF8.GetBytes("no such endpoint") };
 				return new Reply { Body = Encoding.UTF8.GetBytes(result as string ?? JsonConvert.SerializeObject(result)) };
 			}
@@ -194,6 +202,21 @@ namespace GameServer
 			internal Server server;
 			public string PlayerId;
 			protected override void OnMessage(MessageEventArgs e) { server.OnSocketMessage(this, e.Data); }
+			protected override void OnOpen()
+			{
+				// websocket-sharp 1.0.1 hands a message that arrives before its open() returns to Delegate.BeginInvoke,
+				// which .NET doesn't support, and drops the connection. Hold messages back until open() is done.
+				var ws = Context.WebSocket;
+				ReadyState.SetValue(ws, WebSocketState.Connecting);
+				ThreadPool.QueueUserWorkItem(_ => {
+					for (int i = 0; i < 2000 && (bool)InMessage.GetValue(ws); i++) Thread.Sleep(1);
+					ReadyState.SetValue(ws, WebSocketState.Open);
+					DeliverQueued.Invoke(ws, null);
+				});
+			}
+			const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+			static readonly FieldInfo ReadyState = typeof(WebSocket).GetField("_readyState", Private), InMessage = typeof(WebSocket).GetField("_inMessage", Private);
+			static readonly MethodInfo DeliverQueued = typeof(WebSocket).GetMethod("message", Private);
 			protected override void OnClose(CloseEventArgs e) { server.OnSocketClosed(this); }
 			public void Push(string json)
 			{
@@ -228,10 +251,14 @@ namespace GameServer
 		{
 			var server = new Server { Log = Console.WriteLine };
 			int port = server.Start(args.Length > 0 ? int.Parse(args[0]) : 8080);
-			Console.WriteLine("Game server stand-in on http://127.0.0.1:" + port + " (CDN /config/..., REST /lanrilix2/v2, WebSocket /lanrilix2). Ctrl+C or end of input stops it.");
+			Console.WriteLine("Game server stand-in on http://127.0.0.1:" + port + " (CDN /config/..., REST /lanrilix2/v2, WebSocket /lanrilix2). Ctrl+C, SIGTERM or end of input stops it.");
 			var done = new ManualResetEventSlim();
 			Console.CancelKeyPress += (s, e) => { e.Cancel = true; done.Set(); };
-			new Thread(() => { while (Console.In.ReadLine() != null) { } done.Set(); }) { IsBackground = true }.Start();
+			using var term = System.Runtime.InteropServices.PosixSignalRegistration.Create(System.Runtime.InteropServices.PosixSignal.SIGTERM, c => { c.Cancel = true; done.Set(); });
+			// End of input stops it too, except when input is /dev/null (a background job).
+			string stdin = null;
+			try { stdin = File.ResolveLinkTarget("/proc/self/fd/0", false)?.FullName; } catch (Exception) { }
+			if (stdin != "/dev/null") new Thread(() => { while (Console.In.ReadLine() != null) { } done.Set(); }) { IsBackground = true }.Start();
 			done.Wait();
 			server.Stop();
 		}
