@@ -143,10 +143,12 @@ public class DataAccessor
 
 	public DataAccessor()
 	{
-		// A stored player (id and auth token) is resumed by the next session.
+		// A stored player (id and auth token) is resumed by the next session; otherwise the player has no id yet.
 		string id = PlayerPrefsWrapper.PlayerId, token = PlayerPrefsWrapper.AuthToken;
+		_player = new Player();
 		if (!string.IsNullOrEmpty(id) && !string.IsNullOrEmpty(token)) {
-			_player = new Player { Id = id, AuthToken = token };
+			_player.Id = id;
+			_player.AuthToken = token;
 		}
 	}
 
