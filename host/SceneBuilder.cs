@@ -37,6 +37,7 @@ public class SceneBuilder
 		{ "DuelsScreenController.inviteFriendsButton", "@bottomButtons" },
 		{ "DuelsScreenController.findPlayerButton", "@bottomButtons" },
 		{ "DuelsScreenController.container", "CanvasGroup" },
+		{ "ShareImageBuilderOverlay.topBarController", "@winShare" },
 		{ "PlayerAchievementsScreenController.achievementsContainer", "CanvasGroup" },
 		{ "PackBaseScreenController.containerList", "Animation" },
 		{ "PlayerProfileScreenController.bestPacksContainer", "Pack1:PackDisplayController Pack2:PackDisplayController Pack3:PackDisplayController" },
@@ -143,6 +144,7 @@ public class SceneBuilder
 		foreach (var bar in Everywhere<TopBarController>()) bar.pointsBarUpdateTime = 0.5f;
 		Get<PlayerCustomizationScreenController>().maxNameLength = 20; // the server refuses longer names too
 		Get<ShareMaster>().screenshotFlash.length = 0.5f;
+		Get<FacebookConnectOverlay>().coinsText.text = "Connect to Facebook and get <NUM> NuCoins!"; // the overlay's template
 
 		// Buttons and change handlers the scene wires to code.
 		var profileBar = Get<ProfileBarController>();
@@ -153,6 +155,10 @@ public class SceneBuilder
 		redeem.codeInputField.onValueChanged.AddListener(_ => redeem.OngoingInput());
 		var find = Get<FindPlayerScreenController>();
 		find.inputField.onValueChanged.AddListener(_ => find.OnInput());
+
+		// The challenge screen's clip after "OpponentFound" ends with the animation event AnimationDoneTrigger.
+		var clip = Get<ChallengeScreenController>().gameObject.AddComponent<AnimationEventStandIn>();
+		clip.trigger = "OpponentFound"; clip.method = "AnimationDoneTrigger"; clip.length = 2f;
 
 		// Animator states: a notification destroys itself after "FadeOut", the close button hides itself (it is the bar's first child).
 		var notifications = Get<NotificationBarController>();
@@ -249,5 +255,20 @@ public class SceneBuilder
 		var c = go.GetComponent(t) ?? go.AddComponent(t);
 		Fill(c, depth + 1);
 		return c;
+	}
+}
+
+// An animator clip's animation event: the method on the same object runs `length` seconds after the trigger that plays the clip.
+public class AnimationEventStandIn : MonoBehaviour
+{
+	public string trigger, method;
+	public float length;
+	float due = -1;
+
+	void Update()
+	{
+		var animator = GetComponent<Animator>();
+		if (animator.HasTrigger(trigger)) { animator.ResetTrigger(trigger); due = Time.time + length; }
+		else if (due >= 0 && Time.time >= due) { due = -1; SendMessage(method); }
 	}
 }

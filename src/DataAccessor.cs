@@ -40,8 +40,16 @@ public class DataAccessor
 	/// <summary>Languages whose players get only packs localised for them (none).</summary>
 	public List<string> onlyLocalisedPacksPlayingLanguages = new List<string>();
 
-	// packs
-	public Packs packs;
+	// packs; setting them gives the tag filter overlay every pack tag
+	Packs _packs;
+	public Packs packs {
+		get { return _packs; }
+		set {
+			_packs = value;
+			TagFilterOverlay.allTags = new HashSet<string>();
+			foreach (Pack pack in value.List) if (pack.Tags != null) TagFilterOverlay.allTags.UnionWith(pack.Tags);
+		}
+	}
 	public Packs otherPlayersPacks;
 	public Packlists packlists;
 	public Pack selectedPack;

@@ -31,6 +31,8 @@ public class RewardsScreenController : ScreenBaseController
 
 		lastRewardedMatchId = result.MatchId;
 		PlayerPrefsWrapper.IncrementPlayedMatchesCounter();
+		// After the first (tutorial) match the next start is a returning player's.
+		PlayerPrefsWrapper.PlayerIsNewToTheGame = false;
 		NotificationBarController.CheckForAchievements(result);
 
 		pendingOverlays.Clear();

@@ -44,7 +44,7 @@ public class StateMachine : MonoBehaviour
         validTransitions.Add(GameState.SendingRandomChallenge, new HashSet<GameState> {GameState.ChallengeAccepted, GameState.Disconnected });
         validTransitions.Add(GameState.WaitingForMatch, new HashSet<GameState> {GameState.StartingMatch, GameState.Disconnected });
         validTransitions.Add(GameState.ChallengeTimedOut, new HashSet<GameState> {GameState.NotConnected, GameState.Disconnected });
-        validTransitions.Add(GameState.ChallengeAccepted, new HashSet<GameState> {GameState.RoundStart, GameState.Disconnected });
+        validTransitions.Add(GameState.ChallengeAccepted, new HashSet<GameState> {GameState.StartingMatch, GameState.RoundStart, GameState.Disconnected });
 
         validTransitions.Add(GameState.RoundStart, new HashSet<GameState> {GameState.RoundInProgress, GameState.WaitingForPlayer, GameState.WaitingForOpponent, GameState.Answered, GameState.MatchEnded, GameState.Disconnected, GameState.MatchResumed});
         validTransitions.Add(GameState.StartingMatch, new HashSet<GameState> {GameState.RoundInProgress, GameState.WaitingForPlayer, GameState.WaitingForOpponent, GameState.MatchEnded, GameState.Disconnected, GameState.MatchForfeited, GameState.RoundStart, GameState.MatchResumed, GameState.Answered});

@@ -229,7 +229,8 @@ namespace GameServer
 				}
 			}
 			var won = CheckAchievements(p, 0);
-			if (won.Count > 0) rewards["ACHIEVEMENTS"] = AchievementRewards(won);
+			// the client shows the last group's rewards: the action's go after the achievements
+			if (won.Count > 0) rewards.AddFirst(new JProperty("ACHIEVEMENTS", AchievementRewards(won)));
 			return Ev("PLAYER_REWARDED", new { Player = PlayerView(p, null), Rewards = rewards });
 		}
 

@@ -1,4 +1,4 @@
-// Stand-in for the AWS SDK for Unity, callback style (Amazon.*: Cognito credentials, SNS push endpoints): ARNs computed from the inputs, callbacks run in the caller's (main-thread) call.
+// Stand-in for the AWS SDK for Unity, callback style (Amazon.*: Cognito credentials, SNS push endpoints): ARNs computed from the inputs, callbacks on the main thread in a later frame (as the SDK's dispatcher).
 using System;
 using System.Security.Cryptography;
 using System.Text;
@@ -76,7 +76,7 @@ namespace Amazon.SimpleNotificationService
 			Exception error = at < 0 || string.IsNullOrEmpty(request.Token) ? new ArgumentException("InvalidParameter: PlatformApplicationArn or Token") : null;
 			var response = error != null ? null : new CreatePlatformEndpointResponse { EndpointArn = "arn:aws:sns:" + region + ":000000000000:endpoint/" + app.Substring(at + 5) + "/" + Sha1(request.Token) };
 			Debug.Log("[AWS] CreatePlatformEndpoint " + (response != null ? response.EndpointArn : error.Message));
-			callback?.Invoke(new AmazonServiceResult<CreatePlatformEndpointRequest, CreatePlatformEndpointResponse>(response, error));
+			StandInDispatcher.Post(() => callback?.Invoke(new AmazonServiceResult<CreatePlatformEndpointRequest, CreatePlatformEndpointResponse>(response, error)));
 		}
 
 		public void SubscribeAsync(string topicArn, string protocol, string endpoint, AmazonServiceCallback<SubscribeRequest, SubscribeResponse> callback, AsyncOptions options = null)
@@ -84,13 +84,13 @@ namespace Amazon.SimpleNotificationService
 			Exception error = string.IsNullOrEmpty(topicArn) ? new ArgumentException("InvalidParameter: TopicArn") : null;
 			var response = error != null ? null : new SubscribeResponse { SubscriptionArn = topicArn + ":" + Sha1(endpoint) };
 			Debug.Log("[AWS] Subscribe " + endpoint + " to '" + topicArn + "'" + (error != null ? ": " + error.Message : ""));
-			callback?.Invoke(new AmazonServiceResult<SubscribeRequest, SubscribeResponse>(response, error));
+			StandInDispatcher.Post(() => callback?.Invoke(new AmazonServiceResult<SubscribeRequest, SubscribeResponse>(response, error)));
 		}
 
 		public void DeleteEndpointAsync(DeleteEndpointRequest request, AmazonServiceCallback<DeleteEndpointRequest, DeleteEndpointResponse> callback, AsyncOptions options = null)
 		{
 			Debug.Log("[AWS] DeleteEndpoint " + request.EndpointArn);
-			callback?.Invoke(new AmazonServiceResult<DeleteEndpointRequest, DeleteEndpointResponse>(new DeleteEndpointResponse(), null));
+			StandInDispatcher.Post(() => callback?.Invoke(new AmazonServiceResult<DeleteEndpointRequest, DeleteEndpointResponse>(new DeleteEndpointResponse(), null)));
 		}
 
 		static string Sha1(string s) { return Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(s))).ToLowerInvariant(); }

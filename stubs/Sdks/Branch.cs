@@ -1,4 +1,4 @@
-// Stand-in for the Branch Metrics Unity SDK (links): session parameters from Branch.StandInLinkParameters, short URLs computed from the link's fields.
+// Stand-in for the Branch Metrics Unity SDK (links): session parameters from Branch.StandInLinkParameters (answered in a later frame), short URLs computed from the link's fields.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,7 +25,7 @@ public class Branch : MonoBehaviour
 		var buo = new BranchUniversalObject();
 		foreach (var p in StandInLinkParameters) buo.metadata[p.Key] = Convert.ToString(p.Value, System.Globalization.CultureInfo.InvariantCulture);
 		Debug.Log("[Branch] initSession with " + buo.metadata.Count + " link parameter(s)");
-		callback(buo, new BranchLinkProperties(), null);
+		StandInDispatcher.Post(() => callback(buo, new BranchLinkProperties(), null));
 	}
 
 	public static void getShortURL(BranchUniversalObject universalObject, BranchLinkProperties linkProperties, BranchCallbackWithUrl callback)
