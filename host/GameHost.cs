@@ -17,6 +17,7 @@ public class GameHost
 	public int ServerPort = 8080;
 	public string GcmProject = "000000000000";
 	public bool Quit { get; private set; }
+	bool paused;
 
 	readonly string prefs = "./playerprefs", cdn, fbUser, fbName, rate = "";
 	readonly SystemLanguage lang = SystemLanguage.English;
@@ -81,6 +82,8 @@ public class GameHost
 
 	public void RunFor(float seconds)
 	{
+		// a backgrounded app runs no frames: the time only passes
+		if (paused) { Thread.Sleep(TimeSpan.FromSeconds(seconds / speed)); return; }
 		float end = elapsed + seconds;
 		do Frame(); while (elapsed < end);
 	}
@@ -109,8 +112,8 @@ public class GameHost
 				case "click": output = Click(rest); break;
 				case "type": output = Type(rest); break;
 				case "wait": RunFor(float.Parse(rest, CultureInfo.InvariantCulture)); return "";
-				case "pause": EngineLoop.SendApplicationPause(true); break;
-				case "resume": EngineLoop.SendApplicationPause(false); break;
+				case "pause": EngineLoop.SendApplicationPause(true); paused = true; return "";
+				case "resume": paused = false; EngineLoop.SendApplicationPause(false); break;
 				case "push":
 					UTNotifications.Manager.StandInTap(rest.Split(' ', StringSplitOptions.RemoveEmptyEntries)
 						.ToDictionary(kv => kv.Split('=')[0], kv => kv.Substring(kv.IndexOf('=') + 1)));

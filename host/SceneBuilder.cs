@@ -144,6 +144,10 @@ public class SceneBuilder
 		foreach (var bar in Everywhere<TopBarController>()) bar.pointsBarUpdateTime = 0.5f;
 		Get<PlayerCustomizationScreenController>().maxNameLength = 20; // the server refuses longer names too
 		Get<ShareMaster>().screenshotFlash.length = 0.5f;
+		var stats = Get<StatsScreenController>(); // the chart captions' templates
+		foreach (var (text, template) in new[] { (stats.cmTxtWins, "<NUM> WINS"), (stats.cmTxtLosses, "<NUM> LOSSES"), (stats.cmTxtDraws, "<NUM> DRAWS"),
+			(stats.cmTxtHeadline, "<NUM> MATCHES"), (stats.cmTxtSubline, "<NUM>% WON"), (stats.caTxtCorrect, "<NUM> CORRECT"), (stats.caTxtIncorrect, "<NUM> WRONG"),
+			(stats.caTxtHeadline, "<NUM> ANSWERS"), (stats.caTxtSubline, "<NUM>% CORRECT") }) text.text = template;
 		Get<FacebookConnectOverlay>().coinsText.text = "Connect to Facebook and get <NUM> NuCoins!"; // the overlay's template
 
 		// Buttons and change handlers the scene wires to code.

@@ -109,7 +109,7 @@ public class DataAccessor
 	public DirectMatchList directMatchListHistory;
 
 	// social
-	public FolloweesList followeeList;
+	public FolloweesList followeeList = new FolloweesList();
 	public FolloweesList friendsList;
 	public FollowersList followersList;
 	public VerifiedFollowee verifiedFollowee;

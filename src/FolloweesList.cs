@@ -2,17 +2,16 @@ using System.Collections.Generic;
 
 public class FolloweesList
 {
-	public List<FolloweeListItem> List { get; set; }
+	public List<FolloweeListItem> List { get; set; } = new List<FolloweeListItem>();
 
 	public void AddFollowee(Player player)
 	{
-		if (List == null) List = new List<FolloweeListItem>();
 		if (List.Exists(i => i.followeeId == player.Id)) return;
 		List.Add(new FolloweeListItem { followeeId = player.Id, name = player.Name, avatarURL = player.avatarURL, xp = player.XP, level = player.Level });
 	}
 
 	public void RemoveFollowee(Player player)
 	{
-		if (List != null) List.RemoveAll(i => i.followeeId == player.Id);
+		List.RemoveAll(i => i.followeeId == player.Id);
 	}
 }

@@ -50,13 +50,13 @@ public class StateMachine : MonoBehaviour
         validTransitions.Add(GameState.StartingMatch, new HashSet<GameState> {GameState.RoundInProgress, GameState.WaitingForPlayer, GameState.WaitingForOpponent, GameState.MatchEnded, GameState.Disconnected, GameState.MatchForfeited, GameState.RoundStart, GameState.MatchResumed, GameState.Answered});
         validTransitions.Add(GameState.RoundInProgress, new HashSet<GameState> {GameState.Answered, GameState.MatchEnded, GameState.Disconnected, GameState.MatchResumed, GameState.RoundStart});
         // Answered may move to itself, and each such move runs its entry handler again.
-        validTransitions.Add(GameState.Answered, new HashSet<GameState> {GameState.Answered, GameState.MatchEnded, GameState.Disconnected, GameState.MatchResumed, GameState.RoundStart});
+        validTransitions.Add(GameState.Answered, new HashSet<GameState> {GameState.Answered, GameState.MatchEnded, GameState.Disconnected, GameState.MatchResumed, GameState.RoundStart, GameState.NotConnected});
         validTransitions.Add(GameState.WaitingForPlayer, new HashSet<GameState> {GameState.Answered, GameState.MatchEnded, GameState.Disconnected, GameState.MatchResumed, GameState.RoundStart});
         validTransitions.Add(GameState.WaitingForOpponent, new HashSet<GameState> {GameState.Answered, GameState.MatchEnded, GameState.Disconnected, GameState.MatchResumed, GameState.RoundStart});
         validTransitions.Add(GameState.MatchResumed, new HashSet<GameState> { GameState.Any});
         validTransitions.Add(GameState.ClockTimedOut, new HashSet<GameState> {GameState.RoundStart, GameState.MatchEnded, GameState.Disconnected, GameState.NotConnected});
 
-        validTransitions.Add(GameState.MatchEnded, new HashSet<GameState> { GameState.StartingMatch, GameState.RoundStart, GameState.RoundInProgress, GameState.WaitingForPlayer, GameState.WaitingForOpponent, GameState.Answered });
+        validTransitions.Add(GameState.MatchEnded, new HashSet<GameState> { GameState.StartingMatch, GameState.RoundStart, GameState.RoundInProgress, GameState.WaitingForPlayer, GameState.WaitingForOpponent, GameState.Answered, GameState.NotConnected });
         validTransitions.Add(GameState.NotConnected, new HashSet<GameState> { GameState.Any});
         validTransitions.Add(GameState.LoggedIn, new HashSet<GameState> { GameState.Any});
         validTransitions.Add(GameState.UnlockingPack, new HashSet<GameState> { GameState.Any});

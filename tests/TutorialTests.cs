@@ -9,12 +9,13 @@ public class TutorialTests : GameTest
 	[Fact]
 	public void FirstMatchAgainstABotLeadsToThePurchaseTutorialAndAFirstUnlock()
 	{
-		StartGame();
+		StartGame("--speed", "4");
 		string id = Data.player.Id;
 		Run("click FirstGameTutorialController.OnPressStartGame");
 		for (int round = 1; round <= 5; round++)
 		{
-			Until(() => Card != null && Card.RoundNumber == round);
+			// after the bot's answer (a bot answers 3-7 s into the round)
+			Until(() => Card != null && Card.RoundNumber == round && Data.match.GetAnswer(Data.opponent.Id, round) != null);
 			Run("click CardController.ClickChoice 1");
 		}
 		Assert.True(Data.opponentIsBot);
@@ -24,6 +25,9 @@ public class TutorialTests : GameTest
 		Run("click RewardsScreenController.OnClickContinue");
 		Until(() => Current is SummaryScreenController);
 		Run("click SummaryScreenController.OnHomeScreenClick");
+		// a new player picks a name first (keeping the given one), then the main menu opens the purchase tutorial
+		Until(() => Current is PlayerCustomizationScreenController);
+		Run("click PlayerCustomizationScreenController.SaveButtonPressed");
 
 		// The purchase tutorial over the main menu: coins before and after the tutorial's gift.
 		Until(() => Current is PurchasePackTutorialController);

@@ -133,7 +133,7 @@ namespace GameServer
 					return Error("UPDATE_PLAYER", "INVALID", "invalid name");
 				var other = State.PlayerByName(alias);
 				if (other != null && other != p) return Error("UPDATE_PLAYER", "NOT_UNIQUE", "name taken");
-				p.Name = alias;
+				p.Name = alias.ToUpperInvariant();   // names are upper case, as the find-player screen types them
 			}
 			if (body["avatarUrl"] != null) p.AvatarUrl = (string)body["avatarUrl"];
 			if (body["locale"] != null) p.Locale = (string)body["locale"];

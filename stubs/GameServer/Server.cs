@@ -22,6 +22,7 @@ namespace GameServer
 		public int DuelRoundTimeoutSeconds = 300;        // a duel turn untouched this long may be skipped by the other player
 		public int LiveAnswerTimeoutSeconds = 20;        // a disconnected player's round in a live match times out after this
 		public int? BotChallengeTimeoutSeconds;          // when set, served bots.json says this instead of its ChallengeTimeoutSecs
+		public double? BotCorrectAnswerPct;              // when set, served bots.json says this instead of its CorrectAnswerPct
 		public string DataFolder;                        // default: <app folder>/data
 		public Random Rng = new Random();
 		public Action<string> Log;                       // one line per request / socket message (Program sets Console.WriteLine)
@@ -136,9 +137,10 @@ namespace GameServer
 			if (path.StartsWith(cdn) && path.EndsWith(".json")) {
 				string file = Path.Combine(DataFolder, "cdn", path.Substring(cdn.Length).Replace("..", ""));
 				if (!File.Exists(file)) return new Reply { Status = 404, Type = "text/plain", Body = Encoding.UTF8.GetBytes("not found") };
-				if (path.EndsWith("/bots.json") && BotChallengeTimeoutSeconds != null) {
+				if (path.EndsWith("/bots.json") && (BotChallengeTimeoutSeconds != null || BotCorrectAnswerPct != null)) {
 					var bots = JObject.Parse(File.ReadAllText(file));
-					bots["ChallengeTimeoutSecs"] = BotChallengeTimeoutSeconds.Value;
+					if (BotChallengeTimeoutSeconds != null) bots["ChallengeTimeoutSecs"] = BotChallengeTimeoutSeconds.Value;
+					if (BotCorrectAnswerPct != null) bots["CorrectAnswerPct"] = BotCorrectAnswerPct.Value;
 					return new Reply { Body = Encoding.UTF8.GetBytes(bots.ToString()) };
 				}
 				return new Reply { Body = File.ReadAllBytes(file) };

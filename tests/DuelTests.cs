@@ -1,0 +1,160 @@
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using WebSocketSharp;
+using Xunit;
+
+public class DuelTests : GameTest
+{
+	static readonly HttpClient Http = new HttpClient();
+
+	JObject Post(string path, object body)
+	{
+		var content = new StringContent(JObject.FromObject(body).ToString(), Encoding.UTF8, "application/json");
+		return JObject.Parse(Http.PostAsync("http://127.0.0.1:" + Port + "/lanrilix2/v2" + path, content).Result.Content.ReadAsStringAsync().Result);
+	}
+
+	void ToMainMenu()
+	{
+		StartGame("--speed", "4");
+		Run("click FirstGameTutorialController.OnPressSkipTutorial");
+		Until(() => Current is MainMenuScreenController);
+	}
+
+	GameServer.MatchRec Duel { get { lock (Server.State) return Server.State.Matches.Values.Single(m => m.IsDuel && m.State != "DECLINED"); } }
+
+	int Answered(string id) { lock (Server.State) return Duel.AnsweredCount(id); }
+
+	/// <summary>The other player's rounds over the WebSocket, as their device sends them.</summary>
+	void RemoteAnswers(string id, string token, string matchId, params int[] rounds)
+	{
+		var inbox = new BlockingCollection<JObject>();
+		using (var ws = new WebSocket("ws://127.0.0.1:" + Port + "/lanrilix2")) {
+			ws.OnMessage += (s, e) => inbox.Add(JObject.Parse(e.Data));
+			ws.Connect();
+			ws.Send(new JObject { ["command"] = "LOGIN", ["playerId"] = id, ["authToken"] = token }.ToString());
+			foreach (int round in rounds)
+				ws.Send(new JObject { ["command"] = "ANSWER", ["playerId"] = id, ["matchId"] = matchId, ["roundNum"] = round, ["choiceNum"] = 1 }.ToString());
+			JObject m;
+			int answered = 0;
+			while (answered < rounds.Length) {
+				Assert.True(inbox.TryTake(out m, 10000), "no answer taken");
+				if ((string)m["Event"] == "ANSWERED") answered++;
+			}
+		}
+	}
+
+	/// <summary>Plays the host player's turn (right answers) from the start of the match screen to the duel-ended note, then closes it.</summary>
+	void PlayTurn(params int[] rounds)
+	{
+		foreach (int round in rounds) {
+			CardController card = null;
+			Until(() => (card = UnityEngine.Object.FindObjectsOfType<CardController>().FirstOrDefault(c => c.gameObject.activeInHierarchy && c.RoundNumber == round)) != null);
+			Run("click CardController.ClickChoice " + card.ButtonOf(1));
+		}
+		var match = (MatchScreenController)Current;
+		Until(() => match.duelDesciption.gameObject.activeSelf);
+		Run("click MatchScreenController.CloseDirectMatch");
+		Until(() => Current is DuelsScreenController && Overlay == null);
+	}
+
+	string[] Rows()
+	{
+		return Run("screen").Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("container/duelItemTemplate(Clone)/")).Select(l => l.Substring(l.IndexOf('/', 10) + 1)).ToArray();
+	}
+
+	void ShowsRows(params string[] rows) { Until(() => Rows().SequenceEqual(rows), 10); }
+
+	[Fact]
+	public void ChallengeAFollowedPlayerPlayInTurnsSkipATimedOutTurnAndOpenTheResult()
+	{
+		var bob = Remote.NewPlayer(Port, "BOB");
+		ToMainMenu();
+		string me = Data.player.Id;
+		Remote.Follow(Port, me, bob.Id);
+		Remote.Follow(Port, bob.Id, me);
+
+		Run("click MainMenuScreenController.OnClickDuels");
+		Run("click DuelsScreenController.ClickFilterFriends");
+		ShowsRows("nameText: BOB", "statusText: CHALLENGE TO A DUEL");
+		Run("click DuelItem.OnClickChallenge");
+		Until(() => Current is PackChooseScreenController);
+		Assert.Contains("textTitle: CHALLENGE BOB", Run("screen"));
+		Run("click PackDisplayController#1.Click");
+		PlayTurn(1);
+		ShowsRows("nameText: BOB", "statusText: WAITING FOR AN ANSWER", "packText: Music Basics");
+		string id = Duel.Id;
+		Assert.Equal("OPENED", Duel.State);
+		Assert.Equal(1, Answered(me));
+
+		// a second challenge while this one runs
+		Run("click DuelsScreenController.ClickFilterFriends");
+		ShowsRows("nameText: BOB", "statusText: CHALLENGE TO A DUEL");
+		Run("click DuelItem.OnClickChallenge");
+		Until(() => Run("screen").Contains("MATCH WITH BOB IS ALREADY IN PROGRESS!"));
+		Assert.IsType<DuelsScreenController>(Current);
+
+		// Bob accepts and plays rounds 1 and 2: the duels marker shows on the main menu
+		Assert.Equal("PLAYER_MATCH_ACCEPTED", (string)Post("/player/" + bob.Id + "/matches/" + id + "/accept", new { timestamp = 0 })["Event"]);
+		RemoteAnswers(bob.Id, bob.Token, id, 1, 2);
+		Run("click DuelsScreenController.ClickFilterActive");
+		ShowsRows("nameText: BOB", "statusText: YOUR TURN", "packText: Music Basics");
+		Run("click ProfileBarController.OnClickBack");
+		Until(() => Current is MainMenuScreenController);
+		Assert.True(((MainMenuScreenController)Current).duelsNewMarker.activeSelf);
+		Run("click MainMenuScreenController.OnClickDuels");
+		ShowsRows("nameText: BOB", "statusText: YOUR TURN", "packText: Music Basics");
+		Run("click DuelItem.OnClickPlay");
+		PlayTurn(2, 3);
+		ShowsRows("nameText: BOB", "statusText: THEIR TURN", "packText: Music Basics");
+
+		// Bob's turn times out and is skipped
+		Server.DuelRoundTimeoutSeconds = 0;
+		Run("click DuelsScreenController.ClickFilterActive");
+		ShowsRows("nameText: BOB", "statusText: OUT OF TIME", "packText: Music Basics");
+		Run("click DuelItem.OnClickSkip");
+		Until(() => Overlay is ConfirmOverlay);
+		Assert.Contains("skip to the next round? BOB will not get points", Run("screen"));
+		Run("click ConfirmOverlay.ClickSkip");
+		Server.DuelRoundTimeoutSeconds = 300;
+		PlayTurn(4, 5);
+		Assert.Equal(4, Answered(bob.Id));
+
+		// Bob ends it; the finished duel opens from the history
+		RemoteAnswers(bob.Id, bob.Token, id, 5);
+		Assert.Equal("FINISHED", Duel.State);
+		Run("click DuelsScreenController.ClickFilterHistory");
+		ShowsRows("nameText: BOB", "statusText: FINISHED", "packText: Music Basics");
+		Run("click DuelItem.OnClickResult");
+		Until(() => Current is EndMatchScreenController);
+		Assert.Equal(MatchResult.Win, Data.result.Result);
+		Run("click GameManager.ShowRewardsScreen");
+		Run("click RewardsScreenController.OnClickContinue");
+		Until(() => Current is SummaryScreenController);
+		Assert.False(((SummaryScreenController)Current).leaderboardsButton.gameObject.activeSelf);
+		Assert.Contains("BOB", Run("screen"));
+	}
+
+	[Fact]
+	public void TheCreatorOpensOddRoundsAndTheInviteeEvenOnes()
+	{
+		// (answered by the player, answered by the other) -> the player's turn, for the creator and for the invitee
+		var cases = new[] { (0, 0, true, false), (1, 0, false, true), (1, 1, false, true), (1, 2, true, false), (2, 2, true, false),
+			(3, 2, false, true), (3, 3, false, true), (4, 5, true, false), (5, 4, false, true), (5, 5, false, false) };
+		foreach (var (a, b, creatorTurn, inviteeTurn) in cases) {
+			Assert.Equal(creatorTurn, DuelOf(a, b, MatchState.ACCEPTED).IsDirectMatchReady("c"));
+			Assert.Equal(inviteeTurn, DuelOf(b, a, MatchState.ACCEPTED).IsDirectMatchReady("i"));
+		}
+		Assert.False(DuelOf(1, 2, MatchState.DECLINED).IsDirectMatchReady("c"));
+	}
+
+	static DirectMatch DuelOf(int creatorAnswered, int inviteeAnswered, MatchState state)
+	{
+		return new DirectMatch { matchState = state, metadata = new DirectMatchMetadata { creatorId = "c", players = new System.Collections.Generic.Dictionary<string, DirectMatchMetadata.PlayerEntry> {
+			{ "c", new DirectMatchMetadata.PlayerEntry { id = "c", answered = creatorAnswered } }, { "i", new DirectMatchMetadata.PlayerEntry { id = "i", answered = inviteeAnswered } } } } };
+	}
+}

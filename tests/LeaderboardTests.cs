@@ -1,0 +1,80 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using UnityEngine.UI;
+using Xunit;
+
+public class LeaderboardTests : GameTest
+{
+	LeaderboardsScreenController Board { get { return (LeaderboardsScreenController)Current; } }
+	LeaderboardsPosition[] Rows { get { return Board.topList.GetComponentsInChildren<LeaderboardsPosition>(); } }
+
+	void ToMainMenu()
+	{
+		StartGame();
+		Run("click FirstGameTutorialController.OnPressSkipTutorial");
+		Until(() => Current is MainMenuScreenController);
+	}
+
+	// From the pack list: the pack's info, then its leaderboard.
+	void OpenLeaderboard(string packName)
+	{
+		Run("click ProfileBarController.OnClickScreenClose");
+		Run("click MainMenuScreenController.OnClickStart");
+		int n = 1 + Array.FindIndex(Current.GetComponentsInChildren<PackDisplayController>(), d => d.textName.text == packName);
+		Run("click PackDisplayController#" + n + ".Click");
+		Run("click PackInfoScreenController.OnClickShowLeaderBoard");
+		Until(() => Current is LeaderboardsScreenController && Overlay == null);
+	}
+
+	static string Row(LeaderboardsPosition r) { return r.positionText.text + " " + r.nameText.text + " " + r.scoreText.text; }
+
+	[Fact]
+	public void PackLeaderboardListsTheTopByRatingWithTheOwnPositionAndOpensProfiles()
+	{
+		var ann = Remote.NewPlayer(Port, "ANN");
+		var bob = Remote.NewPlayer(Port, "BOB");
+		Remote.PlayBotMatches(Port, ann.Id, ann.Token, "music-basics", "WIN", "WIN");
+		Remote.PlayBotMatches(Port, bob.Id, bob.Token, "music-basics", "WIN", "LOSS");
+		Remote.PlayBotMatches(Port, bob.Id, bob.Token, "pop-hits", "WIN");
+		ToMainMenu();
+		string me = Data.player.Name;
+		Remote.PlayBotMatches(Port, Data.player.Id, Data.player.AuthToken, "music-basics", "WIN", "DRAW");
+
+		OpenLeaderboard("Music Basics");
+		Assert.Equal(new[] { "1 ANN 1050", "2 " + me + " 1030", "3 BOB 1010" }, Rows.Select(Row));
+		string month = DateTime.UtcNow.ToString("MMMM", CultureInfo.InvariantCulture).ToUpperInvariant();
+		Assert.Equal("Leaderboard for " + month + " " + DateTime.UtcNow.Year, Board.season.text);
+		// each row's pie: draws, losses, wins, each slice over the earlier ones
+		Assert.Equal(new[] { 1f, 1f, 1f, 1f, 0.5f, 0.5f, 1f, 1f, 0.5f }, Rows.SelectMany(r => r.winRateChart.GetComponentsInChildren<Image>().Select(i => i.fillAmount)));
+		Assert.True(Board.playerLeaderboardObj.activeSelf);
+		Assert.Equal("2 " + me + " 1030", Row(Board.playerLeaderboardsPosition));
+
+		Run("click LeaderboardsPosition#" + (1 + Array.IndexOf(Current.GetComponentsInChildren<LeaderboardsPosition>(), Rows[0])) + ".OpenOtherPlayerProfile");
+		Until(() => Current is PlayerProfileScreenController && Overlay == null);
+		Assert.Equal(ann.Id, Data.otherPlayer.Id);
+		Assert.Contains("nameText: ANN", Run("screen"));
+
+		// no games on the pack: no own position
+		OpenLeaderboard("Pop Hits");
+		Assert.Equal(new[] { "1 BOB 1025" }, Rows.Select(Row));
+		Assert.False(Board.playerLeaderboardObj.activeSelf);
+	}
+
+	[Fact]
+	public void EqualRatingsShareARankAndTheNextRatingSkipsAhead()
+	{
+		ToMainMenu();
+		lock (Server.State) {
+			var board = Server.State.Ratings["pop-hits"] = new System.Collections.Generic.Dictionary<string, GameServer.RatingRec>();
+			foreach (var (name, rating) in new[] { ("ANN", 900), ("BEA", 800), ("CID", 700) }) {
+				Server.State.Players["x-" + name] = new GameServer.PlayerRec { Id = "x-" + name, Name = name };
+				board["x-" + name] = new GameServer.RatingRec { Rating = rating, Win = 1 };
+			}
+			board[Data.player.Id] = new GameServer.RatingRec { Rating = 800, Loss = 1 };
+		}
+		OpenLeaderboard("Pop Hits");
+		Assert.Equal(new[] { "1 ANN 900", "2 BEA 800", "2 " + Data.player.Name + " 800", "4 CID 700" }, Rows.Select(Row));
+		Assert.Equal("2 " + Data.player.Name + " 800", Row(Board.playerLeaderboardsPosition));
+	}
+}

@@ -1,0 +1,60 @@
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+public class PushTests : GameTest
+{
+	// Another player's account, as another device opens it.
+	string OtherPlayer()
+	{
+		using var http = new HttpClient();
+		var reply = http.PostAsync("http://127.0.0.1:" + Port + "/lanrilix2/v2/sessions", new StringContent("{\"linkedIds\":{},\"appVersion\":\"1.6.0\"}", Encoding.UTF8, "application/json")).Result;
+		return (string)JObject.Parse(reply.Content.ReadAsStringAsync().Result)["Id"];
+	}
+
+	[Fact]
+	public void StartRegistersThePushEndpointAndTappedNotificationsOpenTheirScreens()
+	{
+		StartGame("--gcm-project", "123456789012");
+		Run("click FirstGameTutorialController.OnPressSkipTutorial");
+		Until(() => Current is MainMenuScreenController);
+		Assert.StartsWith("arn:aws:sns:us-east-1:000000000000:endpoint/GCM/quiz/", SNS.endpointArn);
+		Assert.Equal(SNS.endpointArn, ServerPlayer(Data.player.Id).PushEndpoints.Single().Endpoint);
+
+		Run("push event_type=duel::opened");
+		Until(() => Current is DuelsScreenController && Overlay == null);
+		Assert.Equal(DuelFilter.Active, DuelsScreenController.lastFilter);
+		Run("click ProfileBarController.OnClickBack");
+		Until(() => Current is MainMenuScreenController);
+		Run("push event_type=duel::finished");
+		Until(() => Current is DuelsScreenController && Overlay == null);
+		Assert.Equal(DuelFilter.History, DuelsScreenController.lastFilter);
+
+		string other = OtherPlayer();
+		Run("push event_type=action::invitation-accepted accepted_by=" + other);
+		Until(() => Current is PlayerProfileScreenController && Overlay == null);
+		Assert.Contains("textTitle: " + ServerPlayer(other).Name, Run("screen"));
+
+		string screen = Run("screen");
+		Run("push event_type=duel::expired");
+		Host.RunFor(2);
+		Assert.Equal(screen, Run("screen"));
+	}
+
+	[Fact]
+	public void NotificationTappedWhileLoadingOpensAfterLoading()
+	{
+		StartGame();
+		Run("click FirstGameTutorialController.OnPressSkipTutorial");
+		Until(() => Current is MainMenuScreenController);
+		// the tap starts the app: it arrives before the game is loaded
+		StartHost();
+		Run("push event_type=duel::finished");
+		Assert.False(GameManager.initialLoadingComplete);
+		Run("click ServerSettingsScreenController.OnClickStart");
+		Until(() => Current is DuelsScreenController && Overlay == null);
+		Assert.Equal(DuelFilter.History, DuelsScreenController.lastFilter);
+	}
+}
