@@ -254,6 +254,7 @@ public class GameManager : MonoBehaviour {
   /// </summary>
   public void SendRandomPackChallenge () {
     ShowConnectingOverlay ();
+    isTutorialFirstMatch = false;
     Accessor.Data.randomPackChosen = true;
     SegmentAnalytics.packSelectionStatus = "random pack";
     Accessor.GameService.Connect ();

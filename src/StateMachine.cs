@@ -42,13 +42,13 @@ public class StateMachine : MonoBehaviour
         validTransitions.Add(GameState.ChallengeClicked, new HashSet<GameState> { GameState.StartingMatch, GameState.MatchEnded});
         validTransitions.Add(GameState.SendingChallenge, new HashSet<GameState> {GameState.ChallengeAccepted, GameState.StartingBotMatch, GameState.Disconnected, GameState.ChallengeCanceled });
         validTransitions.Add(GameState.SendingRandomChallenge, new HashSet<GameState> {GameState.ChallengeAccepted, GameState.Disconnected });
-        validTransitions.Add(GameState.WaitingForMatch, new HashSet<GameState> {GameState.StartingMatch, GameState.Disconnected });
+        validTransitions.Add(GameState.WaitingForMatch, new HashSet<GameState> {GameState.StartingMatch, GameState.Disconnected, GameState.MatchEnded });
         validTransitions.Add(GameState.ChallengeTimedOut, new HashSet<GameState> {GameState.NotConnected, GameState.Disconnected });
         validTransitions.Add(GameState.ChallengeAccepted, new HashSet<GameState> {GameState.StartingMatch, GameState.RoundStart, GameState.Disconnected });
 
         validTransitions.Add(GameState.RoundStart, new HashSet<GameState> {GameState.RoundInProgress, GameState.WaitingForPlayer, GameState.WaitingForOpponent, GameState.Answered, GameState.MatchEnded, GameState.Disconnected, GameState.MatchResumed});
         validTransitions.Add(GameState.StartingMatch, new HashSet<GameState> {GameState.RoundInProgress, GameState.WaitingForPlayer, GameState.WaitingForOpponent, GameState.MatchEnded, GameState.Disconnected, GameState.MatchForfeited, GameState.RoundStart, GameState.MatchResumed, GameState.Answered});
-        validTransitions.Add(GameState.RoundInProgress, new HashSet<GameState> {GameState.Answered, GameState.MatchEnded, GameState.Disconnected, GameState.MatchResumed, GameState.RoundStart});
+        validTransitions.Add(GameState.RoundInProgress, new HashSet<GameState> {GameState.WaitingForPlayer, GameState.Answered, GameState.MatchEnded, GameState.Disconnected, GameState.MatchResumed, GameState.RoundStart});
         // Answered may move to itself, and each such move runs its entry handler again.
         validTransitions.Add(GameState.Answered, new HashSet<GameState> {GameState.Answered, GameState.MatchEnded, GameState.Disconnected, GameState.MatchResumed, GameState.RoundStart, GameState.NotConnected});
         validTransitions.Add(GameState.WaitingForPlayer, new HashSet<GameState> {GameState.Answered, GameState.MatchEnded, GameState.Disconnected, GameState.MatchResumed, GameState.RoundStart});
@@ -146,9 +146,7 @@ public class StateMachine : MonoBehaviour
                 foreach (var conditionalTransition in conditionalTransitions)
                 {
                     GameState thenState = conditionalTransition.GetThenState();
-                    // Only the first entry whose ifState matches decides. For example, in
-                    // RoundInProgress the list [Any=>WaitingForPlayer, Any=>Answered] is rejected
-                    // at WaitingForPlayer, and Answered is never tried.
+                    // Only the first entry whose ifState matches decides.
                     if (currentState == conditionalTransition.GetIfState() || conditionalTransition.GetIfState() == GameState.Any)
                     {
                         if (validNextStates.Contains(thenState) || validNextStates.Contains(GameState.Any))

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Threading.Tasks;
 using UnityEngine;
 using WebSocketSharp;
@@ -55,7 +56,11 @@ namespace Fbsc2
 			ws.OnOpen += (s, e) => OnMain(ws, () => Opened(ws, e));
 			ws.OnMessage += (s, e) => OnMain(ws, () => Received(e));
 			ws.OnError += (s, e) => OnMain(ws, () => onError(e));
-			ws.OnClose += (s, e) => OnMain(ws, () => Closed(e));
+			// A connection that fails or breaks is reported as an error before its close, as the game's socket library did.
+			ws.OnClose += (s, e) => OnMain(ws, () => {
+				if (!e.WasClean) onError(Activator.CreateInstance(typeof(ErrorEventArgs), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { e.Reason }, null));
+				Closed(e);
+			});
 			Task.Run(() => {
 				try { ws.Connect(); }
 				catch (Exception e) { Debug.LogWarning("WebSocket connect failed: " + e.Message); }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
@@ -10,13 +11,7 @@ using Xunit;
 
 public class DuelTests : GameTest
 {
-	static readonly HttpClient Http = new HttpClient();
-
-	JObject Post(string path, object body)
-	{
-		var content = new StringContent(JObject.FromObject(body).ToString(), Encoding.UTF8, "application/json");
-		return JObject.Parse(Http.PostAsync("http://127.0.0.1:" + Port + "/lanrilix2/v2" + path, content).Result.Content.ReadAsStringAsync().Result);
-	}
+	JObject Post(string path, object body) { return RemoteDuel.Post(Port, path, body); }
 
 	void ToMainMenu()
 	{
@@ -29,24 +24,7 @@ public class DuelTests : GameTest
 
 	int Answered(string id) { lock (Server.State) return Duel.AnsweredCount(id); }
 
-	/// <summary>The other player's rounds over the WebSocket, as their device sends them.</summary>
-	void RemoteAnswers(string id, string token, string matchId, params int[] rounds)
-	{
-		var inbox = new BlockingCollection<JObject>();
-		using (var ws = new WebSocket("ws://127.0.0.1:" + Port + "/lanrilix2")) {
-			ws.OnMessage += (s, e) => inbox.Add(JObject.Parse(e.Data));
-			ws.Connect();
-			ws.Send(new JObject { ["command"] = "LOGIN", ["playerId"] = id, ["authToken"] = token }.ToString());
-			foreach (int round in rounds)
-				ws.Send(new JObject { ["command"] = "ANSWER", ["playerId"] = id, ["matchId"] = matchId, ["roundNum"] = round, ["choiceNum"] = 1 }.ToString());
-			JObject m;
-			int answered = 0;
-			while (answered < rounds.Length) {
-				Assert.True(inbox.TryTake(out m, 10000), "no answer taken");
-				if ((string)m["Event"] == "ANSWERED") answered++;
-			}
-		}
-	}
+	void RemoteAnswers(string id, string token, string matchId, params int[] rounds) { RemoteDuel.Answers(Port, id, token, matchId, rounds); }
 
 	/// <summary>Plays the host player's turn (right answers) from the start of the match screen to the duel-ended note, then closes it.</summary>
 	void PlayTurn(params int[] rounds)
@@ -112,7 +90,13 @@ public class DuelTests : GameTest
 		PlayTurn(2, 3);
 		ShowsRows("nameText: BOB", "statusText: THEIR TURN", "packText: Music Basics");
 
-		// Bob's turn times out and is skipped
+		RemoteAnswers(bob.Id, bob.Token, id, 3, 4);
+		Run("click DuelsScreenController.ClickFilterActive");
+		ShowsRows("nameText: BOB", "statusText: YOUR TURN", "packText: Music Basics");
+		Run("click DuelItem.OnClickPlay");
+		PlayTurn(4, 5);
+
+		// Bob's last turn times out and is skipped: the duel ends
 		Server.DuelRoundTimeoutSeconds = 0;
 		Run("click DuelsScreenController.ClickFilterActive");
 		ShowsRows("nameText: BOB", "statusText: OUT OF TIME", "packText: Music Basics");
@@ -120,41 +104,146 @@ public class DuelTests : GameTest
 		Until(() => Overlay is ConfirmOverlay);
 		Assert.Contains("skip to the next round? BOB will not get points", Run("screen"));
 		Run("click ConfirmOverlay.ClickSkip");
-		Server.DuelRoundTimeoutSeconds = 300;
-		PlayTurn(4, 5);
-		Assert.Equal(4, Answered(bob.Id));
-
-		// Bob ends it; the finished duel opens from the history
-		RemoteAnswers(bob.Id, bob.Token, id, 5);
-		Assert.Equal("FINISHED", Duel.State);
-		Run("click DuelsScreenController.ClickFilterHistory");
-		ShowsRows("nameText: BOB", "statusText: FINISHED", "packText: Music Basics");
-		Run("click DuelItem.OnClickResult");
 		Until(() => Current is EndMatchScreenController);
+		Assert.Equal("FINISHED", Duel.State);
 		Assert.Equal(MatchResult.Win, Data.result.Result);
 		Run("click GameManager.ShowRewardsScreen");
 		Run("click RewardsScreenController.OnClickContinue");
 		Until(() => Current is SummaryScreenController);
 		Assert.False(((SummaryScreenController)Current).leaderboardsButton.gameObject.activeSelf);
-		Assert.Contains("BOB", Run("screen"));
+
+		// the summary closes to the duels; the finished duel opens from the history
+		Run("click ProfileBarController.OnClickScreenClose");
+		Until(() => Current is DuelsScreenController);
+		Run("click DuelsScreenController.ClickFilterHistory");
+		ShowsRows("nameText: BOB", "statusText: FINISHED", "packText: Music Basics");
+		Run("click DuelItem.OnClickResult");
+		Until(() => Current is EndMatchScreenController);
+		Assert.Equal(id, Data.result.MatchId);
+		Run("click GameManager.ShowRewardsScreen");
+		Run("click RewardsScreenController.OnClickContinue");
+		Until(() => Current is SummaryScreenController);
+		string summary = Run("screen");
+		foreach (var line in new[] { "opponentProfile/nameText: BOB", "userCorrectAnswers: 5", "opponentCorrectAnswers: 4" })
+			Assert.Contains(line, summary);
+	}
+
+	[Fact]
+	public void DeclineAndCancelAskFirstAndRemoveTheRowAcceptPlaysTheTurn()
+	{
+		var bob = Remote.NewPlayer(Port, "BOB");
+		ToMainMenu();
+		string me = Data.player.Id;
+		Remote.Follow(Port, me, bob.Id);
+		Remote.Follow(Port, bob.Id, me);
+		Func<string> callOut = () => RemoteDuel.CallOut(Port, bob.Id, me);
+		string declined = callOut();
+
+		Run("click MainMenuScreenController.OnClickDuels");
+		ShowsRows("nameText: BOB", "statusText: CHALLENGES YOU!", "packText: Music Basics");
+		Run("click DuelItem.OnClickDecline");
+		Until(() => Overlay is ConfirmOverlay);
+		Assert.Contains("Are you sure you want to decline BOB's challenge?", Run("screen"));
+		Run("click ConfirmOverlay.ClickNotSure");
+		Until(() => Overlay == null);
+		ShowsRows("nameText: BOB", "statusText: CHALLENGES YOU!", "packText: Music Basics");
+		Run("click DuelItem.OnClickDecline");
+		Run("click ConfirmOverlay.ClickCancelOrDecline");
+		Until(() => Overlay == null);
+		ShowsRows();
+		lock (Server.State) Assert.Equal("DECLINED", Server.State.Matches[declined].State);
+
+		// the player's own challenge, from Bob's profile, cancelled after the first turn
+		Run("click GameManager.InitFetchOtherPlayerProfile " + bob.Id);
+		Until(() => Current is PlayerProfileScreenController && Overlay == null);
+		Run("click PlayerProfileScreenController.ClickChallenge");
+		Until(() => Current is PackChooseScreenController);
+		Run("click PackDisplayController#1.Click");
+		PlayTurn(1);
+		string cancelled = Duel.Id;
+		ShowsRows("nameText: BOB", "statusText: WAITING FOR AN ANSWER", "packText: Music Basics");
+		Run("click DuelItem.OnClickCancel");
+		Until(() => Overlay is ConfirmOverlay);
+		Assert.Contains("Are you sure you want to cancel your duel with BOB?", Run("screen"));
+		Run("click ConfirmOverlay.ClickCancelOrDecline");
+		Until(() => Overlay == null);
+		ShowsRows();
+		lock (Server.State) Assert.Equal("DECLINED", Server.State.Matches[cancelled].State);
+
+		// accepted: the invitee plays rounds 1 and 2 after Bob's first
+		string id = callOut();
+		RemoteAnswers(bob.Id, bob.Token, id, 1);
+		Run("click DuelsScreenController.ClickFilterActive");
+		ShowsRows("nameText: BOB", "statusText: CHALLENGES YOU!", "packText: Music Basics");
+		Run("click DuelItem.OnClickAccept");
+		PlayTurn(1, 2);
+		ShowsRows("nameText: BOB", "statusText: THEIR TURN", "packText: Music Basics");
+		Assert.Equal("ACCEPTED", Duel.State);
+		Assert.Equal(2, Answered(me));
 	}
 
 	[Fact]
 	public void TheCreatorOpensOddRoundsAndTheInviteeEvenOnes()
 	{
-		// (answered by the player, answered by the other) -> the player's turn, for the creator and for the invitee
+		// (rounds the creator answered, rounds the invitee answered) -> the creator's turn, the invitee's turn
 		var cases = new[] { (0, 0, true, false), (1, 0, false, true), (1, 1, false, true), (1, 2, true, false), (2, 2, true, false),
 			(3, 2, false, true), (3, 3, false, true), (4, 5, true, false), (5, 4, false, true), (5, 5, false, false) };
 		foreach (var (a, b, creatorTurn, inviteeTurn) in cases) {
-			Assert.Equal(creatorTurn, DuelOf(a, b, MatchState.ACCEPTED).IsDirectMatchReady("c"));
-			Assert.Equal(inviteeTurn, DuelOf(b, a, MatchState.ACCEPTED).IsDirectMatchReady("i"));
+			var duel = DuelOf(a, b, MatchState.ACCEPTED);
+			Assert.Equal((creatorTurn, inviteeTurn), (duel.IsDirectMatchReady("c"), duel.IsDirectMatchReady("i")));
+			var match = MatchOf(a, b);
+			Assert.Equal((creatorTurn, inviteeTurn), (match.IsDirectMatchReady("c"), match.IsDirectMatchReady("i")));
 		}
 		Assert.False(DuelOf(1, 2, MatchState.DECLINED).IsDirectMatchReady("c"));
 	}
 
+	static Match MatchOf(int creatorAnswered, int inviteeAnswered)
+	{
+		Func<int, Dictionary<int, Answer>> answers = n => Enumerable.Range(1, n).ToDictionary(r => r, r => new Answer());
+		return new Match { creatorId = "c", Participants = new Dictionary<string, Player> { { "c", new Player() }, { "i", new Player() } },
+			Questions = Enumerable.Range(1, 5).ToDictionary(r => r, r => new Question()),
+			Answers = new Dictionary<string, Dictionary<int, Answer>> { { "c", answers(creatorAnswered) }, { "i", answers(inviteeAnswered) } } };
+	}
+
 	static DirectMatch DuelOf(int creatorAnswered, int inviteeAnswered, MatchState state)
 	{
-		return new DirectMatch { matchState = state, metadata = new DirectMatchMetadata { creatorId = "c", players = new System.Collections.Generic.Dictionary<string, DirectMatchMetadata.PlayerEntry> {
+		return new DirectMatch { matchState = state, metadata = new DirectMatchMetadata { creatorId = "c", players = new Dictionary<string, DirectMatchMetadata.PlayerEntry> {
 			{ "c", new DirectMatchMetadata.PlayerEntry { id = "c", answered = creatorAnswered } }, { "i", new DirectMatchMetadata.PlayerEntry { id = "i", answered = inviteeAnswered } } } } };
+	}
+}
+
+/// <summary>The other side of a duel: plain requests to the server stand-in, as NetworkGameService sends them.</summary>
+static class RemoteDuel
+{
+	static readonly HttpClient Http = new HttpClient();
+
+	public static JObject Post(int port, string path, object body)
+	{
+		var content = new StringContent(JObject.FromObject(body).ToString(), Encoding.UTF8, "application/json");
+		return JObject.Parse(Http.PostAsync("http://127.0.0.1:" + port + "/lanrilix2/v2" + path, content).Result.Content.ReadAsStringAsync().Result);
+	}
+
+	public static string CallOut(int port, string id, string opponent)
+	{
+		return (string)Post(port, "/player/" + id + "/call-out", new { opponent, pack = "music-basics" })["playerMatch"]["Id"];
+	}
+
+	/// <summary>A player's rounds (right answers) over the WebSocket, as their device sends them.</summary>
+	public static void Answers(int port, string id, string token, string matchId, params int[] rounds)
+	{
+		var inbox = new BlockingCollection<JObject>();
+		using (var ws = new WebSocket("ws://127.0.0.1:" + port + "/lanrilix2")) {
+			ws.OnMessage += (s, e) => inbox.Add(JObject.Parse(e.Data));
+			ws.Connect();
+			ws.Send(new JObject { ["command"] = "LOGIN", ["playerId"] = id, ["authToken"] = token }.ToString());
+			foreach (int round in rounds)
+				ws.Send(new JObject { ["command"] = "ANSWER", ["playerId"] = id, ["matchId"] = matchId, ["roundNum"] = round, ["choiceNum"] = 1 }.ToString());
+			JObject m;
+			for (int answered = 0; answered < rounds.Length; )
+			{
+				Assert.True(inbox.TryTake(out m, 10000), "no answer taken");
+				if ((string)m["Event"] == "ANSWERED") answered++;
+			}
+		}
 	}
 }

@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Concurrent;
 using System.Globalization;
 using System.Linq;
+using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
@@ -9,20 +11,20 @@ public class LeaderboardTests : GameTest
 	LeaderboardsScreenController Board { get { return (LeaderboardsScreenController)Current; } }
 	LeaderboardsPosition[] Rows { get { return Board.topList.GetComponentsInChildren<LeaderboardsPosition>(); } }
 
-	void ToMainMenu()
-	{
-		StartGame();
-		Run("click FirstGameTutorialController.OnPressSkipTutorial");
-		Until(() => Current is MainMenuScreenController);
-	}
+	static CardController[] Cards { get { return GameObject.Find("GameManager").GetComponentsInChildren<CardController>(); } }
 
-	// From the pack list: the pack's info, then its leaderboard.
-	void OpenLeaderboard(string packName)
+	// From the main menu's pack list: the pack's info.
+	void OpenPack(string packName)
 	{
 		Run("click ProfileBarController.OnClickScreenClose");
 		Run("click MainMenuScreenController.OnClickStart");
 		int n = 1 + Array.FindIndex(Current.GetComponentsInChildren<PackDisplayController>(), d => d.textName.text == packName);
 		Run("click PackDisplayController#" + n + ".Click");
+	}
+
+	void OpenLeaderboard(string packName)
+	{
+		OpenPack(packName);
 		Run("click PackInfoScreenController.OnClickShowLeaderBoard");
 		Until(() => Current is LeaderboardsScreenController && Overlay == null);
 	}
@@ -37,18 +39,41 @@ public class LeaderboardTests : GameTest
 		Remote.PlayBotMatches(Port, ann.Id, ann.Token, "music-basics", "WIN", "WIN");
 		Remote.PlayBotMatches(Port, bob.Id, bob.Token, "music-basics", "WIN", "LOSS");
 		Remote.PlayBotMatches(Port, bob.Id, bob.Token, "pop-hits", "WIN");
-		ToMainMenu();
+		Server.BotChallengeTimeoutSeconds = 1;
+		Server.BotCorrectAnswerPct = 0;
+		StartGame("--speed", "4");
+		Run("click FirstGameTutorialController.OnPressSkipTutorial");
 		string me = Data.player.Name;
-		Remote.PlayBotMatches(Port, Data.player.Id, Data.player.AuthToken, "music-basics", "WIN", "DRAW");
+		var requests = new ConcurrentQueue<string>();
+		Server.Log = requests.Enqueue;
 
+		// a won bot match on the pack; the summary's button opens the board with the match result's position
+		OpenPack("Music Basics");
+		Run("click PackInfoScreenController.ChallengeRandomOpponent");
+		for (int round = 1; round <= 5; round++) {
+			Until(() => Cards.Length == 1 && Cards[0].RoundNumber == round && Cards[0].opponentWrongGlow.activeSelf);   // the bot has answered
+			Run("click CardController.ClickChoice " + Cards[0].ButtonOf(1));
+		}
+		Until(() => Current is EndMatchScreenController);
+		Run("click GameManager.ShowRewardsScreen");
+		Run("click RewardsScreenController.OnClickContinue");
+		Assert.Equal(2, Data.result.LeaderboardPosition);
+		Run("click SummaryScreenController.OnLeaderBoardClick");
+		Until(() => Current is LeaderboardsScreenController && Overlay == null);
+		Assert.Equal(new[] { "1 ANN 1050", "2 " + me + " 1025", "3 BOB 1010" }, Rows.Select(Row));
+		Assert.Equal("2 " + me + " 1025", Row(Board.playerLeaderboardsPosition));
+		Assert.DoesNotContain(requests, r => r.Contains("/leaderboard/music-basics/"));
+
+		// from the pack info: both answers, then the season, the rows with their pies and the own entry
 		OpenLeaderboard("Music Basics");
-		Assert.Equal(new[] { "1 ANN 1050", "2 " + me + " 1030", "3 BOB 1010" }, Rows.Select(Row));
+		Assert.Contains(requests, r => r.Contains("/leaderboard/music-basics/" + Data.player.Id));
+		Assert.Equal(new[] { "1 ANN 1050", "2 " + me + " 1025", "3 BOB 1010" }, Rows.Select(Row));
 		string month = DateTime.UtcNow.ToString("MMMM", CultureInfo.InvariantCulture).ToUpperInvariant();
 		Assert.Equal("Leaderboard for " + month + " " + DateTime.UtcNow.Year, Board.season.text);
 		// each row's pie: draws, losses, wins, each slice over the earlier ones
-		Assert.Equal(new[] { 1f, 1f, 1f, 1f, 0.5f, 0.5f, 1f, 1f, 0.5f }, Rows.SelectMany(r => r.winRateChart.GetComponentsInChildren<Image>().Select(i => i.fillAmount)));
+		Assert.Equal(new[] { 1f, 1f, 1f, 1f, 1f, 1f, 1f, 1f, 0.5f }, Rows.SelectMany(r => r.winRateChart.GetComponentsInChildren<Image>().Select(i => i.fillAmount)));
 		Assert.True(Board.playerLeaderboardObj.activeSelf);
-		Assert.Equal("2 " + me + " 1030", Row(Board.playerLeaderboardsPosition));
+		Assert.Equal("2 " + me + " 1025", Row(Board.playerLeaderboardsPosition));
 
 		Run("click LeaderboardsPosition#" + (1 + Array.IndexOf(Current.GetComponentsInChildren<LeaderboardsPosition>(), Rows[0])) + ".OpenOtherPlayerProfile");
 		Until(() => Current is PlayerProfileScreenController && Overlay == null);
@@ -64,7 +89,8 @@ public class LeaderboardTests : GameTest
 	[Fact]
 	public void EqualRatingsShareARankAndTheNextRatingSkipsAhead()
 	{
-		ToMainMenu();
+		StartGame();
+		Run("click FirstGameTutorialController.OnPressSkipTutorial");
 		lock (Server.State) {
 			var board = Server.State.Ratings["pop-hits"] = new System.Collections.Generic.Dictionary<string, GameServer.RatingRec>();
 			foreach (var (name, rating) in new[] { ("ANN", 900), ("BEA", 800), ("CID", 700) }) {

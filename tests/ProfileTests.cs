@@ -109,12 +109,17 @@ public class ProfileTests : GameTest
 		Until(() => screen.errorText.enabled);
 		Assert.Equal("This name is already in use. Pick another!", screen.errorText.text);
 		Assert.True(screen.saveButton.enabled);
+		// a name the server refuses as invalid shows the too-long text
+		Run("type PlayerCustomizationScreenController.playerNameInputField <b>me</b>");
+		Run("click PlayerCustomizationScreenController.SaveButtonPressed");
+		Until(() => screen.errorText.enabled);
+		Assert.Equal("This name is too long. Pick a shorter one!", screen.errorText.text);
 		Assert.Equal(name, ServerPlayer(Data.player.Id).Name);
 
 		Run("type PlayerCustomizationScreenController.playerNameInputField " + name);
 		Run("click PlayerCustomizationScreenController.SaveButtonPressed");
 		Assert.IsType<MainMenuScreenController>(Current);
-		Assert.Single(requests, r => r.Contains("playerAlias"));
+		Assert.Equal(2, requests.Count(r => r.Contains("playerAlias")));
 	}
 
 	[Fact]

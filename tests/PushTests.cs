@@ -17,7 +17,9 @@ public class PushTests : GameTest
 	[Fact]
 	public void StartRegistersThePushEndpointAndTappedNotificationsOpenTheirScreens()
 	{
-		StartGame("--gcm-project", "123456789012");
+		Server.BotChallengeTimeoutSeconds = 1;
+		Server.BotCorrectAnswerPct = 0;
+		StartGame("--gcm-project", "123456789012", "--fb-user", "1001", "--fb-name", "Fay Book", "--speed", "4");
 		Run("click FirstGameTutorialController.OnPressSkipTutorial");
 		Until(() => Current is MainMenuScreenController);
 		Assert.StartsWith("arn:aws:sns:us-east-1:000000000000:endpoint/GCM/quiz/", SNS.endpointArn);
@@ -41,6 +43,26 @@ public class PushTests : GameTest
 		Run("push event_type=duel::expired");
 		Host.RunFor(2);
 		Assert.Equal(screen, Run("screen"));
+
+		// tapped during a match: the match plays on; the next load (after a Facebook login) opens it
+		Run("click ProfileBarController.OnClickBack");
+		Until(() => Current is DuelsScreenController);
+		Run("click ProfileBarController.OnClickBack");
+		Until(() => Current is MainMenuScreenController);
+		Run("click MainMenuScreenController.OnClickStart");
+		Run("click PackDisplayController#1.Click");
+		Until(() => Current is PackInfoScreenController);
+		ShareTests.WinBotMatch(Host, Server, "push event_type=duel::opened");
+		Run("click GameManager.ShowRewardsScreen");
+		Run("click RewardsScreenController.OnClickContinue");
+		Until(() => Current is SummaryScreenController);
+		Run("click SummaryScreenController.OnHomeScreenClick");
+		Run("click PlayerCustomizationScreenController.SaveButtonPressed");
+		Until(() => Current is MainMenuScreenController);
+		Run("click MainMenuScreenController.OnClickOptions");
+		Run("click GameSettingsScreenController.ClickCreateFacebookSession");
+		Until(() => Current is DuelsScreenController && Overlay == null);
+		Assert.Equal(DuelFilter.Active, DuelsScreenController.lastFilter);
 	}
 
 	[Fact]

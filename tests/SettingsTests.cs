@@ -120,4 +120,52 @@ public class SettingsTests : GameTest
 		Assert.Equal(played, audio.Played.Count);
 		Assert.Equal("Music/Explore", audio.CurrentMusic);
 	}
+
+	// A won bot match from the main menu, through rewards and summary, home.
+	void PlayAMatch()
+	{
+		Run("click MainMenuScreenController.OnClickStart");
+		Run("click PackDisplayController#1.Click");
+		Until(() => Current is PackInfoScreenController);
+		ShareTests.WinBotMatch(Host, Server);
+		Run("click GameManager.ShowRewardsScreen");
+		Run("click RewardsScreenController.OnClickContinue");
+		Until(() => Current is SummaryScreenController);
+		Run("click SummaryScreenController.OnHomeScreenClick");
+	}
+
+	[Fact]
+	public void MainMenuAsksToConnectFacebookAfterTheFirstMatchAndForARatingAtTheFifteenth()
+	{
+		Server.BotChallengeTimeoutSeconds = 1;
+		Server.BotCorrectAnswerPct = 0;
+		StartGame("--fb-user", "1001", "--fb-name", "Fay Book", "--rate", "HS_RATE_ALERT_SUCCESS", "--speed", "4");
+		Run("click FirstGameTutorialController.OnPressSkipTutorial");
+		Until(() => Current is MainMenuScreenController);
+		PlayAMatch();
+		Until(() => Overlay is FacebookConnectOverlay);
+		Assert.Contains("coinsText: Connect to Facebook and get 1000 NuCoins!", Run("screen"));
+		Run("click GameManager.CreateFacebookSession");
+		Until(() => Overlay is CoinsUnlockedOverlay);
+		Assert.Contains("CoinsText: 1000 NuCoins", Run("screen"));
+		Assert.Equal("1001", ServerPlayer(Data.player.Id).LinkedIds["FACEBOOK"]);
+		Assert.Null(HelpshiftSdk.LastRateUrl);
+		Run("click CoinsUnlockedOverlay.CloseSelf");
+		Until(() => Current is MainMenuScreenController && Overlay == null);
+
+		// 14 matches played: the next one is the 15th
+		PlayerPrefs.SetInt("PlayedMatchesCounter", 14);
+		PlayAMatch();
+		Until(() => PlayerPrefsWrapper.RatedSuccessful);
+		Assert.Equal("market://details?id=tv.lanrilix.LanriLix2", HelpshiftSdk.LastRateUrl);
+		Assert.IsType<MainMenuScreenController>(Current);
+
+		// rated: the 51st asks no more
+		HelpshiftSdk.LastRateUrl = null;
+		PlayerPrefs.SetInt("PlayedMatchesCounter", 51);
+		OpenOptions();
+		Run("click ProfileBarController.OnClickBack");
+		Until(() => Current is MainMenuScreenController);
+		Assert.Null(HelpshiftSdk.LastRateUrl);
+	}
 }

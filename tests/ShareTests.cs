@@ -8,14 +8,17 @@ using Xunit;
 
 public class ShareTests : GameTest
 {
-	/// <summary>From the pack info screen: a bot match, every card answered right (choice 1 is the right one), up to the end screen.</summary>
-	internal static void WinBotMatch(GameHost host)
+	/// <summary>From the pack info screen: a bot match, every card answered right (choice 1 is the right one) once the bot has answered, up to the end screen; duringMatch is typed in round 2.</summary>
+	internal static void WinBotMatch(GameHost host, GameServer.Server server, string duringMatch = null)
 	{
+		var data = Accessor.instance.Data;
+		bool botAnswered(int round) { lock (server.State) return server.State.Matches[data.match.Id].Answers[data.opponent.Id].ContainsKey(round); }
 		host.Run("click PackInfoScreenController.ChallengeRandomOpponent");
 		for (int round = 1; round <= 5; round++)
 		{
 			var cards = new CardController[0];
-			Assert.True(host.RunUntil(() => (cards = EngineLoop.RootObjects.SelectMany(r => r.GetComponentsInChildren<CardController>()).ToArray()).Any(c => c.RoundNumber == round), 30), host.Run("screen"));
+			Assert.True(host.RunUntil(() => (cards = EngineLoop.RootObjects.SelectMany(r => r.GetComponentsInChildren<CardController>()).ToArray()).Any(c => c.RoundNumber == round) && botAnswered(round), 30), host.Run("screen"));
+			if (round == 2 && duringMatch != null) host.Run(duringMatch);
 			var card = cards.First(c => c.RoundNumber == round);
 			host.Run("click CardController#" + (System.Array.IndexOf(cards, card) + 1) + ".ClickChoice " + card.ButtonOf(1));
 		}
@@ -66,7 +69,7 @@ public class ShareTests : GameTest
 	[Fact]
 	public void PackWinAndLeaderboardAreSharedAndRewarded()
 	{
-		StartOnMainMenu("--fb-user", "1001", "--fb-name", "Fay Book");
+		StartOnMainMenu("--fb-user", "1001", "--fb-name", "Fay Book", "--speed", "4");
 		ConnectFacebook();
 		OpenPackInfo();
 		Run("click PackInfoScreenController.SharePack");
@@ -77,7 +80,7 @@ public class ShareTests : GameTest
 		Assert.Contains("shareText: Daaam, look at my #MusicBasics! Come play with me, it'll get you some. " + ShareOverlay.InviteLink, screen);
 		ShareAndCollect("Music Basics was shared on Facebook", 50);
 
-		WinBotMatch(Host);
+		WinBotMatch(Host, Server);
 		Assert.True(((EndMatchScreenController)Current).shareButton.activeSelf);
 		Run("click EndMatchScreenController.ShareResult");
 		Until(() => Overlay is ShareOverlay);
@@ -96,5 +99,68 @@ public class ShareTests : GameTest
 		Until(() => Overlay is ShareOverlay);
 		Assert.Contains("shareText: Hey, I'm #1 on #MusicBasics in LanriLix! Care to beat me? Join and get rewards! " + ShareOverlay.InviteLink, Run("screen"));
 		ShareAndCollect("Music Basics leaderboard was shared on Facebook", 50);
+	}
+
+	[Fact]
+	public void FailedShareShowsTheErrorViewAndGrantsNothing()
+	{
+		// without a Facebook user the share is cancelled
+		StartOnMainMenu();
+		int soft = ServerPlayer(Data.player.Id).Soft;
+		OpenPackInfo();
+		Run("click PackInfoScreenController.SharePack");
+		Until(() => Overlay is ShareOverlay);
+		Run("click ShareOverlay.ShareFacebook");
+		Until(() => Overlay is ShareCompleteOverlay);
+		var complete = (ShareCompleteOverlay)Overlay;
+		Assert.True(complete.error.activeSelf && !complete.success.activeSelf);
+		Host.RunFor(1);
+		Assert.Equal(soft, ServerPlayer(Data.player.Id).Soft);
+		Assert.DoesNotContain("PACK_SHARED", ServerPlayer(Data.player.Id).RewardedActions);
+	}
+
+	// A new player's first start from a link with these parameters, up to the first screen.
+	string StartFromLink(params string[] branch)
+	{
+		Directory.Delete(Prefs, true);
+		StartGame(branch.SelectMany(b => new[] { "--branch", b }).ToArray());
+		return Data.player.Id;
+	}
+
+	[Fact]
+	public void InvitationsAreSharedAndAcceptedFromTheirLinks()
+	{
+		StartOnMainMenu("--fb-user", "1001", "--fb-name", "Fay Book");
+		ConnectFacebook();
+		string referer = Data.player.Id;
+		Run("click GameManager.ShowInviteOverlay");
+		Until(() => Overlay is InviteOverlay);
+		Assert.Contains("coinsText: Get FREE 500 NuCoins for every friend you invite! Invited friends also get 500 NuCoins!", Run("screen"));
+		Assert.True(((InviteOverlay)Overlay).shareOnFacebookButton.activeSelf);
+		Assert.StartsWith("https://branch.example/", ShareOverlay.InviteLink);
+		var log = new StringWriter();
+		var console = System.Console.Out;
+		System.Console.SetOut(log);
+		try { Run("click InviteOverlay.OnShareClick"); } finally { System.Console.SetOut(console); }
+		Assert.Contains("[Branch] share sheet: Play LanriLix " + ShareOverlay.InviteLink, log.ToString());
+		Run("click InviteOverlay.OnFacebookShareClick");
+		Until(() => Overlay is ShareCompleteOverlay);
+		Assert.Contains("hintText: Invitation to LanriLix was shared on Facebook", Run("screen"));
+		int refererSoft = ServerPlayer(referer).Soft;
+
+		// a first session from the referer's link: the invitation is accepted (both rewarded), the referer followed
+		string invited = StartFromLink("referer_player_id=" + referer, "+is_first_session=true");
+		Until(() => Overlay is ShareCompleteOverlay);
+		Assert.Contains("hintText: Thanks for accepting the invitation to play LanriLix!", Run("screen"));
+		Assert.Equal(21500, ServerPlayer(invited).Soft);
+		Assert.Equal(refererSoft + 500, ServerPlayer(referer).Soft);
+		Assert.Contains(referer, ServerPlayer(invited).Followees);
+
+		// not a first session: the referer is followed, no invitation is reported
+		string other = StartFromLink("referer_player_id=" + referer, "+is_first_session=false");
+		Until(() => Overlay is ShareCompleteOverlay);
+		Assert.Contains(referer, ServerPlayer(other).Followees);
+		Assert.Equal(21000, ServerPlayer(other).Soft);
+		Assert.Equal(refererSoft + 500, ServerPlayer(referer).Soft);
 	}
 }

@@ -117,7 +117,8 @@ namespace GameServer
 			m.Timestamp = m.TurnStarted = Now();
 			var update = ScoreUpdateView(m, playerId, round);
 			if (m.IsDuel) {
-				if (from != null) Send(from, update);
+				// the answer that ends a duel is answered by the result alone (the client leaves a duel after the update of its last turn)
+				if (from != null && !m.AllAnswered) Send(from, update);
 			} else {
 				foreach (var id in m.PlayerIds) SendTo(id, update);
 			}
@@ -166,17 +167,15 @@ namespace GameServer
 			}
 		}
 
-		// Every half second: a disconnected player's live round times out once the opponent answered it long enough ago.
+		// Every half second: a round of a disconnected player, or of a bot (its client may skip one), times out once the opponent answered it long enough ago.
 		void Tick()
 		{
 			long now = Now();
 			foreach (var m in State.Matches.Values.Where(x => !x.IsDuel && x.State == "RUNNING").ToList()) {
 				foreach (var id in m.PlayerIds.ToList()) {
-					if (State.Players[id].IsBot || Connected(id)) continue;
-					int round = m.AnsweredCount(id) + 1;
-					AnswerRec other;
-					if (m.Answers[m.Opponent(id)].TryGetValue(round, out other) && now - other.Time > LiveAnswerTimeoutSeconds * 1000L)
-						Answer(m, id, round, 0, null);
+					if (!State.Players[id].IsBot && Connected(id)) continue;
+					foreach (var other in m.Answers[m.Opponent(id)].ToList())
+						if (m.State == "RUNNING" && now - other.Value.Time > LiveAnswerTimeoutSeconds * 1000L) Answer(m, id, other.Key, 0, null);
 				}
 			}
 		}
@@ -229,9 +228,6 @@ namespace GameServer
 					if (result == "WIN") rr.Win++; else if (result == "LOSS") rr.Loss++; else rr.Draw++;
 				}
 				r0.NewAchievements = CheckAchievements(p, r0.Correct);
-				foreach (var a in r0.NewAchievements.Select(x => State.Data.Achievements.First(y => y.id == x)).Where(x => x.attributeName != "level"))
-					p.Notifications.Add(new NotificationRec { Type = "AchievementReceived", Timestamp = Now(),
-						Meta = new Dictionary<string, string> { ["name"] = a.title, ["avatarUrl"] = Cdn + "/images/achievements/" + a.id + ".png", ["achievementId"] = a.id } });
 				m.Results[id] = r0;
 			}
 			foreach (var id in m.PlayerIds.Where(x => !State.Players[x].IsBot)) {
@@ -244,7 +240,14 @@ namespace GameServer
 			}
 			foreach (var id in m.PlayerIds) {
 				if (finisher != null && finisher.PlayerId == id) Send(finisher, ResultView(m, id, true));
-				else Notify(State.Players[id], "DirectMatchEnded", State.Players[m.Opponent(id)], m.Id);
+				else {
+					// not sent the result: the end and the won achievements come as notifications
+					var p = State.Players[id];
+					Notify(p, "DirectMatchEnded", State.Players[m.Opponent(id)], m.Id);
+					foreach (var a in m.Results[id].NewAchievements.Select(x => State.Data.Achievements.First(y => y.id == x)).Where(x => x.attributeName != "level"))
+						p.Notifications.Add(new NotificationRec { Type = "AchievementReceived", Timestamp = Now(),
+							Meta = new Dictionary<string, string> { ["name"] = a.title, ["avatarUrl"] = Cdn + "/images/achievements/" + a.id + ".png" } });
+				}
 			}
 		}
 

@@ -1,0 +1,241 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using WebSocketSharp;
+using Xunit;
+
+/// <summary>Helpers of the match and connection tests.</summary>
+public abstract class MatchTestBase : GameTest
+{
+	protected static List<CardController> Cards { get { return GameObject.Find("GameManager").GetComponentsInChildren<CardController>().ToList(); } }
+	protected MatchScreenController MatchScreen { get { return Accessor.instance.ScreenViewManager.GetController<MatchScreenController>(); } }
+
+	protected GameServer.MatchRec ServerMatch()
+	{
+		lock (Server.State) return Server.State.Matches[Data.match.Id];
+	}
+
+	/// <summary>Waits until the round's card is the only one shown (the last one has gone) and passes the condition.</summary>
+	protected CardController CardOf(int round, Func<bool> also = null)
+	{
+		Until(() => Cards.Count == 1 && Cards[0].RoundNumber == round && (also == null || also()));
+		return Cards[0];
+	}
+
+	/// <summary>From a new player's first screen to the main menu.</summary>
+	protected void StartAtMainMenu(params string[] args)
+	{
+		StartGame(args);
+		Run("click FirstGameTutorialController.OnPressSkipTutorial");
+		Assert.IsType<MainMenuScreenController>(Current);
+	}
+
+	/// <summary>Chooses the first pack of the pack list and challenges from its info screen.</summary>
+	protected void ChallengeOnFirstPack()
+	{
+		Run("click MainMenuScreenController.OnClickStart");
+		Run("click PackDisplayController#1.Click");
+		Assert.IsType<PackInfoScreenController>(Current);
+		Run("click PackInfoScreenController.ChallengeRandomOpponent");
+	}
+
+	/// <summary>A second player as a raw game-service client (the engine runs one game per process).</summary>
+	public class Rival : IDisposable
+	{
+		public readonly string Id;
+		readonly WebSocket socket;
+		readonly List<JObject> events = new List<JObject>();
+
+		public Rival(GameServer.Server server, int port, string id)
+		{
+			Id = id;
+			lock (server.State)
+			{
+				var p = new GameServer.PlayerRec { Id = id, Name = id.ToUpper(), AuthToken = "token", Ctime = GameServer.Server.Now() };
+				foreach (var d in server.State.Data.Packs.Where(d => d.free)) p.OwnedPacks.Add(d.id);
+				server.State.Players[id] = p;
+			}
+			socket = new WebSocket("ws://127.0.0.1:" + port + "/lanrilix2");
+			socket.OnMessage += (s, e) => { lock (events) events.Add(JObject.Parse(e.Data)); };
+			socket.Connect();
+			Send(new { command = "LOGIN", playerId = id, authToken = "token" });
+			WaitFor("LOGGED_IN");
+		}
+
+		public void Send(object command) { socket.Send(JsonConvert.SerializeObject(command)); }
+
+		public void Answer(JObject match, int round, int choice)
+		{
+			Send(new { command = "ANSWER", playerId = Id, matchId = (string)match["Id"], roundNum = round, choiceNum = choice });
+		}
+
+		public JObject WaitFor(string ev)
+		{
+			for (int i = 0; i < 200; i++)
+			{
+				lock (events)
+				{
+					var found = events.FirstOrDefault(e => (string)e["Event"] == ev);
+					if (found != null) return found;
+				}
+				Thread.Sleep(50);
+			}
+			throw new TimeoutException(ev);
+		}
+
+		public void Dispose() { socket.Close(); }
+	}
+}
+
+public class MatchTests : MatchTestBase
+{
+	[Fact]
+	public void ChosenPackWithNobodyElseSearchingIsPlayedAgainstABotThroughToTheSummary()
+	{
+		Server.BotChallengeTimeoutSeconds = 1;
+		StartAtMainMenu("--speed", "4");
+		string id = Data.player.Id;
+		int soft = ServerPlayer(id).Soft;
+		ChallengeOnFirstPack();
+		string pack = Data.selectedPack.Id;
+		Until(() => Current is MatchScreenController);
+		var m = ServerMatch();
+		string bot = m.Opponent(id);
+		Assert.True(Data.opponentIsBot);
+		Assert.Equal(bot, Data.opponent.Id);
+		Assert.Equal(pack, m.PackId);
+
+		for (int round = 1; round <= 4; round++)
+		{
+			// the bot's answer glows on the card while the player still answers
+			var card = CardOf(round, () => Cards[0].opponentRightGlow.activeSelf || Cards[0].opponentWrongGlow.activeSelf);
+			lock (Server.State) Assert.Equal(m.Answers[bot][round].IsCorrect, card.opponentRightGlow.activeSelf);
+			bool right = round % 2 == 1;
+			Run("click CardController.ClickChoice " + card.ButtonOf(right ? 1 : 2));
+			Assert.True((right ? card.rightGlow : card.wrongGlow).activeSelf);
+		}
+		// round 5 is left to time out
+		Until(() => Current is EndMatchScreenController, 40);
+		lock (Server.State)
+		{
+			Assert.Equal(new[] { 1, 2, 1, 2, 0 }, Enumerable.Range(1, 5).Select(r => m.Answers[id][r].ChoiceNum));
+			Assert.Equal(m.Score(id).ToString(), MatchScreen.topBarController.playerScore.text);
+			Assert.Equal(m.Score(bot).ToString(), MatchScreen.topBarController.opponentScore.text);
+		}
+		var mine = m.Results[id];
+		var end = (EndMatchScreenController)Current;
+		Assert.True(end.popUpAnimator.HasTrigger(mine.Result == "WIN" ? "VictoryIn" : mine.Result == "LOSS" ? "DefeatIn" : "DrawIn"));
+
+		Run("click GameManager.ShowRewardsScreen");
+		var rewards = (RewardsScreenController)Current;
+		Until(() => rewards.xpCoinPair.txtXP.text != "");
+		Assert.Equal("+" + mine.XP, rewards.xpCoinPair.txtXP.text);
+		Assert.Equal("+" + (ServerPlayer(id).Soft - soft), rewards.xpCoinPair.txtCoins.text);
+
+		Run("click RewardsScreenController.OnClickContinue");
+		var summary = (SummaryScreenController)Current;
+		var theirs = m.Results[bot];
+		Assert.Equal(new[] { mine.Correct, theirs.Correct, mine.XP, theirs.XP }.Select(n => n.ToString()),
+			new[] { summary.userCorrectAnswers, summary.opponentCorrectAnswers, summary.userExpGained, summary.opponentExpGained }.Select(t => t.text));
+	}
+
+	[Fact]
+	public void ARandomPackSearchBecomesABotMatchOnTheAnnouncedPackThatEndsThoughThePlayerAnswersFirst()
+	{
+		Server.BotChallengeTimeoutSeconds = 1;
+		Server.LiveAnswerTimeoutSeconds = 2;
+		StartAtMainMenu("--speed", "4");
+		Run("click MainMenuScreenController.OnClickStart");
+		Run("click PackChooseScreenController.PlayRandomPack");
+		Until(() => Current is MatchScreenController);
+		var m = ServerMatch();
+		Assert.True(Data.opponentIsBot);
+		Assert.Contains(m.PackId, ServerPlayer(Data.player.Id).OwnedPacks);
+		Assert.Equal(m.PackId, Data.selectedPack.Id);
+		Assert.Equal(Data.selectedPack.Name, MatchScreen.packName.text);
+		// answered before the bot each time (its client answers the round current when its delay ends)
+		for (int round = 1; round <= 5; round++) Run("click CardController.ClickChoice " + CardOf(round).ButtonOf(1));
+		Until(() => Current is EndMatchScreenController);
+		Assert.Equal(m.Id, Data.result.MatchId);
+	}
+
+	[Fact]
+	public void CancellingTheSearchWithdrawsTheChallengeAndNoBotMatchFollows()
+	{
+		Server.BotChallengeTimeoutSeconds = 2;
+		StartAtMainMenu();
+		string id = Data.player.Id;
+		ChallengeOnFirstPack();
+		Until(() => { lock (Server.State) return Server.State.Challenges.Any(c => c.PlayerId == id); });
+		Run("click ChallengeScreenController.CancelOpponentSearch");
+		Until(() => Current is MainMenuScreenController);
+		Run("wait 4");
+		Assert.IsType<MainMenuScreenController>(Current);
+		lock (Server.State)
+		{
+			Assert.DoesNotContain(Server.State.Challenges, c => c.PlayerId == id);
+			Assert.DoesNotContain(Server.State.Matches.Values, x => x.PlayerIds.Contains(id));
+		}
+	}
+
+	[Fact]
+	public void TwoPlayersSearchingTheSameTagAreMatchedAndSeeEachOthersAnswers()
+	{
+		Server.BotChallengeTimeoutSeconds = 4;
+		StartAtMainMenu();
+		using (var rival = new Rival(Server, Port, "rival"))
+		{
+			rival.Send(new { command = "CHALLENGE", playerId = rival.Id, language = "en", tags = new[] { "POP" } });
+			rival.WaitFor("CHALLENGE_CREATED");
+			Run("click MainMenuScreenController.OnClickStart");
+			Run("click PackChooseScreenController.FilterByTag");
+			var tags = GameObject.Find("GameManager").GetComponentsInChildren<TagObject>().ToList();
+			Run("click TagObject#" + (tags.FindIndex(t => t.tag == "POP") + 1) + ".ApplyTag");
+			Assert.Contains("PLAY POP PACK", Run("screen"));
+			Run("click PackChooseScreenController.PlayRandomPack");
+			var started = rival.WaitFor("MATCH_STARTED");
+			Until(() => Current is MatchScreenController);
+			Assert.Equal((string)started["Id"], Data.match.Id);
+			Assert.Equal("pop-hits", Data.selectedPack.Id);
+			Assert.False(Data.opponentIsBot);
+			Assert.Equal("RIVAL", MatchScreen.topBarController.opponentName.text);
+
+			var card = CardOf(1);
+			rival.Answer(started, 1, 1);
+			Until(() => card.opponentRightGlow.activeSelf);
+			Run("click CardController.ClickChoice " + card.ButtonOf(1));
+			Until(() => MatchScreen.topBarController.playerScore.text != "0");
+			lock (Server.State) Assert.Equal(ServerMatch().Score("rival").ToString(), MatchScreen.topBarController.opponentScore.text);
+			Run("wait 5");   // past the bot timeout: still the same match
+			Assert.Equal((string)started["Id"], Data.match.Id);
+			Assert.False(Data.opponentIsBot);
+		}
+	}
+
+	[Fact]
+	public void RoundStateFollowsWhoAnsweredThePlayersCurrentRound()
+	{
+		var m = new Match { Questions = Enumerable.Range(1, 2).ToDictionary(r => r, r => new Question()) };
+		Action<string, int> answer = (p, r) => m.ApplyScoreUpdate(new ScoreUpdate { PlayerId = p, RoundNum = r, ChoiceNum = 1, Points = 10 * r });
+		Func<bool, GameState> state = duel => m.GetRoundState("me", "you", duel);
+
+		Assert.Equal(GameState.RoundInProgress, state(false));
+		answer("you", 1);
+		Assert.Equal(GameState.WaitingForPlayer, state(false));
+		Assert.Equal(GameState.RoundInProgress, state(true));
+		answer("me", 1);
+		Assert.Equal(2, m.GetRoundNumber("me"));
+		Assert.Equal(GameState.RoundInProgress, state(false));
+		answer("me", 2);
+		Assert.Equal(3, m.GetRoundNumber("me"));
+		Assert.Equal(GameState.WaitingForOpponent, state(false));
+		Assert.Equal(GameState.Answered, state(true));
+		answer("you", 2);
+		Assert.Equal(GameState.Answered, state(false));
+		Assert.Equal(10, m.GetPlayerScoreForRounds("me", 2));
+	}
+}

@@ -1,0 +1,93 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class NotificationTests : GameTest
+{
+	NotificationBarController Bar { get { return UnityEngine.Object.FindObjectOfType<NotificationBarController>(); } }
+
+	// The messages the bar shows, top to bottom.
+	string[] Shown()
+	{
+		const string prefix = "notificationTemplate(Clone)/message: ";
+		return Run("screen").Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith(prefix)).Select(l => l.Substring(prefix.Length)).ToArray();
+	}
+
+	void Shows(params string[] messages) { Until(() => Shown().SequenceEqual(messages), 20); }
+
+	void Click(string message)
+	{
+		int n = Array.IndexOf(Shown(), message) + 1;
+		Assert.True(n > 0, message);
+		Run("click NotificationItem#" + n + ".ClickNotification");
+	}
+
+	void Accept(string id, string duel) { RemoteDuel.Post(Port, "/player/" + id + "/matches/" + duel + "/accept", new { timestamp = 0 }); }
+
+	[Fact]
+	public void NotificationsShowOutsideMatchesThreeAtATimeAndOpenWhatTheyAreAbout()
+	{
+		var others = new[] { "CAROL", "DAVE", "EVE", "BOB" }.Select(name => Remote.NewPlayer(Port, name)).ToArray();
+		var (carol, dave, bob) = (others[0], others[1], others[3]);
+		StartHost("--speed", "4");
+		Bar.checkTimeout = 10;   // a poll every 10 s instead of every minute
+		Run("click ServerSettingsScreenController.OnClickStart");
+		Until(() => Current is FirstGameTutorialController);
+		string me = Data.player.Id, token = Data.player.AuthToken;
+		foreach (var f in others) Remote.Follow(Port, f.Id, me);
+
+		// the first check, on the way to the main menu: three at a time, then the next
+		Run("click FirstGameTutorialController.OnPressSkipTutorial");
+		Shows("CAROL FOLLOWED YOU", "DAVE FOLLOWED YOU", "EVE FOLLOWED YOU");
+		long at;
+		lock (Server.State) at = ServerPlayer(me).Notifications[0].Timestamp;
+		Assert.Contains("notificationTemplate(Clone)/time: " + DateTimeOffset.FromUnixTimeMilliseconds(at).LocalDateTime.ToString("MM/dd HH:mm"), Run("screen"));
+		Run("click NotificationBarController.CloseAllNotificationsOrScrollToNext");
+		Shows("BOB FOLLOWED YOU");
+		Click("BOB FOLLOWED YOU");
+		Until(() => Current is PlayerProfileScreenController && Overlay == null);
+		Assert.Contains("nameText: BOB", Run("screen"));
+		Shows();
+		Until(() => !Bar.closeNotificationsButton.activeSelf);
+
+		// Bob's duel, played up to the player's last round
+		string duel = RemoteDuel.CallOut(Port, bob.Id, me);
+		Accept(me, duel);
+		foreach (var (id, tok, rounds) in new[] { (bob.Id, bob.Token, new[] { 1 }), (me, token, new[] { 1, 2 }), (bob.Id, bob.Token, new[] { 2, 3 }), (me, token, new[] { 3, 4 }), (bob.Id, bob.Token, new[] { 4, 5 }) })
+			RemoteDuel.Answers(Port, id, tok, duel, rounds);
+		Shows("BOB CALLED YOU OUT!");
+		Click("BOB CALLED YOU OUT!");
+		Until(() => Current is DuelsScreenController && Run("screen").Contains("statusText: YOUR TURN"));
+
+		// nothing during the match or on its end screen; its achievement after them
+		Run("click DuelItem.OnClickPlay");
+		Until(() => Current is MatchScreenController);
+		RemoteDuel.CallOut(Port, carol.Id, me);
+		CardController card = null;
+		Until(() => (card = UnityEngine.Object.FindObjectsOfType<CardController>().FirstOrDefault(c => c.gameObject.activeInHierarchy)) != null);
+		Run("click CardController.ClickChoice " + card.ButtonOf(1));
+		Until(() => Current is EndMatchScreenController);
+		Host.RunFor(12);
+		Assert.Empty(Shown());
+		Run("click GameManager.ShowRewardsScreen");
+		var rewards = (RewardsScreenController)Current;
+		Until(() => rewards.xpCoinPair.txtXP.text != "");
+		Assert.Empty(Shown());
+		Run("click RewardsScreenController.OnClickContinue");
+		Until(() => Current is SummaryScreenController);
+		Shows("CAROL CALLED YOU OUT!", "ACHIEVEMENT UNLOCKED: Debut", "ACHIEVEMENT UNLOCKED: Sharp Ear");
+		Click("ACHIEVEMENT UNLOCKED: Debut");
+		Until(() => Current is PlayerAchievementsScreenController);
+
+		// a duel of the player's that Dave finished opens its result
+		string ended = RemoteDuel.CallOut(Port, me, dave.Id);
+		Accept(dave.Id, ended);
+		foreach (var (id, tok, rounds) in new[] { (me, token, new[] { 1 }), (dave.Id, dave.Token, new[] { 1, 2 }), (me, token, new[] { 2, 3 }), (dave.Id, dave.Token, new[] { 3, 4 }), (me, token, new[] { 4, 5 }), (dave.Id, dave.Token, new[] { 5 }) })
+			RemoteDuel.Answers(Port, id, tok, ended, rounds);
+		Shows("DAVE ACCEPTED YOUR CHALLENGE", "MATCH AGAINST DAVE IS FINISHED!");
+		Click("MATCH AGAINST DAVE IS FINISHED!");
+		Until(() => Current is EndMatchScreenController);
+		Assert.Equal(ended, Data.result.MatchId);
+	}
+}
