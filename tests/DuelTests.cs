@@ -242,7 +242,7 @@ static class RemoteDuel
 			for (int answered = 0; answered < rounds.Length; )
 			{
 				Assert.True(inbox.TryTake(out m, 10000), "no answer taken");
-				if ((string)m["Event"] == "ANSWERED") answered++;
+				if ((string)m["Event"] == "ANSWERED" || (string)m["Event"] == "MATCH_ENDED") answered++;
 			}
 		}
 	}
