@@ -23,33 +23,48 @@ public class NotificationTests : GameTest
 		Run("click NotificationItem#" + n + ".ClickNotification");
 	}
 
+	/// <summary>New players follow the player before the first check, which polls every 10 s instead of every minute.</summary>
+	(string Id, string Token)[] StartFollowedBy(params string[] names)
+	{
+		var others = names.Select(name => Remote.NewPlayer(Port, name)).ToArray();
+		StartHost("--speed", "4");
+		Bar.checkTimeout = 10;
+		Run("click ServerSettingsScreenController.OnClickStart");
+		Until(() => Current is FirstGameTutorialController);
+		foreach (var f in others) Remote.Follow(Port, f.Id, Data.player.Id);
+		Run("click FirstGameTutorialController.OnPressSkipTutorial");
+		return others;
+	}
+
 	void Accept(string id, string duel) { RemoteDuel.Post(Port, "/player/" + id + "/matches/" + duel + "/accept", new { timestamp = 0 }); }
 
 	[Fact]
 	public void NotificationsShowOutsideMatchesThreeAtATimeAndOpenWhatTheyAreAbout()
 	{
-		var others = new[] { "CAROL", "DAVE", "EVE", "BOB" }.Select(name => Remote.NewPlayer(Port, name)).ToArray();
-		var (carol, dave, bob) = (others[0], others[1], others[3]);
-		StartHost("--speed", "4");
-		Bar.checkTimeout = 10;   // a poll every 10 s instead of every minute
-		Run("click ServerSettingsScreenController.OnClickStart");
-		Until(() => Current is FirstGameTutorialController);
+		var bob = Remote.NewPlayer(Port, "BOB");
+		var others = StartFollowedBy("CAROL", "DAVE", "EVE", "FRANK");
+		var (carol, dave) = (others[0], others[1]);
 		string me = Data.player.Id, token = Data.player.AuthToken;
-		foreach (var f in others) Remote.Follow(Port, f.Id, me);
 
-		// the first check, on the way to the main menu: three at a time, then the next
-		Run("click FirstGameTutorialController.OnPressSkipTutorial");
+		// the first check, on the way to the main menu: three at a time, then the next, then closed
 		Shows("CAROL FOLLOWED YOU", "DAVE FOLLOWED YOU", "EVE FOLLOWED YOU");
-		long at;
-		lock (Server.State) at = ServerPlayer(me).Notifications[0].Timestamp;
-		Assert.Contains("notificationTemplate(Clone)/time: " + DateTimeOffset.FromUnixTimeMilliseconds(at).LocalDateTime.ToString("MM/dd HH:mm"), Run("screen"));
 		Run("click NotificationBarController.CloseAllNotificationsOrScrollToNext");
+		Shows("FRANK FOLLOWED YOU");
+		Run("click NotificationBarController.CloseAllNotificationsOrScrollToNext");
+		Shows();
+		Until(() => !Bar.closeNotificationsButton.activeSelf);
+
+		// a new follower on the main menu, within one check
+		Remote.Follow(Port, bob.Id, me);
 		Shows("BOB FOLLOWED YOU");
+		long at;
+		lock (Server.State) at = ServerPlayer(me).Notifications.Last().Timestamp;
+		Assert.Contains("notificationTemplate(Clone)/time: " + DateTimeOffset.FromUnixTimeMilliseconds(at).LocalDateTime.ToString("MM/dd HH:mm"), Run("screen"));
+		Assert.IsType<MainMenuScreenController>(Current);
 		Click("BOB FOLLOWED YOU");
 		Until(() => Current is PlayerProfileScreenController && Overlay == null);
 		Assert.Contains("nameText: BOB", Run("screen"));
 		Shows();
-		Until(() => !Bar.closeNotificationsButton.activeSelf);
 
 		// Bob's duel, played up to the player's last round
 		string duel = RemoteDuel.CallOut(Port, bob.Id, me);
@@ -89,5 +104,25 @@ public class NotificationTests : GameTest
 		Click("MATCH AGAINST DAVE IS FINISHED!");
 		Until(() => Current is EndMatchScreenController);
 		Assert.Equal(ended, Data.result.MatchId);
+	}
+
+	[Fact]
+	public void ANotificationFetchedAgainWhileQueuedIsQueuedOnce()
+	{
+		StartFollowedBy("CAROL", "DAVE", "EVE", "BOB");
+		Shows("CAROL FOLLOWED YOU", "DAVE FOLLOWED YOU", "EVE FOLLOWED YOU");
+		// two more checks from the start (as after a new login) while Bob's waits in the queue
+		for (int i = 0; i < 2; i++) {
+			PlayerPrefsWrapper.LastCheckedForNotifications = 0;
+			Until(() => PlayerPrefsWrapper.LastCheckedForNotifications != 0);
+		}
+		Assert.Equal(new[] { "BOB", "CAROL", "DAVE", "EVE" }, NotificationBarController.Queue.Select(n => n.Meta["name"]));
+		Run("click NotificationBarController.CloseAllNotificationsOrScrollToNext");
+		Shows("BOB FOLLOWED YOU", "CAROL FOLLOWED YOU", "DAVE FOLLOWED YOU");
+		Run("click NotificationBarController.CloseAllNotificationsOrScrollToNext");
+		Shows("EVE FOLLOWED YOU");
+		Run("click NotificationBarController.CloseAllNotificationsOrScrollToNext");
+		Shows();
+		Until(() => !Bar.closeNotificationsButton.activeSelf);
 	}
 }
