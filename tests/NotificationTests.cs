@@ -100,7 +100,7 @@ public class NotificationTests : GameTest
 		Accept(dave.Id, ended);
 		foreach (var (id, tok, rounds) in new[] { (me, token, new[] { 1 }), (dave.Id, dave.Token, new[] { 1, 2 }), (me, token, new[] { 2, 3 }), (dave.Id, dave.Token, new[] { 3, 4 }), (me, token, new[] { 4, 5 }), (dave.Id, dave.Token, new[] { 5 }) })
 			RemoteDuel.Answers(Port, id, tok, ended, rounds);
-		Shows("DAVE ACCEPTED YOUR CHALLENGE", "MATCH AGAINST DAVE IS FINISHED!", "ACHIEVEMENT UNLOCKED: Perfect Pitch");
+		Shows("DAVE ACCEPTED YOUR CHALLENGE", "MATCH AGAINST DAVE IS FINISHED!");
 		Click("MATCH AGAINST DAVE IS FINISHED!");
 		Until(() => Current is EndMatchScreenController);
 		Assert.Equal(ended, Data.result.MatchId);

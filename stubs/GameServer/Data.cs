@@ -123,8 +123,6 @@ namespace GameServer
 		public int AnsweredCount(string playerId) { return Answers[playerId].Count; }
 		public int Score(string playerId) { return Answers[playerId].Values.Sum(a => a.Points); }
 		public bool AllAnswered { get { return PlayerIds.All(p => AnsweredCount(p) >= Rounds); } }
-		/// <summary>Duel: the creator plays all rounds first, then the opponent.</summary>
-		public string DuelTurn { get { return AnsweredCount(CreatorId) < Rounds ? CreatorId : Opponent(CreatorId); } }
 	}
 
 	public class ChallengeRec { public string PlayerId, Key, PackId, Language; }

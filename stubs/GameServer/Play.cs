@@ -240,14 +240,8 @@ namespace GameServer
 			}
 			foreach (var id in m.PlayerIds) {
 				if (finisher != null && finisher.PlayerId == id) Send(finisher, ResultView(m, id, true));
-				else {
-					// not sent the result: the end and the won achievements come as notifications
-					var p = State.Players[id];
-					Notify(p, "DirectMatchEnded", State.Players[m.Opponent(id)], m.Id);
-					foreach (var a in m.Results[id].NewAchievements.Select(x => State.Data.Achievements.First(y => y.id == x)).Where(x => x.attributeName != "level"))
-						p.Notifications.Add(new NotificationRec { Type = "AchievementReceived", Timestamp = Now(),
-							Meta = new Dictionary<string, string> { ["name"] = a.title, ["avatarUrl"] = Cdn + "/images/achievements/" + a.id + ".png" } });
-				}
+				// (won achievements show from the result's rewards, when the player opens it)
+				else Notify(State.Players[id], "DirectMatchEnded", State.Players[m.Opponent(id)], m.Id);
 			}
 		}
 
