@@ -50,7 +50,7 @@ public class StateMachine : MonoBehaviour
         validTransitions.Add(GameState.StartingMatch, new HashSet<GameState> {GameState.RoundInProgress, GameState.WaitingForPlayer, GameState.WaitingForOpponent, GameState.MatchEnded, GameState.Disconnected, GameState.MatchForfeited, GameState.RoundStart, GameState.MatchResumed, GameState.Answered});
         validTransitions.Add(GameState.RoundInProgress, new HashSet<GameState> {GameState.WaitingForPlayer, GameState.Answered, GameState.MatchEnded, GameState.Disconnected, GameState.MatchResumed, GameState.RoundStart});
         // Answered may move to itself, and each such move runs its entry handler again.
-        validTransitions.Add(GameState.Answered, new HashSet<GameState> {GameState.Answered, GameState.MatchEnded, GameState.Disconnected, GameState.MatchResumed, GameState.RoundStart, GameState.NotConnected});
+        validTransitions.Add(GameState.Answered, new HashSet<GameState> {GameState.Answered, GameState.MatchEnded, GameState.Disconnected, GameState.MatchResumed, GameState.RoundStart, GameState.NotConnected, GameState.LoggedIn});
         validTransitions.Add(GameState.WaitingForPlayer, new HashSet<GameState> {GameState.Answered, GameState.MatchEnded, GameState.Disconnected, GameState.MatchResumed, GameState.RoundStart});
         validTransitions.Add(GameState.WaitingForOpponent, new HashSet<GameState> {GameState.Answered, GameState.MatchEnded, GameState.Disconnected, GameState.MatchResumed, GameState.RoundStart});
         validTransitions.Add(GameState.MatchResumed, new HashSet<GameState> { GameState.Any});

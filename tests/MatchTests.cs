@@ -147,7 +147,6 @@ public class MatchTests : MatchTestBase
 	public void ARandomPackSearchBecomesABotMatchOnTheAnnouncedPackThatEndsThoughThePlayerAnswersFirst()
 	{
 		Server.BotChallengeTimeoutSeconds = 1;
-		Server.LiveAnswerTimeoutSeconds = 2;
 		StartAtMainMenu("--speed", "4");
 		Run("click MainMenuScreenController.OnClickStart");
 		Run("click PackChooseScreenController.PlayRandomPack");
@@ -161,6 +160,12 @@ public class MatchTests : MatchTestBase
 		for (int round = 1; round <= 5; round++) Run("click CardController.ClickChoice " + CardOf(round).ButtonOf(1));
 		Until(() => Current is EndMatchScreenController);
 		Assert.Equal(m.Id, Data.result.MatchId);
+		// a rematch once the bot answers still pending at the end have come in
+		Run("wait 8");
+		Run("click GameManager.ShowRewardsScreen");
+		Run("click RewardsScreenController.OnClickContinue");
+		Run("click SummaryScreenController.OnRematchClick");
+		Until(() => Current is MatchScreenController && Data.match.Id != m.Id);
 	}
 
 	[Fact]

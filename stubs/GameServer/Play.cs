@@ -107,6 +107,8 @@ namespace GameServer
 		{
 			if (m.State == "FINISHED" || m.State == "DECLINED" || round < 1 || round > MatchRec.Rounds || m.Answers[playerId].ContainsKey(round)) return false;
 			if (m.IsDuel && (!Ready(m, playerId) || round != m.AnsweredCount(playerId) + 1 || (m.State == "OPENED" && playerId != m.CreatorId))) return false;
+			// The client answers for its bot in the round on screen, so a round the bot passed is skipped for good: it times out now.
+			if (State.Players[playerId].IsBot && choice > 0) for (int r = 1; r < round; r++) if (!m.Answers[playerId].ContainsKey(r)) Answer(m, playerId, r, 0, null);
 			var s = State.Data.Settings;
 			var q = m.Questions[round - 1];
 			bool correct = choice == 1;
