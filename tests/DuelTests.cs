@@ -15,9 +15,7 @@ public class DuelTests : GameTest
 
 	void ToMainMenu()
 	{
-		StartGame("--speed", "4");
-		Run("click FirstGameTutorialController.OnPressSkipTutorial");
-		Until(() => Current is MainMenuScreenController);
+		StartAtMainMenu("--speed", "4");
 	}
 
 	GameServer.MatchRec Duel { get { lock (Server.State) return Server.State.Matches.Values.Single(m => m.IsDuel && m.State != "DECLINED"); } }

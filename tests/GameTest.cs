@@ -35,6 +35,14 @@ public abstract class GameTest : IDisposable
 		Assert.True(Host.RunUntil(() => GameManager.initialLoadingComplete && !(Current is PreloadScreenController), 60), Host.Run("screen"));
 	}
 
+	/// <summary>From a new player's first screen to the main menu (the debug build's tutorial skip).</summary>
+	protected void StartAtMainMenu(params string[] args)
+	{
+		StartGame(args);
+		Run("click FirstGameTutorialController.OnPressSkipTutorial");
+		Until(() => Current is MainMenuScreenController);
+	}
+
 	protected ScreenBaseController Current { get { return Accessor.instance == null || Accessor.instance.ScreenViewManager == null ? null : Accessor.instance.ScreenViewManager.CurrentController; } }
 	protected OverlayBaseController Overlay { get { return Accessor.instance == null || Accessor.instance.OverlayViewManager == null ? null : Accessor.instance.OverlayViewManager.CurrentController; } }
 	protected DataAccessor Data { get { return Accessor.instance.Data; } }

@@ -26,14 +26,6 @@ public abstract class MatchTestBase : GameTest
 		return Cards[0];
 	}
 
-	/// <summary>From a new player's first screen to the main menu.</summary>
-	protected void StartAtMainMenu(params string[] args)
-	{
-		StartGame(args);
-		Run("click FirstGameTutorialController.OnPressSkipTutorial");
-		Assert.IsType<MainMenuScreenController>(Current);
-	}
-
 	/// <summary>Chooses the first pack of the pack list and challenges from its info screen.</summary>
 	protected void ChallengeOnFirstPack()
 	{

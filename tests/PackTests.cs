@@ -5,9 +5,7 @@ public class PackTests : GameTest
 {
 	void ToMainMenu()
 	{
-		StartGame();
-		Run("click FirstGameTutorialController.OnPressSkipTutorial");
-		Until(() => Current is MainMenuScreenController);
+		StartAtMainMenu();
 	}
 
 	// The pack names the screen lists under that container, in order.

@@ -13,9 +13,7 @@ public class ProfileTests : GameTest
 {
 	void ToMainMenu()
 	{
-		StartGame();
-		Run("click FirstGameTutorialController.OnPressSkipTutorial");
-		Until(() => Current is MainMenuScreenController);
+		StartAtMainMenu();
 	}
 
 	void OpenNameScreen()

@@ -4,9 +4,7 @@ public class PromoCodeTests : GameTest
 {
 	void OpenRedeemOverlay()
 	{
-		StartGame();
-		Run("click FirstGameTutorialController.OnPressSkipTutorial");
-		Until(() => Current is MainMenuScreenController);
+		StartAtMainMenu();
 		Run("click GameManager.ShowRedeemCodeOverlay");
 		Until(() => Overlay is RedeemCodeOverlay);
 	}

@@ -1,27 +1,14 @@
 using System.Linq;
-using System.Net.Http;
-using System.Text;
-using Newtonsoft.Json.Linq;
 using Xunit;
 
 public class PushTests : GameTest
 {
-	// Another player's account, as another device opens it.
-	string OtherPlayer()
-	{
-		using var http = new HttpClient();
-		var reply = http.PostAsync("http://127.0.0.1:" + Port + "/lanrilix2/v2/sessions", new StringContent("{\"linkedIds\":{},\"appVersion\":\"1.6.0\"}", Encoding.UTF8, "application/json")).Result;
-		return (string)JObject.Parse(reply.Content.ReadAsStringAsync().Result)["Id"];
-	}
-
 	[Fact]
 	public void StartRegistersThePushEndpointAndTappedNotificationsOpenTheirScreens()
 	{
 		Server.BotChallengeTimeoutSeconds = 1;
 		Server.BotCorrectAnswerPct = 0;
-		StartGame("--gcm-project", "123456789012", "--fb-user", "1001", "--fb-name", "Fay Book", "--speed", "4");
-		Run("click FirstGameTutorialController.OnPressSkipTutorial");
-		Until(() => Current is MainMenuScreenController);
+		StartAtMainMenu("--gcm-project", "123456789012", "--fb-user", "1001", "--fb-name", "Fay Book", "--speed", "4");
 		Assert.StartsWith("arn:aws:sns:us-east-1:000000000000:endpoint/GCM/quiz/", SNS.endpointArn);
 		Assert.Equal(SNS.endpointArn, ServerPlayer(Data.player.Id).PushEndpoints.Single().Endpoint);
 
@@ -34,7 +21,7 @@ public class PushTests : GameTest
 		Until(() => Current is DuelsScreenController && Overlay == null);
 		Assert.Equal(DuelFilter.History, DuelsScreenController.lastFilter);
 
-		string other = OtherPlayer();
+		string other = Remote.NewPlayer(Port).Id;
 		Run("push event_type=action::invitation-accepted accepted_by=" + other);
 		Until(() => Current is PlayerProfileScreenController && Overlay == null);
 		Assert.Contains("textTitle: " + ServerPlayer(other).Name, Run("screen"));
@@ -68,9 +55,7 @@ public class PushTests : GameTest
 	[Fact]
 	public void NotificationTappedWhileLoadingOpensAfterLoading()
 	{
-		StartGame();
-		Run("click FirstGameTutorialController.OnPressSkipTutorial");
-		Until(() => Current is MainMenuScreenController);
+		StartAtMainMenu();
 		// the tap starts the app: it arrives before the game is loaded
 		StartHost();
 		Run("push event_type=duel::finished");

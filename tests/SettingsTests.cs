@@ -29,9 +29,7 @@ public class SettingsTests : GameTest
 	[Fact]
 	public void OptionsSwitchSoundAndMusicOpenHelpAndConnectFacebook()
 	{
-		StartGame();
-		Run("click FirstGameTutorialController.OnPressSkipTutorial");
-		Until(() => Current is MainMenuScreenController);
+		StartAtMainMenu();
 		OpenOptions();
 		Run("click GameSettingsScreenController.UpdateMusicSettings");
 		Run("click GameSettingsScreenController.UpdateSoundFXSettings");
@@ -139,9 +137,7 @@ public class SettingsTests : GameTest
 	{
 		Server.BotChallengeTimeoutSeconds = 1;
 		Server.BotCorrectAnswerPct = 0;
-		StartGame("--fb-user", "1001", "--fb-name", "Fay Book", "--rate", "HS_RATE_ALERT_SUCCESS", "--speed", "4");
-		Run("click FirstGameTutorialController.OnPressSkipTutorial");
-		Until(() => Current is MainMenuScreenController);
+		StartAtMainMenu("--fb-user", "1001", "--fb-name", "Fay Book", "--rate", "HS_RATE_ALERT_SUCCESS", "--speed", "4");
 		PlayAMatch();
 		Until(() => Overlay is FacebookConnectOverlay);
 		Assert.Contains("coinsText: Connect to Facebook and get 1000 NuCoins!", Run("screen"));

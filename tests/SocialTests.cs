@@ -8,9 +8,7 @@ public class SocialTests : GameTest
 
 	void ToMainMenu()
 	{
-		StartGame();
-		Run("click FirstGameTutorialController.OnPressSkipTutorial");
-		Until(() => Current is MainMenuScreenController);
+		StartAtMainMenu();
 	}
 
 	void Find(string name)

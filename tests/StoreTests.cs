@@ -5,9 +5,7 @@ public class StoreTests : GameTest
 {
 	void OpenStore()
 	{
-		StartGame();
-		Run("click FirstGameTutorialController.OnPressSkipTutorial");
-		Until(() => Current is MainMenuScreenController);
+		StartAtMainMenu();
 		Run("click MainMenuScreenController.OnClickStore");
 		Until(() => Current is StoreScreenController);
 		string screen = Run("screen");
