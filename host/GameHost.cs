@@ -57,7 +57,6 @@ public class GameHost
 		EngineSettings.PlayerPrefsFolder = prefs;
 		EngineSettings.HostMap["cdn.example"] = cdn ?? "http://127.0.0.1:" + ServerPort;
 		EngineSettings.SystemLanguage = lang;
-		EngineSettings.IsDebugBuild = true;
 		Facebook.Unity.FB.StandInUserId = fbUser;
 		Facebook.Unity.FB.StandInUserName = fbName;
 		Branch.StandInLinkParameters = new Dictionary<string, object>(branch);

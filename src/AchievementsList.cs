@@ -7,7 +7,7 @@ public class AchievementsList
 
 	public Achievement GetById(string id)
 	{
-		return achievementsList == null ? null : achievementsList.FirstOrDefault(a => a.id == id);
+		return achievementsList.FirstOrDefault(a => a.id == id);
 	}
 
 	// The player's level titles, highest first.
@@ -19,7 +19,6 @@ public class AchievementsList
 	// The listed achievements the player holds, in list order.
 	public Achievement[] GetPlayerAchievements(List<string> playerAchievements)
 	{
-		if (achievementsList == null || playerAchievements == null) return new Achievement[0];
 		return achievementsList.Where(a => playerAchievements.Contains(a.id)).ToArray();
 	}
 }

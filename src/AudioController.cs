@@ -11,7 +11,7 @@ using UnityEngine;
 /// </summary>
 public class AudioController : MonoBehaviour
 {
-	/// <summary>A sound with numbered clips "Name/1".."Name/length": stepped (Linear) or picked at random.</summary>
+	/// <summary>A sound with numbered clips "Name/1".."Name/length", stepped through when Linear.</summary>
 	[Serializable]
 	public class Sequence
 	{
@@ -75,15 +75,9 @@ public class AudioController : MonoBehaviour
 				Play(sound);
 				break;
 			case AudioActionType.Stop:
-			case AudioActionType.SelfDestruct:
 				if (source != null) source.Stop();
 				if (sound == requestedMusic) requestedMusic = null;
 				if (sound == CurrentMusic) CurrentMusic = null;
-				if (action == AudioActionType.SelfDestruct && source != null)
-				{
-					sources.Remove(sound);
-					Destroy(source);
-				}
 				break;
 			case AudioActionType.Reset:
 				steps[sound] = 0;
@@ -120,22 +114,15 @@ public class AudioController : MonoBehaviour
 		Played.Add(source.clip.name);
 	}
 
-	/// <summary>None and Trigger play the sound's own clip; Linear plays the next step, Random any.</summary>
+	/// <summary>A Linear sequence plays its next step; any other sound its own clip.</summary>
 	private string ClipName(string sound)
 	{
 		Sequence sequence = sequences.Find(s => s.name == sound);
-		if (sequence == null || sequence.type == AudioSequenceType.None || sequence.type == AudioSequenceType.Trigger) return sound;
+		if (sequence == null || sequence.type != AudioSequenceType.Linear) return sound;
 		int step;
-		if (sequence.type == AudioSequenceType.Random)
-		{
-			step = UnityEngine.Random.Range(0, sequence.length);
-		}
-		else
-		{
-			steps.TryGetValue(sound, out step);
-			step = Math.Max(0, Math.Min(step, sequence.length - 1));
-			steps[sound] = step + 1;
-		}
+		steps.TryGetValue(sound, out step);
+		step = Math.Min(step, sequence.length - 1);
+		steps[sound] = step + 1;
 		return sound + "/" + (step + 1);
 	}
 

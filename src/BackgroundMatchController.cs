@@ -10,11 +10,8 @@ public class BackgroundMatchController : MonoBehaviour
 
 	public Animator animator;
 
-	public AnimationType State { get; private set; } = AnimationType.Reset;
-
 	public void Animate(AnimationType type)
 	{
-		State = type;
 		animator.SetTrigger(type.ToString());
 	}
 }

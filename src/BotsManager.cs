@@ -9,8 +9,8 @@ public class BotsManager
 
 	class BotsConfig
 	{
-		public int ChallengeTimeoutSecs = 8;
-		public double CorrectAnswerPct = 0.5;
+		public int ChallengeTimeoutSecs;
+		public double CorrectAnswerPct;
 		public List<Bot> Bots = new List<Bot>();
 	}
 
@@ -22,8 +22,7 @@ public class BotsManager
 
 	public void Init(string json)
 	{
-		config = JsonConvert.DeserializeObject<BotsConfig>(json) ?? new BotsConfig();
-		if (config.Bots == null) config.Bots = new List<Bot>();
+		config = JsonConvert.DeserializeObject<BotsConfig>(json);
 		next = 0;
 	}
 
@@ -32,10 +31,9 @@ public class BotsManager
 	/// <summary>Seconds a challenge waits for a human opponent before a bot takes it.</summary>
 	public int ChallengeTimeoutSecs() { return config.ChallengeTimeoutSecs; }
 
-	/// <summary>The bots in turn (null when there are none).</summary>
+	/// <summary>The bots in turn.</summary>
 	public Bot NextBot()
 	{
-		if (config.Bots.Count == 0) return null;
 		return config.Bots[next++ % config.Bots.Count];
 	}
 }

@@ -32,13 +32,12 @@ public class CardController : MonoBehaviour
 	public float roundDurationSecs = 30f;
 	public float revealDelaySecs = 0.5f;
 
-	/// <summary>The choice number (1..4, as the server counts) once the player answered, 0 otherwise.</summary>
-	public int ChosenChoice { get; private set; }
-
 	private static System.Random random = new System.Random();
 	// order[b] is the choice number shown on answer button b + 1.
 	private int[] order;
 
+	// The choice number (1..4, as the server counts) once the player answered, 0 otherwise.
+	private int chosenChoice;
 	private float remaining;
 	private float revealAt;
 	private bool timerStarted;
@@ -57,8 +56,7 @@ public class CardController : MonoBehaviour
 		}
 		for (int b = 0; b < 4; b++)
 		{
-			Choice choice = question.GetChoice(order[b]);
-			ChoiceTexts[b].text = choice != null ? choice.Text : string.Empty;
+			ChoiceTexts[b].text = question.GetChoice(order[b]).Text;
 		}
 		foreach (var go in new GameObject[] { rightGlow, wrongGlow, opponentRightGlow, opponentWrongGlow, waitingForOpponentHint, opponentDisconnectedHint })
 		{
@@ -77,7 +75,7 @@ public class CardController : MonoBehaviour
 
 	void Update()
 	{
-		if (MatchCtrl == null || finished) return;
+		if (finished) return;
 		if (!timerStarted)
 		{
 			if (Time.time >= revealAt) StartTimer();
@@ -97,13 +95,12 @@ public class CardController : MonoBehaviour
 	/// <summary>Answer button 1..4 (top to bottom). Only the first click of the round counts.</summary>
 	public void ClickChoice(int button)
 	{
-		if (finished || button < 1 || button > 4) return;
+		if (finished) return;
 		if (!timerStarted) StartTimer();
 		finished = true;
-		ChosenChoice = order[button - 1];
-		Choice choice = question.GetChoice(ChosenChoice);
-		MatchCtrl.Answer(RoundNumber, ChosenChoice);
-		ShowResult(choice != null && choice.IsCorrect);
+		chosenChoice = order[button - 1];
+		MatchCtrl.Answer(RoundNumber, chosenChoice);
+		ShowResult(question.GetChoice(chosenChoice).IsCorrect);
 	}
 
 	/// <summary>The answer button (1..4) showing a choice number.</summary>
@@ -141,7 +138,7 @@ public class CardController : MonoBehaviour
 	{
 		float left = remaining > 0f ? remaining : 0f;
 		timerText.text = (int)System.Math.Ceiling(left) + Localizer.Instance.Get("Card/Seconds", STR_SECONDS);
-		timerBar.fillAmount = roundDurationSecs > 0f ? left / roundDurationSecs : 0f;
+		timerBar.fillAmount = left / roundDurationSecs;
 	}
 
 	/// <summary>Marks the correct choice, and the chosen one when it was wrong.</summary>
@@ -150,9 +147,8 @@ public class CardController : MonoBehaviour
 		(correct ? rightGlow : wrongGlow).SetActive(true);
 		for (int b = 0; b < 4; b++)
 		{
-			Choice choice = question.GetChoice(order[b]);
-			if (choice != null && choice.IsCorrect) ChoiceTexts[b].color = rightColor;
-			else if (order[b] == ChosenChoice) ChoiceTexts[b].color = wrongColor;
+			if (question.GetChoice(order[b]).IsCorrect) ChoiceTexts[b].color = rightColor;
+			else if (order[b] == chosenChoice) ChoiceTexts[b].color = wrongColor;
 		}
 		BackgroundMatchCtrl.Animate(correct ? BackgroundMatchController.AnimationType.Positive : BackgroundMatchController.AnimationType.Negative);
 		SendMessageUpwards("FireTrigger", correct ? "CorrectAnswer" : "WrongAnswer");

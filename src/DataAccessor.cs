@@ -14,14 +14,12 @@ public class DataAccessor
 	public Player player {
 		get { return _player; }
 		set {
-			previousPlayerId = _player != null ? _player.Id : null;
+			previousPlayerId = _player.Id;
 			// The linked profiles are client-side only: a player from the server keeps the session's ones.
-			if (value != null && _player != null) {
-				if (value.facebookProfile == null) value.facebookProfile = _player.facebookProfile;
-				if (value.gameCenterProfile == null) value.gameCenterProfile = _player.gameCenterProfile;
-			}
+			if (value.facebookProfile == null) value.facebookProfile = _player.facebookProfile;
+			if (value.gameCenterProfile == null) value.gameCenterProfile = _player.gameCenterProfile;
 			_player = value;
-			if (value != null && !string.IsNullOrEmpty(value.Id) && !string.IsNullOrEmpty(value.AuthToken)) {
+			if (!string.IsNullOrEmpty(value.Id) && !string.IsNullOrEmpty(value.AuthToken)) {
 				PlayerPrefsWrapper.PlayerId = value.Id;
 				PlayerPrefsWrapper.AuthToken = value.AuthToken;
 			}
@@ -33,8 +31,8 @@ public class DataAccessor
 	public string opponentName;
 	public bool opponentIsBot;
 	public bool fetchOtherPlayer;
-	public string FacebookId { get { return player != null && player.facebookProfile != null ? player.facebookProfile.Id : null; } }
-	public string GameCenterId { get { return player != null && player.gameCenterProfile != null ? player.gameCenterProfile.Id : null; } }
+	public string FacebookId { get { return player.facebookProfile != null ? player.facebookProfile.Id : null; } }
+	public string GameCenterId { get { return player.gameCenterProfile != null ? player.gameCenterProfile.Id : null; } }
 	public LinkedIds linkedIds;
 	public string languageISOCode;
 	/// <summary>Languages whose players get only packs localised for them (none).</summary>
@@ -47,7 +45,7 @@ public class DataAccessor
 		set {
 			_packs = value;
 			TagFilterOverlay.allTags = new HashSet<string>();
-			foreach (Pack pack in value.List) if (pack.Tags != null) TagFilterOverlay.allTags.UnionWith(pack.Tags);
+			foreach (Pack pack in value.List) TagFilterOverlay.allTags.UnionWith(pack.Tags);
 		}
 	}
 	public Packs otherPlayersPacks;
@@ -58,17 +56,7 @@ public class DataAccessor
 	public List<Pack> featuredPackList;
 	public List<Pack> freePackList;
 
-	/// <summary>The first-game tutorial's pack: the first free pack, else the first owned pack, else the first pack.</summary>
-	public string tutorialPackId {
-		get {
-			if (packs == null || packs.List == null || packs.List.Count == 0) return null;
-			if (FreePackList.Count > 0) return FreePackList[0].Id;
-			foreach (Pack pack in packs.List) {
-				if (pack.IsOwned) return pack.Id;
-			}
-			return packs.List[0].Id;
-		}
-	}
+	public string tutorialPackId { get { return packlists.Tutorial; } }
 
 	public List<Pack> FeaturedPackList {
 		get { return featuredPackList ?? (featuredPackList = packlists.FeaturedPacksFromAllPacks(packs)); }
@@ -173,27 +161,26 @@ public class DataAccessor
 	/// <summary>True when the session answered with another account than the one asked for, found by a linked Facebook/Game Center id.</summary>
 	public bool LoggedInWithLinkedId()
 	{
-		return linkedIds != null && linkedIds.HasIds && player != null && player.Id != previousPlayerId;
+		return linkedIds.HasIds && player.Id != previousPlayerId;
 	}
 
 	public string PlayerIdToStr(string playerId)
 	{
-		if (player != null && playerId == player.Id) return "player " + playerId;
+		if (playerId == player.Id) return "player " + playerId;
 		return (opponentIsBot ? "bot " : "opponent ") + playerId;
 	}
 
 	public bool PlayerLevelledUpAfterMatchBeforeRewardsApplied()
 	{
-		return player != null && player.Level != null && player.XP + PlayerXPFromMatch() >= player.Level.NextLevelXP;
+		return player.XP + PlayerXPFromMatch() >= player.Level.NextLevelXP;
 	}
 
 	public int PlayerPointsFromMatch()
 	{
-		int points;
-		return result != null && result.Score != null && result.Score.TryGetValue(player.Id, out points) ? points : 0;
+		return result.Score[player.Id];
 	}
 
-	public int PlayerXPFromMatch() { return result != null ? result.SumRewardsByItem("XP") : 0; }
+	public int PlayerXPFromMatch() { return result.SumRewardsByItem("XP"); }
 
 	/// <summary>Applies an answer's score update to the match; the opponent's is kept for the glow.</summary>
 	public void UpdateMatchScore(ScoreUpdate scoreUpdate)
@@ -206,10 +193,6 @@ public class DataAccessor
 	public void WarmPacksCache(WarmPacksCacheCallback onStep, Action onComplete)
 	{
 		int count = packs.List.Count, done = 0;
-		if (count == 0) {
-			onComplete();
-			return;
-		}
 		foreach (Pack pack in packs.List) {
 			TextureCache.GetAsSprite(pack.Image, sprite => {
 				onStep(done, count);

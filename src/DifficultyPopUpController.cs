@@ -1,9 +1,8 @@
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Shows the next question's difficulty (1 easy, 2 medium, 3 hard) and hides itself after
+/// Shows the next question's difficulty (1 easy, 2 medium, otherwise hard) and hides itself after
 /// visibleSecs.
 /// </summary>
 public class DifficultyPopUpController : MonoBehaviour
@@ -18,14 +17,11 @@ public class DifficultyPopUpController : MonoBehaviour
 	public Text difficultyText;
 	public float visibleSecs = 2f;
 
-	public int Difficulty { get; private set; }
-
 	private float hideAt;
 
 	public void SetDifficulty(int difficulty)
 	{
-		Difficulty = Math.Max(1, Math.Min(3, difficulty));
-		switch (Difficulty)
+		switch (difficulty)
 		{
 			case 1: difficultyText.text = Localizer.Instance.Get("Difficulty/Easy", STR_EASY); break;
 			case 2: difficultyText.text = Localizer.Instance.Get("Difficulty/Medium", STR_MEDIUM); break;

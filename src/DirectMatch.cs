@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json;
 using UnityEngine;
 
@@ -33,24 +34,7 @@ public class DirectMatch
 
 	int RoundCount { get { return Rounds > 0 ? Rounds : 5; } }
 
-	DirectMatchMetadata.PlayerEntry Entry(string playerId)
-	{
-		DirectMatchMetadata.PlayerEntry e;
-		return playerId != null && metadata != null && metadata.players != null && metadata.players.TryGetValue(playerId, out e) ? e : null;
-	}
-
-	string OtherId(string playerId)
-	{
-		if (metadata == null || metadata.players == null) return null;
-		foreach (var id in metadata.players.Keys) if (id != playerId) return id;
-		return null;
-	}
-
-	int Answered(string playerId)
-	{
-		var e = Entry(playerId);
-		return e == null ? 0 : e.answered;
-	}
+	DirectMatchMetadata.PlayerEntry Other(string playerId) { return metadata.players.Values.First(e => e.id != playerId); }
 
 	/// <summary>Turn rule shared with Match: with a rounds answered by the player and b by the other, the player may play round a+1 when b > a, or when b == a and the player opens round a+1 (the creator opens odd rounds).</summary>
 	public static bool IsTurnOf(bool isCreator, int a, int b, int roundCount)
@@ -63,39 +47,31 @@ public class DirectMatch
 	public bool IsDirectMatchReady(string playerId)
 	{
 		if (matchState == MatchState.DECLINED || matchState == MatchState.FINISHED) return false;
-		string creator = metadata == null ? null : metadata.creatorId;
-		return IsTurnOf(playerId == creator, Answered(playerId), Answered(OtherId(playerId)), RoundCount);
+		return IsTurnOf(playerId == metadata.creatorId, metadata.players[playerId].answered, Other(playerId).answered, RoundCount);
 	}
 
 	public int GetCurrentRoundForPlayer(string playerId)
 	{
-		return System.Math.Min(Answered(playerId) + 1, RoundCount);
+		return System.Math.Min(metadata.players[playerId].answered + 1, RoundCount);
 	}
 
 	// Position in the correct-answer sound sequence: the player's correct answers so far.
 	public int GetCorrectAnswerSequencePositionForPlayer(string playerId)
 	{
-		var e = Entry(playerId);
-		return e == null ? 0 : e.correct;
+		return metadata.players[playerId].correct;
 	}
 
 	/// <summary>Takes the logged-in player's state, the opponent and the opponent's turn timeout from metadata; an ongoing duel is registered in ongoingMatches when addToOngoing.</summary>
 	public void MergeMetadata(bool addToOngoing)
 	{
 		string me = Accessor.instance.Data.player.Id;
-		var mine = Entry(me);
-		var other = Entry(OtherId(me));
-		state = mine == null ? DirectMatchState.UNDEFINED : mine.state;
-		if (other != null)
-		{
-			Opponent = new DirectMatchOpponent { id = other.id ?? OtherId(me), name = other.name, avatarURL = other.avatarURL };
-			isRoundTimeout = other.timedOut;
-		}
-		if (addToOngoing && Opponent != null && (matchState == MatchState.OPENED || matchState == MatchState.ACCEPTED))
+		var other = Other(me);
+		state = metadata.players[me].state;
+		Opponent = new DirectMatchOpponent { id = other.id, name = other.name, avatarURL = other.avatarURL };
+		isRoundTimeout = other.timedOut;
+		if (addToOngoing && (matchState == MatchState.OPENED || matchState == MatchState.ACCEPTED))
 		{
 			ongoingMatches[Opponent.id] = this;
 		}
 	}
-
-	public override string ToString() { return "DirectMatch " + Id + " (" + matchState + ", " + state + ")"; }
 }

@@ -41,7 +41,7 @@ public class DuelItem : MonoBehaviour
 		playerId = match.Opponent.id;
 		playerName = match.Opponent.name;
 		avatarUrl = match.Opponent.avatarURL;
-		Pack pack = accessor.Data.packs != null ? accessor.Data.packs.List.GetByID(match.packId) : null;
+		Pack pack = accessor.Data.packs.List.GetByID(match.packId);
 		packText.text = pack != null ? pack.Name : string.Empty;
 		ShowButtons(match.duelStage);
 		switch (match.duelStage)

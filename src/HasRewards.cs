@@ -9,11 +9,10 @@ public class HasRewards
 	public int SumRewardsByItem(string item)
 	{
 		int sum = 0;
-		if (Rewards == null) return sum;
 		foreach (var group in Rewards.Values)
 		{
 			Reward r;
-			if (group != null && group.TryGetValue(item, out r) && r != null) sum += r.IntValue;
+			if (group.TryGetValue(item, out r)) sum += r.IntValue;
 		}
 		return sum;
 	}

@@ -12,7 +12,7 @@ public class LinkedIds
 
 	public void Add(LinkedIdType type, string id)
 	{
-		if (!string.IsNullOrEmpty(id)) Ids[type.ToString()] = id;
+		Ids[type.ToString()] = id;
 	}
 
 	public override string ToString() { return "LinkedIds(" + string.Join(", ", Ids.Select(kv => kv.Key + "=" + kv.Value)) + ")"; }

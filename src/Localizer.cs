@@ -15,12 +15,12 @@ public class Localizer
 	public string Get(string key, string defaultValue)
 	{
 		string value;
-		return key != null && translations.TryGetValue(key, out value) && !string.IsNullOrEmpty(value) ? value : defaultValue;
+		return translations.TryGetValue(key, out value) && !string.IsNullOrEmpty(value) ? value : defaultValue;
 	}
 
 	public void ApplyData(Dictionary<string, string> data)
 	{
-		translations = data ?? new Dictionary<string, string>();
+		translations = data;
 		if (updateLocalizationEvent != null) updateLocalizationEvent();
 	}
 }

@@ -15,7 +15,7 @@ public class Match
 	public Dictionary<int, Question> Questions { get; set; }
 	public Dictionary<string, Dictionary<int, Answer>> Answers { get; set; }
 
-	int RoundCount { get { return Questions == null ? 0 : Questions.Count; } }
+	int RoundCount { get { return Questions.Count; } }
 
 	public int GetRoundNumber(string playerId)
 	{
@@ -24,19 +24,21 @@ public class Match
 		return round;
 	}
 
-	public Answer GetAnswer(string playerId, int roundNum)
+	// The player's answers by round; null before their first.
+	Dictionary<int, Answer> AnswersOf(string playerId)
 	{
 		Dictionary<int, Answer> answers;
-		Answer answer;
-		if (playerId == null || Answers == null || !Answers.TryGetValue(playerId, out answers) || answers == null) return null;
-		return answers.TryGetValue(roundNum, out answer) ? answer : null;
+		return playerId != null && Answers != null && Answers.TryGetValue(playerId, out answers) ? answers : null;
 	}
 
-	public Question GetQuestion(int roundNum)
+	public Answer GetAnswer(string playerId, int roundNum)
 	{
-		Question q;
-		return Questions != null && Questions.TryGetValue(roundNum, out q) ? q : null;
+		var answers = AnswersOf(playerId);
+		Answer answer;
+		return answers != null && answers.TryGetValue(roundNum, out answer) ? answer : null;
 	}
+
+	public Question GetQuestion(int roundNum) { return Questions[roundNum]; }
 
 	/// <summary>
 	/// The state of the player's current round: both answered -> Answered, only the player ->
@@ -55,27 +57,23 @@ public class Match
 	// The player's points in the rounds before roundNum.
 	public int GetPlayerScoreForRounds(string playerId, int roundNum)
 	{
-		Dictionary<int, Answer> answers;
-		if (playerId == null || Answers == null || !Answers.TryGetValue(playerId, out answers) || answers == null) return 0;
-		return answers.Where(kv => kv.Key < roundNum && kv.Value != null).Sum(kv => kv.Value.Points);
+		var answers = AnswersOf(playerId);
+		return answers == null ? 0 : answers.Where(kv => kv.Key < roundNum).Sum(kv => kv.Value.Points);
 	}
 
 	/// <summary>Duel turn rule: the player may play the next round when the opponent already answered it, or when it is the player's round to open (the creator opens odd rounds, the other player even ones).</summary>
 	public bool IsDirectMatchReady(string playerId)
 	{
-		string opponentId = Participants == null ? null : Participants.Keys.FirstOrDefault(k => k != playerId);
+		string opponentId = Participants.Keys.First(k => k != playerId);
 		return DirectMatch.IsTurnOf(creatorId == null || playerId == creatorId, GetRoundNumber(playerId) - 1, GetRoundNumber(opponentId) - 1, RoundCount);
 	}
 
 	/// <summary>Stores the answer a score update reports and takes over its score totals.</summary>
 	public void ApplyScoreUpdate(ScoreUpdate update)
 	{
-		if (update.PlayerId != null && update.RoundNum > 0)
-		{
-			if (Answers == null) Answers = new Dictionary<string, Dictionary<int, Answer>>();
-			if (!Answers.ContainsKey(update.PlayerId) || Answers[update.PlayerId] == null) Answers[update.PlayerId] = new Dictionary<int, Answer>();
-			Answers[update.PlayerId][update.RoundNum] = new Answer { ChoiceNum = update.ChoiceNum, IsCorrect = update.IsCorrect, Points = update.Points };
-		}
+		if (Answers == null) Answers = new Dictionary<string, Dictionary<int, Answer>>();
+		if (!Answers.ContainsKey(update.PlayerId)) Answers[update.PlayerId] = new Dictionary<int, Answer>();
+		Answers[update.PlayerId][update.RoundNum] = new Answer { ChoiceNum = update.ChoiceNum, IsCorrect = update.IsCorrect, Points = update.Points };
 		if (update.Score != null)
 		{
 			if (Score == null) Score = new Dictionary<string, int>();

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 
 /// <summary>A finished match from one player's side; Opponents hold the other side(s) with the same keys.</summary>
 public class MatchEndedResult : HasRewards
@@ -15,10 +14,4 @@ public class MatchEndedResult : HasRewards
 	public int LeaderboardPosition { get; set; }
 	public int LeaderboardRating { get; set; }
 	public List<MatchOpponent> Opponents { get; set; }
-
-	public override string ToString()
-	{
-		return "MatchEndedResult " + MatchId + ": " + Result + ", score " + (Score == null ? "-" : string.Join(", ", Score.Select(kv => kv.Key + ":" + kv.Value)))
-			+ ", XP +" + SumRewardsByItem("XP") + ", coins +" + SumRewardsByItem("SOFT_CURRENCY");
-	}
 }

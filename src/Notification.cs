@@ -10,13 +10,13 @@ public class Notification
 	public Notification(NotificationType type, Dictionary<string, string> meta)
 	{
 		this.type = type;
-		Meta = meta ?? new Dictionary<string, string>();
+		Meta = meta;
 		Timestamp = TimeTools.UtcNow();
 	}
 
 	public bool IsEqual(Notification other)
 	{
-		return other != null && type == other.type && Timestamp == other.Timestamp &&
+		return type == other.type && Timestamp == other.Timestamp &&
 			Meta.Count == other.Meta.Count && Meta.All(kv => { string v; return other.Meta.TryGetValue(kv.Key, out v) && v == kv.Value; });
 	}
 }

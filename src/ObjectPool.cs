@@ -27,7 +27,7 @@ public static class ObjectPool
 
 	public static void Destroy(GameObject obj)
 	{
-		obj.SendMessage("ObjectPoolMessageDestroy", SendMessageOptions.DontRequireReceiver);
+		obj.SendMessage("ObjectPoolMessageDestroy");
 		obj.SetActive(false);
 		obj.transform.SetParent(null, false);
 		pooled.Add(obj);
@@ -36,9 +36,8 @@ public static class ObjectPool
 	/// <summary>Adds pre-created instances (named like their prefab) to the pool.</summary>
 	public static void AddRangeToList(List<GameObject> objects)
 	{
-		if (objects == null) return;
 		foreach (GameObject obj in objects) {
-			if (obj != null && !pooled.Contains(obj)) {
+			if (!pooled.Contains(obj)) {
 				obj.SetActive(false);
 				pooled.Add(obj);
 			}

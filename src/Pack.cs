@@ -5,7 +5,6 @@ public class Pack
 	public string Id { get; set; }
 	public string Name { get; set; }
 	public string Description { get; set; }
-	public List<string> Artists { get; set; }
 	public string Image { get; set; }   // image URL
 	public List<string> Tags { get; set; }
 	public long ReleaseDate { get; set; }   // Unix ms
@@ -18,17 +17,11 @@ public class Pack
 	public int HardCurrencyPrice { get; set; }
 	public string LeaderboardId { get; set; }
 
-	public string MergedDescription
-	{
-		get
-		{
-			if (Artists == null || Artists.Count == 0) return Description ?? string.Empty;
-			return (string.IsNullOrEmpty(Description) ? string.Empty : Description + "\n\n") + string.Join(", ", Artists);
-		}
-	}
+	// The packs carry no artist list, so this is the description alone.
+	public string MergedDescription { get { return Description; } }
 
 	public bool HasTag(string tag)
 	{
-		return Tags != null && Tags.Exists(t => string.Equals(t, tag, System.StringComparison.OrdinalIgnoreCase));
+		return Tags.Exists(t => string.Equals(t, tag, System.StringComparison.OrdinalIgnoreCase));
 	}
 }

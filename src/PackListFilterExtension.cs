@@ -13,26 +13,23 @@ public static class PackListFilterExtension
 	public static List<Pack> FilteredByXP(this List<Pack> list) { return list.OrderByDescending(p => p.XP).ToList(); }
 
 	// A to Z.
-	public static List<Pack> FilteredByName(this List<Pack> list) { return list.OrderBy(p => p.Name ?? string.Empty, StringComparer.OrdinalIgnoreCase).ToList(); }
+	public static List<Pack> FilteredByName(this List<Pack> list) { return list.OrderBy(p => p.Name, StringComparer.OrdinalIgnoreCase).ToList(); }
 
 	// Highest level first.
 	public static List<Pack> FilteredByLevelNumber(this List<Pack> list)
 	{
-		return list.OrderByDescending(p => p.Level == null ? 0 : p.Level.Number).ThenByDescending(p => p.XP).ToList();
+		return list.OrderByDescending(p => p.Level.Number).ThenByDescending(p => p.XP).ToList();
 	}
 
 	// Newest first.
 	public static List<Pack> FilteredByReleaseDate(this List<Pack> list) { return list.OrderByDescending(p => p.ReleaseDate).ToList(); }
 
-	// Cheapest first (coins, then gems).
-	public static List<Pack> FilteredByPrice(this List<Pack> list)
-	{
-		return list.OrderBy(p => p.SoftCurrencyPrice).ThenBy(p => p.HardCurrencyPrice).ToList();
-	}
+	// Cheapest first (in coins).
+	public static List<Pack> FilteredByPrice(this List<Pack> list) { return list.OrderBy(p => p.SoftCurrencyPrice).ToList(); }
 
 	public static List<Pack> FilteredByMaxLevelReached(this List<Pack> list)
 	{
-		return list.Where(p => p.Level != null && p.MaxLevel > 0 && p.Level.Number >= p.MaxLevel).ToList();
+		return list.Where(p => p.Level.Number >= p.MaxLevel).ToList();
 	}
 
 	public static List<Pack> FilteredByTag(this List<Pack> list, string tag) { return list.Where(p => p.HasTag(tag)).ToList(); }

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 
-/// <summary>CDN packlists.json: ids of the featured and free packs, in display order.</summary>
+/// <summary>CDN packlists.json: ids of the featured and free packs, in display order, and the tutorial pack.</summary>
 public class Packlists
 {
 	public List<string> Featured { get; set; }
@@ -16,7 +16,6 @@ public class Packlists
 
 	static List<Pack> PacksFromIds(List<string> ids, List<Pack> packs)
 	{
-		if (ids == null || packs == null) return new List<Pack>();
 		return ids.Select(id => packs.GetByID(id)).Where(p => p != null).ToList();
 	}
 }

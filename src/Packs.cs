@@ -7,12 +7,11 @@ public class Packs
 	// Percent (0..100) of the packs the player owns.
 	public float UnlockedRatio
 	{
-		get { return List == null || List.Count == 0 ? 0f : List.FindAll(p => p.IsOwned).Count * 100f / List.Count; }
+		get { return List.FindAll(p => p.IsOwned).Count * 100f / List.Count; }
 	}
 
 	public void UnlockPack(string packId)
 	{
-		Pack pack = List == null ? null : List.GetByID(packId);
-		if (pack != null) pack.IsOwned = true;
+		List.GetByID(packId).IsOwned = true;
 	}
 }

@@ -84,9 +84,6 @@ public class Player
 	// No URL: the callback gets null (the default avatar).
 	public void GetOtherPlayerProfilePicture(string avatarUrl, TextureCache.ImageCacheCallBackSprite callback)
 	{
-		if (string.IsNullOrEmpty(avatarUrl)) callback(null);
-		else TextureCache.GetAsSprite(avatarUrl, callback);
+		TextureCache.GetAsSprite(avatarUrl, callback);
 	}
-
-	public override string ToString() { return "Player " + Id + " (" + Name + ")"; }
 }

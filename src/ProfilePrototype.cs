@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-/// <summary>A social profile (Facebook or Game Center) as the wrappers hand it over: a dictionary with "id", "name" and an optional picture URL.</summary>
+/// <summary>A social profile as the wrappers hand it over: a dictionary with "id" and "name" (no picture URL comes with it).</summary>
 public class ProfilePrototype
 {
 	public string Id { get; set; }
@@ -9,22 +9,9 @@ public class ProfilePrototype
 
 	public ProfilePrototype(object source)
 	{
-		var d = source as IDictionary<string, object>;
-		if (d == null) return;
-		object id = Get(d, "id");
-		Id = id == null ? null : id.ToString();
-		Name = Get(d, "name") as string;
-		object picture = Get(d, "picture") ?? Get(d, "imageURL") ?? Get(d, "url");
-		// Graph style: { "data": { "url": ... } }
-		var pd = picture as IDictionary<string, object>;
-		if (pd != null) picture = Get(pd, "data") is IDictionary<string, object> data ? Get(data, "url") : Get(pd, "url");
-		ImageURL = picture as string;
-	}
-
-	static object Get(IDictionary<string, object> d, string key)
-	{
-		object v;
-		return d.TryGetValue(key, out v) ? v : null;
+		var d = (IDictionary<string, object>)source;
+		Id = d["id"].ToString();
+		Name = d["name"] as string;
 	}
 
 	public override string ToString() { return "Profile " + Id + " (" + Name + ")"; }

@@ -13,6 +13,6 @@ public class Question
 	// 1-based; null when there is no such choice (e.g. 0 for a timeout).
 	public Choice GetChoice(int choiceNum)
 	{
-		return Choices != null && choiceNum >= 1 && choiceNum <= Choices.Count ? Choices[choiceNum - 1] : null;
+		return choiceNum >= 1 && choiceNum <= Choices.Count ? Choices[choiceNum - 1] : null;
 	}
 }

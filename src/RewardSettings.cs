@@ -11,14 +11,13 @@ public class RewardSettings
 		public Dictionary<string, Reward> Rewards { get; set; }
 	}
 
-	// The amount of item granted for action, 0 if none.
-	public int GetReward(string action, string item = "SOFT_CURRENCY")
+	// The coins granted for action, 0 if none.
+	public int GetReward(string action)
 	{
-		if (Actions == null) return 0;
 		foreach (var a in Actions)
 		{
 			Reward r;
-			if (a.Action == action && a.Rewards != null && a.Rewards.TryGetValue(item, out r)) return r.IntValue;
+			if (a.Action == action && a.Rewards.TryGetValue("SOFT_CURRENCY", out r)) return r.IntValue;
 		}
 		return 0;
 	}

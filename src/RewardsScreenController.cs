@@ -38,7 +38,7 @@ public class RewardsScreenController : ScreenBaseController
 		pendingOverlays.Clear();
 		if (data.PlayerLevelledUpAfterMatchBeforeRewardsApplied())
 		{
-			int level = result.Player != null ? result.Player.Level.Number : data.player.Level.Number + 1;
+			int level = result.Player.Level.Number;
 			int levelCoins = GroupCoins(result, "LEVEL_UP");
 			pendingOverlays.Add(() => {
 				Accessor.OverlayViewManager.Show<LevelUpOverlay>();
@@ -47,9 +47,9 @@ public class RewardsScreenController : ScreenBaseController
 				overlay.OnNextClose = ShowNextOverlay;
 			});
 		}
-		if (pack != null && result.PackLevel != null)
+		if (pack != null)
 		{
-			if (pack.Level != null && result.PackLevel.Number > pack.Level.Number)
+			if (result.PackLevel.Number > pack.Level.Number)
 			{
 				int packLevel = result.PackLevel.Number;
 				int packCoins = GroupCoins(result, "PACK_LEVEL_UP");
@@ -65,15 +65,7 @@ public class RewardsScreenController : ScreenBaseController
 		}
 
 		// The result carries the player as the server left it after the match.
-		if (result.Player != null)
-		{
-			data.player.UpdatePlayer(result.Player, false);
-		}
-		else
-		{
-			data.player.XP += xp;
-			data.player.Currency.Soft += coins;
-		}
+		data.player.UpdatePlayer(result.Player, false);
 		SendMessageUpwards("UpdateProfileBar");
 
 		if (pendingOverlays.Count > 0) Wait.Run(levelUpDelay, ShowNextOverlay);
@@ -108,7 +100,7 @@ public class RewardsScreenController : ScreenBaseController
 	{
 		Dictionary<string, Reward> items;
 		Reward coins;
-		if (rewards.Rewards == null || !rewards.Rewards.TryGetValue(group, out items) || !items.TryGetValue("SOFT_CURRENCY", out coins)) return 0;
+		if (!rewards.Rewards.TryGetValue(group, out items) || !items.TryGetValue("SOFT_CURRENCY", out coins)) return 0;
 		return coins.IntValue;
 	}
 }

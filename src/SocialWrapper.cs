@@ -40,13 +40,8 @@ public class SocialWrapper
 	/// <summary>Invitation share; keys name, caption, description, pictureUrl, link.</summary>
 	public static void ShareFacebook(Dictionary<string, string> inviteStrings)
 	{
-		string link, picture, name, caption, description;
-		inviteStrings.TryGetValue("link", out link);
-		inviteStrings.TryGetValue("pictureUrl", out picture);
-		inviteStrings.TryGetValue("name", out name);
-		inviteStrings.TryGetValue("caption", out caption);
-		inviteStrings.TryGetValue("description", out description);
-		FB.FeedShare(string.Empty, ToUri(link), name ?? "", caption ?? "", description ?? "", ToUri(picture), string.Empty, ShareDone);
+		FB.FeedShare(string.Empty, ToUri(inviteStrings["link"]), inviteStrings["name"], inviteStrings["caption"], inviteStrings["description"],
+			ToUri(inviteStrings["pictureUrl"]), string.Empty, ShareDone);
 	}
 
 	/// <summary>Shares a text (with its link) and the preview image of a win, pack or leaderboard.</summary>

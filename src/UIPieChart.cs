@@ -1,26 +1,20 @@
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
 /// A plain pie: one radially filled Image per entry, child i filled to the share of entries i..n-1,
 /// each drawn over the previous one, so every entry shows its own share. An all-zero chart fills
-/// nothing.
+/// nothing. Every Run redraws (forceUpdate changes nothing).
 /// </summary>
 public class UIPieChart : MonoBehaviour
 {
 	private readonly List<Image> slices = new List<Image>();
-	private float[] lastValues;
 
 	public void Run(List<UIPieChartEntry> entries, bool forceUpdate)
 	{
-		float[] values = entries.ConvertAll(e => e.value).ToArray();
-		if (!forceUpdate && lastValues != null && lastValues.SequenceEqual(values)) return;
-		lastValues = values;
-
 		float total = 0f;
-		foreach (float v in values) total += v;
+		foreach (var e in entries) total += e.value;
 
 		float remaining = total;
 		for (int i = 0; i < entries.Count; i++)
@@ -36,7 +30,7 @@ public class UIPieChart : MonoBehaviour
 			slice.sprite = entries[i].sprite;
 			slice.color = entries[i].color;
 			slice.fillAmount = total > 0f ? remaining / total : 0f;
-			remaining -= values[i];
+			remaining -= entries[i].value;
 		}
 		for (int i = entries.Count; i < slices.Count; i++)
 		{

@@ -14,7 +14,6 @@ namespace UnityEngine
 		public string tag { get; set; } = "Untagged";
 		public Transform transform { get; }
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -22,7 +21,6 @@ namespace UnityEngine
 			components.Add(transform);
 			EngineLoop.objects.Add(this);
 		}
-		public GameObject(string name, params Type[] components) : this(name) { foreach (var t in components) AddComponent(t); }
 
 		public bool activeSelf => self;
 		public bool activeInHierarchy => self && (transform.parentT is null || transform.parentT.go.activeInHierarchy);
@@ -37,7 +35,6 @@ namespace UnityEngine
 			foreach (var c in go.components.ToArray()) c.Sync();
 			foreach (var child in go.transform.children.ToArray()) SyncTree(child.go);
 		}
-		public bool CompareTag(string tag) => this.tag == tag;
 
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 		public Component AddComponent(Type type)
@@ -56,7 +53,6 @@ namespace UnityEngine
 
 		public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
 		public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
-		public T[] GetComponents<T>() => components.OfType<T>().ToArray();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
@@ -77,22 +73,19 @@ namespace UnityEngine
 			return default;
 		}
 
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
-			Report(Deliver(this, methodName, value), methodName, options);
-		public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		public void SendMessage(string methodName, object value = null) => Report(Deliver(this, methodName, value), methodName);
+		// Only DontRequireReceiver is passed: no error without a receiver.
+		public void SendMessage(string methodName, SendMessageOptions options) => Deliver(this, methodName, null);
+		public void SendMessageUpwards(string methodName, object value = null)
 		{
 			bool any = false;
 			for (var t = transform; t is not null; t = t.parentT) any |= Deliver(t.go, methodName, value);
-			Report(any, methodName, options);
+			Report(any, methodName);
 		}
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) => SendMessageUpwards(methodName, null, options);
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
-			Report(GetComponentsInChildren<Transform>().Aggregate(false, (any, t) => Deliver(t.go, methodName, value) | any), methodName, options);
 
-		static void Report(bool delivered, string methodName, SendMessageOptions options)
+		static void Report(bool delivered, string methodName)
 		{
-			if (!delivered && options == SendMessageOptions.RequireReceiver) Debug.LogError($"SendMessage {methodName} has no receiver!");
+			if (!delivered) Debug.LogError($"SendMessage {methodName} has no receiver!");
 		}
 
 		// Unity calls the method on every MonoBehaviour of an active object; the overload is chosen by the argument.
@@ -150,17 +143,10 @@ namespace UnityEngine
 		internal virtual void Sync() { }
 
 		public T GetComponent<T>() => go.GetComponent<T>();
-		public Component GetComponent(Type type) => go.GetComponent(type);
-		public T[] GetComponents<T>() => go.GetComponents<T>();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
-		public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-		public bool CompareTag(string tag) => go.CompareTag(tag);
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.SendMessage(methodName, value, options);
-		public void SendMessage(string methodName, SendMessageOptions options) => go.SendMessage(methodName, options);
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.SendMessageUpwards(methodName, value, options);
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) => go.SendMessageUpwards(methodName, options);
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.BroadcastMessage(methodName, value, options);
+		public void SendMessage(string methodName, object value = null) => go.SendMessage(methodName, value);
+		public void SendMessageUpwards(string methodName, object value = null) => go.SendMessageUpwards(methodName, value);
 	}
 
 	public class Behaviour : Component
@@ -171,7 +157,6 @@ namespace UnityEngine
 			get => on;
 			set { if (on == value) return; on = value; Sync(); }
 		}
-		public bool isActiveAndEnabled => on && go.activeInHierarchy;
 	}
 
 	public class Transform : Component, IEnumerable
@@ -185,13 +170,12 @@ namespace UnityEngine
 			get => parentT is null ? localPosition : parentT.position + localPosition;
 			set => localPosition = parentT is null ? value : value - parentT.position;
 		}
-		public Transform parent { get => parentT; set => SetParent(value); }
+		public Transform parent { get => parentT; set => SetParent(value, true); }
 		public Transform root => parentT is null ? this : parentT.root;
 		public int childCount => children.Count;
 		public Transform GetChild(int index) => children[index];
 		public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
-		public void SetParent(Transform parent) => SetParent(parent, true);
 		public void SetParent(Transform parent, bool worldPositionStays)
 		{
 			var world = position;
@@ -214,26 +198,20 @@ namespace UnityEngine
 			return t;
 		}
 
-		public int GetSiblingIndex() => parentT?.children.IndexOf(this) ?? 0;
-		public void SetSiblingIndex(int index)
+		public void SetAsFirstSibling()
 		{
-			if (parentT is null) return;
 			parentT.children.Remove(this);
-			parentT.children.Insert(Math.Clamp(index, 0, parentT.children.Count), this);
+			parentT.children.Insert(0, this);
 		}
-		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-		public void SetAsFirstSibling() => SetSiblingIndex(0);
 	}
 
 	public sealed class RectTransform : Transform
 	{
-		public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
-		public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
 		public Vector2 anchoredPosition
 		{
 			get => new Vector2(localPosition.x, localPosition.y);
 			set => localPosition = new Vector3(value.x, value.y, localPosition.z);
 		}
-		public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
+		public Rect rect => new Rect(-50, -50, 100, 100);   // Unity's default: 100 x 100, pivot in the centre
 	}
 }

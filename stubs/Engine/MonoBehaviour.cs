@@ -1,8 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): MonoBehaviour lifecycle state, coroutines and yield instructions.
 using System;
 using System.Collections;
-using System.Collections.Generic;
-using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -20,56 +18,42 @@ namespace UnityEngine
 				awoken = true;
 				EngineLoop.Message(this, "Awake");
 			}
-			bool want = !destroyed && on && go.activeInHierarchy;
+			bool want = on && go.activeInHierarchy;
 			if (want != live)
 			{
 				live = want;
 				EngineLoop.Message(this, want ? "OnEnable" : "OnDisable");
 			}
-			if (!go.activeInHierarchy) StopAllCoroutines();
+			if (!go.activeInHierarchy) EngineLoop.StopRoutines(this, null);
 		}
 
 		public Coroutine StartCoroutine(IEnumerator routine) => EngineLoop.StartRoutine(this, routine, null);
-		public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-		public Coroutine StartCoroutine(string methodName, object value)
+		public Coroutine StartCoroutine(string methodName)
 		{
 			MethodInfo m = null;
-			for (var t = GetType(); m == null && t != typeof(MonoBehaviour); t = t.BaseType)
-				m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-					.FirstOrDefault(x => x.Name == methodName && x.ReturnType == typeof(IEnumerator) && x.GetParameters().Length == (value == null ? 0 : 1));
-			if (m == null)
-			{
-				Debug.LogError($"Coroutine '{methodName}' couldn't be started!");
-				return null;
-			}
-			return EngineLoop.StartRoutine(this, (IEnumerator)m.Invoke(this, value == null ? null : new[] { value }), methodName);
+			for (var t = GetType(); m == null; t = t.BaseType)
+				m = t.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, Type.EmptyTypes);
+			return EngineLoop.StartRoutine(this, (IEnumerator)m.Invoke(this, null), methodName);
 		}
-		public void StopCoroutine(string methodName) => EngineLoop.StopRoutines(this, c => c.method == methodName);
-		public void StopCoroutine(IEnumerator routine) => EngineLoop.StopRoutines(this, c => c.root == routine);
-		public void StopCoroutine(Coroutine routine) => EngineLoop.StopRoutines(this, c => c == routine);
-		public void StopAllCoroutines() => EngineLoop.StopRoutines(this, null);
+		public void StopCoroutine(string methodName) => EngineLoop.StopRoutines(this, methodName);
 	}
 
-	public class YieldInstruction { }
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal readonly float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public class AsyncOperation : YieldInstruction
+	public sealed class WaitForEndOfFrame { }
+	public class AsyncOperation
 	{
-		internal volatile bool done;
-		public bool isDone => done;
-		public float progress => done ? 1f : 0f;
+		public bool isDone { get; internal set; }
 	}
 
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour owner;
 		internal string method;
-		internal IEnumerator root;
-		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+		internal IEnumerator routine;
 		internal object wait;
 		internal int frame;
 		internal float until;

@@ -7,9 +7,9 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-	[AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
+	public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
+	public class HideInInspector : Attribute { }
+	public class SerializeField : Attribute { }
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
 	public class Object
@@ -27,26 +27,17 @@ namespace UnityEngine
 		public override int GetHashCode() => base.GetHashCode();
 		public override string ToString() => $"{name} ({GetType().FullName})";
 
-		public static void Destroy(Object obj) => Destroy(obj, 0f);
-		public static void Destroy(Object obj, float t) { if (obj is not null) EngineLoop.QueueDestroy(obj, t); }
-		public static void DestroyImmediate(Object obj) => EngineLoop.DestroyNow(obj);
-		public static void DontDestroyOnLoad(Object target)
-		{
-			var go = target as GameObject ?? (target as Component)?.gameObject;
-			if (go is not null) go.transform.root.gameObject.keep = true;
-		}
-		public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).OfType<T>().FirstOrDefault();
-		public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).OfType<T>().ToArray();
-		public static Object[] FindObjectsOfType(Type type) =>
-			EngineLoop.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).Where(type.IsInstanceOfType).ToArray<Object>();
+		public static void Destroy(Object obj, float t = 0f) => EngineLoop.QueueDestroy(obj, t);
+		public static void DontDestroyOnLoad(Object target) => ((GameObject)target).keep = true;
+		public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
+		public static T[] FindObjectsOfType<T>() where T : Object =>
+			EngineLoop.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToArray();
 
-		public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object
+		public static T Instantiate<T>(T original) where T : Object
 		{
-			var src = original as GameObject ?? (original as Component)?.gameObject;
-			if (src is null) return (T)original.MemberwiseClone();
+			var src = original as GameObject ?? (original as Component).gameObject;
 			var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
-			var root = CopyTree(src, parent, map);
+			var root = CopyTree(src, null, map);
 			root.name = src.name + "(Clone)";
 			foreach (var pair in map)
 				if (pair.Key is Component c) CopyFields(c, (Component)pair.Value, map);

@@ -10,16 +10,12 @@ namespace UnityEngine.Events
 	{
 		readonly List<UnityAction> listeners = new List<UnityAction>();
 		public void AddListener(UnityAction call) => listeners.Add(call);
-		public void RemoveListener(UnityAction call) => listeners.Remove(call);
-		public void RemoveAllListeners() => listeners.Clear();
 		public void Invoke() { foreach (var l in listeners.ToArray()) l(); }
 	}
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
 		public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-		public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
-		public void RemoveAllListeners() => listeners.Clear();
 		public void Invoke(T0 arg0) { foreach (var l in listeners.ToArray()) l(arg0); }
 	}
 }
@@ -37,7 +33,7 @@ namespace UnityEngine.Networking
 
 namespace UnityEngine.SocialPlatforms
 {
-	public enum TimeScope { Today = 0, Week = 1, AllTime = 2 }
+	public enum TimeScope { AllTime = 2 }
 }
 
 namespace UnityEngine.UI
@@ -47,15 +43,13 @@ namespace UnityEngine.UI
 
 	public abstract class Graphic : UIBehaviour
 	{
-		public virtual Color color { get; set; } = Color.white;
+		public Color color { get; set; } = Color.white;
 	}
-	public abstract class MaskableGraphic : Graphic { }
-	public class Text : MaskableGraphic
+	public class Text : Graphic
 	{
-		string value = "";
-		public virtual string text { get => value; set => this.value = value; }
+		public string text { get; set; } = "";
 	}
-	public class Image : MaskableGraphic
+	public class Image : Graphic
 	{
 		public Sprite sprite { get; set; }
 		public float fillAmount { get; set; } = 1f;
@@ -73,7 +67,6 @@ namespace UnityEngine.UI
 	public class InputField : Selectable
 	{
 		public class OnChangeEvent : UnityEvent<string> { }
-		public class SubmitEvent : UnityEvent<string> { }
 		string value = "";
 		// As in Unity 5, setting text raises onValueChanged when it changes.
 		public string text
@@ -88,7 +81,6 @@ namespace UnityEngine.UI
 			}
 		}
 		public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
-		public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
 	}
 	public class ScrollRect : UIBehaviour
 	{

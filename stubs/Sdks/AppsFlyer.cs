@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-public class AppsFlyer : MonoBehaviour
+public static class AppsFlyer
 {
 	public static void setAppsFlyerKey(string key) { Log("setAppsFlyerKey", key); }
 	public static void setAppID(string appId) { Log("setAppID", appId); }

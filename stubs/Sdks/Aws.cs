@@ -1,7 +1,5 @@
-// Stand-in for the AWS SDK for Unity, callback style (Amazon.*: Cognito credentials, SNS push endpoints): ARNs computed from the inputs, callbacks on the main thread in a later frame (as the SDK's dispatcher).
+// Stand-in for the AWS SDK for Unity, callback style (Amazon.*: Cognito credentials, SNS push endpoints): the endpoint ARN computed from the inputs, callbacks on the main thread in a later frame (as the SDK's dispatcher).
 using System;
-using System.Security.Cryptography;
-using System.Text;
 using UnityEngine;
 
 namespace Amazon
@@ -47,7 +45,7 @@ namespace Amazon.SimpleNotificationService.Model
 	public class DeleteEndpointRequest : Amazon.Runtime.AmazonWebServiceRequest { public string EndpointArn { get; set; } }
 	public class DeleteEndpointResponse : Amazon.Runtime.AmazonWebServiceResponse { }
 	public class SubscribeRequest : Amazon.Runtime.AmazonWebServiceRequest { }
-	public class SubscribeResponse : Amazon.Runtime.AmazonWebServiceResponse { public string SubscriptionArn { get; set; } }
+	public class SubscribeResponse : Amazon.Runtime.AmazonWebServiceResponse { }
 }
 
 namespace Amazon.SimpleNotificationService
@@ -57,9 +55,9 @@ namespace Amazon.SimpleNotificationService
 
 	public interface IAmazonSimpleNotificationService
 	{
-		void CreatePlatformEndpointAsync(CreatePlatformEndpointRequest request, AmazonServiceCallback<CreatePlatformEndpointRequest, CreatePlatformEndpointResponse> callback, AsyncOptions options = null);
-		void SubscribeAsync(string topicArn, string protocol, string endpoint, AmazonServiceCallback<SubscribeRequest, SubscribeResponse> callback, AsyncOptions options = null);
-		void DeleteEndpointAsync(DeleteEndpointRequest request, AmazonServiceCallback<DeleteEndpointRequest, DeleteEndpointResponse> callback, AsyncOptions options = null);
+		void CreatePlatformEndpointAsync(CreatePlatformEndpointRequest request, AmazonServiceCallback<CreatePlatformEndpointRequest, CreatePlatformEndpointResponse> callback, AsyncOptions options);
+		void SubscribeAsync(string topicArn, string protocol, string endpoint, AmazonServiceCallback<SubscribeRequest, SubscribeResponse> callback, AsyncOptions options);
+		void DeleteEndpointAsync(DeleteEndpointRequest request, AmazonServiceCallback<DeleteEndpointRequest, DeleteEndpointResponse> callback, AsyncOptions options);
 	}
 
 	public class AmazonSimpleNotificationServiceClient : IAmazonSimpleNotificationService
@@ -69,30 +67,24 @@ namespace Amazon.SimpleNotificationService
 		public AmazonSimpleNotificationServiceClient(AWSCredentials credentials, RegionEndpoint region) { this.region = region.SystemName; }
 
 		// arn:aws:sns:<region>:000000000000:endpoint/<platform>/<app>/<sha1(token)>, for an application ARN ending ":app/<platform>/<app>".
-		public void CreatePlatformEndpointAsync(CreatePlatformEndpointRequest request, AmazonServiceCallback<CreatePlatformEndpointRequest, CreatePlatformEndpointResponse> callback, AsyncOptions options = null)
+		public void CreatePlatformEndpointAsync(CreatePlatformEndpointRequest request, AmazonServiceCallback<CreatePlatformEndpointRequest, CreatePlatformEndpointResponse> callback, AsyncOptions options)
 		{
-			string app = request.PlatformApplicationArn ?? "";
-			int at = app.IndexOf(":app/", StringComparison.Ordinal);
-			Exception error = at < 0 || string.IsNullOrEmpty(request.Token) ? new ArgumentException("InvalidParameter: PlatformApplicationArn or Token") : null;
-			var response = error != null ? null : new CreatePlatformEndpointResponse { EndpointArn = "arn:aws:sns:" + region + ":000000000000:endpoint/" + app.Substring(at + 5) + "/" + Sha1(request.Token) };
-			Debug.Log("[AWS] CreatePlatformEndpoint " + (response != null ? response.EndpointArn : error.Message));
-			StandInDispatcher.Post(() => callback?.Invoke(new AmazonServiceResult<CreatePlatformEndpointRequest, CreatePlatformEndpointResponse>(response, error)));
+			string app = request.PlatformApplicationArn;
+			var response = new CreatePlatformEndpointResponse { EndpointArn = "arn:aws:sns:" + region + ":000000000000:endpoint/" + app.Substring(app.IndexOf(":app/") + 5) + "/" + StandInDispatcher.Sha1(request.Token) };
+			Debug.Log("[AWS] CreatePlatformEndpoint " + response.EndpointArn);
+			StandInDispatcher.Post(() => callback(new AmazonServiceResult<CreatePlatformEndpointRequest, CreatePlatformEndpointResponse>(response, null)));
 		}
 
-		public void SubscribeAsync(string topicArn, string protocol, string endpoint, AmazonServiceCallback<SubscribeRequest, SubscribeResponse> callback, AsyncOptions options = null)
+		public void SubscribeAsync(string topicArn, string protocol, string endpoint, AmazonServiceCallback<SubscribeRequest, SubscribeResponse> callback, AsyncOptions options)
 		{
-			Exception error = string.IsNullOrEmpty(topicArn) ? new ArgumentException("InvalidParameter: TopicArn") : null;
-			var response = error != null ? null : new SubscribeResponse { SubscriptionArn = topicArn + ":" + Sha1(endpoint) };
-			Debug.Log("[AWS] Subscribe " + endpoint + " to '" + topicArn + "'" + (error != null ? ": " + error.Message : ""));
-			StandInDispatcher.Post(() => callback?.Invoke(new AmazonServiceResult<SubscribeRequest, SubscribeResponse>(response, error)));
+			Debug.Log("[AWS] Subscribe " + endpoint + " to '" + topicArn + "'");
+			StandInDispatcher.Post(() => callback(new AmazonServiceResult<SubscribeRequest, SubscribeResponse>(new SubscribeResponse(), null)));
 		}
 
-		public void DeleteEndpointAsync(DeleteEndpointRequest request, AmazonServiceCallback<DeleteEndpointRequest, DeleteEndpointResponse> callback, AsyncOptions options = null)
+		public void DeleteEndpointAsync(DeleteEndpointRequest request, AmazonServiceCallback<DeleteEndpointRequest, DeleteEndpointResponse> callback, AsyncOptions options)
 		{
 			Debug.Log("[AWS] DeleteEndpoint " + request.EndpointArn);
-			StandInDispatcher.Post(() => callback?.Invoke(new AmazonServiceResult<DeleteEndpointRequest, DeleteEndpointResponse>(new DeleteEndpointResponse(), null)));
+			StandInDispatcher.Post(() => callback(new AmazonServiceResult<DeleteEndpointRequest, DeleteEndpointResponse>(new DeleteEndpointResponse(), null)));
 		}
-
-		static string Sha1(string s) { return Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(s))).ToLowerInvariant(); }
 	}
 }

@@ -7,7 +7,7 @@ using System.Text;
 using System.Text.Json;
 using UnityEngine;
 
-public class Branch : MonoBehaviour
+public static class Branch
 {
 	public delegate void BranchCallbackWithUrl(string url, string error);
 	public delegate void BranchCallbackWithParams(Dictionary<string, object> parameters, string error);
@@ -47,7 +47,7 @@ public class Branch : MonoBehaviour
 	{
 		string fields = string.Join("|", o.canonicalIdentifier, o.title, o.contentDescription, o.imageUrl,
 			string.Join(",", o.metadata.OrderBy(m => m.Key, StringComparer.Ordinal).Select(m => m.Key + "=" + m.Value)),
-			string.Join(",", lp.tags), lp.feature, lp.stage, lp.channel);
+			string.Join(",", lp.tags), lp.feature, lp.stage);
 		string hash = Convert.ToBase64String(SHA256.HashData(Encoding.UTF8.GetBytes(fields))).Replace('+', '-').Replace('/', '_');
 		return "https://branch.example/" + hash.Substring(0, 11);
 	}
@@ -68,6 +68,5 @@ public class BranchLinkProperties
 	public List<string> tags = new List<string>();
 	public string feature;
 	public string stage;
-	public string channel;
 	public string ToJsonString() { return JsonSerializer.Serialize(this, Branch.Json); }
 }

@@ -1,6 +1,9 @@
-// Not an SDK itself: runs the stand-ins' callbacks on the main thread in a later frame, as the SDKs' own dispatchers do.
+// Not an SDK itself: runs the stand-ins' callbacks on the main thread in a later frame, as the SDKs' own dispatchers do,
+// and gives them the SHA-1 hex they derive ids from.
 using System;
 using System.Collections.Generic;
+using System.Security.Cryptography;
+using System.Text;
 using UnityEngine;
 
 class StandInDispatcher : MonoBehaviour
@@ -20,4 +23,6 @@ class StandInDispatcher : MonoBehaviour
 	}
 
 	void Update() { while (queue.Count > 0) queue.Dequeue()(); }
+
+	internal static string Sha1(string s) => Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(s))).ToLowerInvariant();
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Helpshift Unity SDK (help desk): calls are logged and recorded; the rate alert answers HelpshiftSdk.StandInRateResult.
+// Stand-in for the Helpshift Unity SDK (help desk): calls are logged, the conversation and rate URL recorded; the rate alert answers HelpshiftSdk.StandInRateResult.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -9,45 +9,38 @@ namespace Helpshift
 		// What the rate alert answers ("HS_RATE_ALERT_SUCCESS", "HS_RATE_ALERT_CLOSE", ...); "" = the alert is never answered.
 		public static string StandInRateResult = "";
 		// Recorded for tests.
-		public static Dictionary<string, string> InstallConfig;
 		public static Dictionary<string, string> LastConversationConfig;
-		public static List<string> BreadCrumbs = new List<string>();
 		public static string LastRateUrl;
 
 		static HelpshiftSdk instance;
-		string userName, email, userIdentifier;
+		string receiver, userName, userIdentifier;
 
 		public static HelpshiftSdk getInstance() { return instance ?? (instance = new HelpshiftSdk()); }
 
 		public void install(string apiKey, string domainName, string appId, Dictionary<string, string> config)
 		{
-			InstallConfig = config;
+			receiver = config["unityGameObject"];
 			Debug.Log("[Helpshift] install " + domainName + " " + appId);
 		}
 
-		public void setNameAndEmail(string userName, string email) { this.userName = userName; this.email = email; Debug.Log("[Helpshift] setNameAndEmail " + userName + " " + email); }
+		public void setNameAndEmail(string userName, string email) { this.userName = userName; Debug.Log("[Helpshift] setNameAndEmail " + userName + " " + email); }
 
 		public void setUserIdentifier(string identifier) { userIdentifier = identifier; Debug.Log("[Helpshift] setUserIdentifier " + identifier); }
 
 		public void showConversation()
 		{
-			LastConversationConfig = new Dictionary<string, string> { { "name", userName }, { "email", email }, { "userIdentifier", userIdentifier } };
+			LastConversationConfig = new Dictionary<string, string> { { "name", userName }, { "userIdentifier", userIdentifier } };
 			Debug.Log("[Helpshift] showConversation for " + userName + " (" + userIdentifier + ")");
 		}
 
-		public void leaveBreadCrumb(string breadCrumb) { BreadCrumbs.Add(breadCrumb); Debug.Log("[Helpshift] leaveBreadCrumb " + breadCrumb); }
+		public void leaveBreadCrumb(string breadCrumb) { Debug.Log("[Helpshift] leaveBreadCrumb " + breadCrumb); }
 
 		// The plugin answers by UnitySendMessage to the object named by install's "unityGameObject".
 		public void showAlertToRateAppWithURL(string url)
 		{
 			LastRateUrl = url;
 			Debug.Log("[Helpshift] showAlertToRateAppWithURL " + url + (StandInRateResult == "" ? "" : " -> " + StandInRateResult));
-			if (StandInRateResult == "") return;
-			string receiver;
-			if (InstallConfig == null || !InstallConfig.TryGetValue("unityGameObject", out receiver)) receiver = "HelpDesk";
-			var go = GameObject.Find(receiver);
-			if (go != null) go.SendMessage("alertToRateAppAction", StandInRateResult);
-			else Debug.Log("[Helpshift] no GameObject named " + receiver + " for the rate alert result");
+			if (StandInRateResult != "") GameObject.Find(receiver).SendMessage("alertToRateAppAction", StandInRateResult);
 		}
 	}
 

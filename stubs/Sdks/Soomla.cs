@@ -14,18 +14,6 @@ namespace Soomla
 		public Dictionary<string, object> fields = new Dictionary<string, object>();
 		public override string ToString() { return JsonSerializer.Serialize(fields); }
 	}
-
-	public abstract class SoomlaEntity<T>
-	{
-		public string Name;
-		public string Description;
-		protected string ID;
-
-		public JSONObject toJSONObject()
-		{
-			return new JSONObject { fields = { { "name", Name }, { "description", Description }, { "itemId", ID } } };
-		}
-	}
 }
 
 namespace Soomla.Store
@@ -34,19 +22,24 @@ namespace Soomla.Store
 	{
 		int GetVersion();
 		VirtualCurrency[] GetCurrencies();
-		VirtualGood[] GetGoods();
 		VirtualCurrencyPack[] GetCurrencyPacks();
-		VirtualCategory[] GetCategories();
 	}
 
-	public abstract class VirtualItem : SoomlaEntity<VirtualItem>
+	public abstract class VirtualItem
 	{
-		public string ItemId { get { return ID; } set { ID = value; } }
+		public string Name;
+		public string Description;
+		public string ItemId;
+
+		public JSONObject toJSONObject()
+		{
+			return new JSONObject { fields = { { "name", Name }, { "description", Description }, { "itemId", ItemId } } };
+		}
 	}
 
 	public class VirtualCurrency : VirtualItem
 	{
-		public VirtualCurrency(string name, string description, string itemId) { Name = name; Description = description; ID = itemId; }
+		public VirtualCurrency(string name, string description, string itemId) { Name = name; Description = description; ItemId = itemId; }
 	}
 
 	public abstract class PurchasableVirtualItem : VirtualItem
@@ -61,7 +54,7 @@ namespace Soomla.Store
 
 		public VirtualCurrencyPack(string name, string description, string itemId, int currencyAmount, string currencyItemId, PurchaseType purchaseType)
 		{
-			Name = name; Description = description; ID = itemId; CurrencyAmount = currencyAmount; CurrencyItemId = currencyItemId; PurchaseType = purchaseType;
+			Name = name; Description = description; ItemId = itemId; CurrencyAmount = currencyAmount; CurrencyItemId = currencyItemId; PurchaseType = purchaseType;
 		}
 	}
 
@@ -118,8 +111,7 @@ namespace Soomla.Store
 			var items = new List<MarketItem>();
 			foreach (var pack in StoreInfo.CurrencyPacks)
 			{
-				var item = (pack.PurchaseType as PurchaseWithMarket)?.MarketItem;
-				if (item == null) continue;
+				var item = ((PurchaseWithMarket)pack.PurchaseType).MarketItem;
 				item.MarketPriceAndCurrency = "$" + item.Price.ToString("0.00", CultureInfo.InvariantCulture);
 				item.MarketCurrencyCode = "USD";
 				items.Add(item);
@@ -130,14 +122,6 @@ namespace Soomla.Store
 
 		// Tests only: the next market purchase is paid instead of cancelled.
 		public static void StandInPayNextPurchase() { payNext = true; }
-
-		// Host/tests: drops every event handler, the balances and a pending payment.
-		public static void StandInReset()
-		{
-			foreach (var f in typeof(StoreEvents).GetFields()) f.SetValue(null, null);
-			StoreInventory.balances.Clear();
-			payNext = false;
-		}
 
 		internal static void BuyWithMarket(PurchasableVirtualItem pvi, string payload)
 		{
@@ -152,7 +136,7 @@ namespace Soomla.Store
 			}
 			payNext = false;
 			string orderId = "GPA.STAND-IN-" + (++orders).ToString("D4");
-			string token = Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(market.ProductId + "|" + orderId))).ToLowerInvariant();
+			string token = StandInDispatcher.Sha1(market.ProductId + "|" + orderId);
 			string originalJson = JsonSerializer.Serialize(new Dictionary<string, string> { { "productId", market.ProductId }, { "orderId", orderId }, { "purchaseToken", token } });
 			var extra = new Dictionary<string, string>
 			{
@@ -161,66 +145,46 @@ namespace Soomla.Store
 			};
 			Debug.Log("[Soomla] market purchase of " + market.ProductId + " paid, order " + orderId);
 			StoreEvents.OnMarketPurchase?.Invoke(pvi, payload, extra);
-			if (pvi is VirtualCurrencyPack pack) StoreInventory.GiveItem(pack.CurrencyItemId, pack.CurrencyAmount);
+			var pack = (VirtualCurrencyPack)pvi;
+			StoreInventory.GiveItem(pack.CurrencyItemId, pack.CurrencyAmount);
 			StoreEvents.OnItemPurchased?.Invoke(pvi, payload);
 		}
 	}
 
 	public class StoreInventory
 	{
-		internal static readonly Dictionary<string, int> balances = new Dictionary<string, int>();
+		static readonly Dictionary<string, int> balances = new Dictionary<string, int>();
 
-		public static void BuyItem(string itemId)
-		{
-			if (StoreInfo.GetItemByItemId(itemId) is PurchasableVirtualItem pvi && pvi.PurchaseType is PurchaseWithMarket)
-				SoomlaStore.BuyWithMarket(pvi, "");
-			else
-				Debug.LogError("[Soomla] no market item with id " + itemId);
-		}
+		// The game buys only currency packs, all sold on the market.
+		public static void BuyItem(string itemId) { SoomlaStore.BuyWithMarket((PurchasableVirtualItem)StoreInfo.GetItemByItemId(itemId), ""); }
 
 		public static void GiveItem(string itemId, int amount) { Change(itemId, amount); }
 
 		public static void TakeItem(string itemId, int amount) { Change(itemId, -amount); }
 
-		public static int GetItemBalance(string itemId)
-		{
-			int balance;
-			balances.TryGetValue(itemId, out balance);
-			return balance;
-		}
+		public static int GetItemBalance(string itemId) => balances.GetValueOrDefault(itemId);
 
+		// Only the currency's balance changes.
 		static void Change(string itemId, int amount)
 		{
-			int balance = Math.Max(0, GetItemBalance(itemId) + amount);
-			balances[itemId] = balance;
-			if (StoreInfo.GetItemByItemId(itemId) is VirtualCurrency currency)
-				StoreEvents.OnCurrencyBalanceChanged?.Invoke(currency, balance, amount);
+			int balance = balances[itemId] = Math.Max(0, GetItemBalance(itemId) + amount);
+			StoreEvents.OnCurrencyBalanceChanged?.Invoke((VirtualCurrency)StoreInfo.GetItemByItemId(itemId), balance, amount);
 		}
 	}
 
 	public class StoreInfo
 	{
-		public static List<VirtualCurrency> Currencies = new List<VirtualCurrency>();
 		public static List<VirtualCurrencyPack> CurrencyPacks = new List<VirtualCurrencyPack>();
-		public static List<VirtualGood> Goods = new List<VirtualGood>();
 		static readonly Dictionary<string, VirtualItem> items = new Dictionary<string, VirtualItem>();
 
 		internal static void SetStoreAssets(IStoreAssets assets)
 		{
-			Currencies = new List<VirtualCurrency>(assets.GetCurrencies());
 			CurrencyPacks = new List<VirtualCurrencyPack>(assets.GetCurrencyPacks());
-			Goods = new List<VirtualGood>(assets.GetGoods());
 			items.Clear();
-			foreach (var c in Currencies) items[c.ItemId] = c;
+			foreach (var c in assets.GetCurrencies()) items[c.ItemId] = c;
 			foreach (var p in CurrencyPacks) items[p.ItemId] = p;
-			foreach (var g in Goods) items[g.ItemId] = g;
 		}
 
-		public static VirtualItem GetItemByItemId(string itemId)
-		{
-			VirtualItem item;
-			items.TryGetValue(itemId, out item);
-			return item;
-		}
+		public static VirtualItem GetItemByItemId(string itemId) => items[itemId];
 	}
 }

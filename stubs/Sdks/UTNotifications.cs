@@ -32,7 +32,7 @@ namespace UTNotifications
 			}
 		}
 
-		public bool Initialize(bool willHandleReceivedNotifications, int startId = 0, bool incrementalId = false)
+		public bool Initialize(bool willHandleReceivedNotifications, int startId, bool incrementalId)
 		{
 			initialized = true;
 			Debug.Log("[UTNotifications] Initialize");
