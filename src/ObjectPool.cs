@@ -27,7 +27,7 @@ public static class ObjectPool
 
 	public static void Destroy(GameObject obj)
 	{
-		obj.SendMessage("ObjectPoolMessageDestroy");
+		obj.SendMessage("ObjectPoolMessageDestroy", SendMessageOptions.DontRequireReceiver);
 		obj.SetActive(false);
 		obj.transform.SetParent(null, false);
 		pooled.Add(obj);

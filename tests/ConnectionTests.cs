@@ -138,8 +138,8 @@ public class ConnectionTests : MatchTestBase
 		rival.WaitFor("CHALLENGE_CREATED");
 		ChallengeOnFirstPack();
 		Assert.Equal("music-basics", Data.selectedPack.Id);
-		var started = rival.WaitFor("MATCH_STARTED");
 		Until(() => Current is MatchScreenController);
+		var started = rival.WaitFor("MATCH_STARTED");
 		var m = ServerMatch();
 		CardOf(1);
 		rival.Answer(started, 1, 1);

@@ -194,8 +194,8 @@ public class MatchTests : MatchTestBase
 			Run("click TagObject#" + (tags.FindIndex(t => t.tag == "POP") + 1) + ".ApplyTag");
 			Assert.Contains("PLAY POP PACK", Run("screen"));
 			Run("click PackChooseScreenController.PlayRandomPack");
-			var started = rival.WaitFor("MATCH_STARTED");
 			Until(() => Current is MatchScreenController);
+			var started = rival.WaitFor("MATCH_STARTED");
 			Assert.Equal((string)started["Id"], Data.match.Id);
 			Assert.Equal("pop-hits", Data.selectedPack.Id);
 			Assert.False(Data.opponentIsBot);
