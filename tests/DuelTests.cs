@@ -2,8 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
-using System.Text;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using WebSocketSharp;
@@ -11,7 +9,7 @@ using Xunit;
 
 public class DuelTests : GameTest
 {
-	JObject Post(string path, object body) { return RemoteDuel.Post(Port, path, body); }
+	JObject Post(string path, object body) { return Remote.Post(Port, path, body); }
 
 	void ToMainMenu()
 	{
@@ -213,17 +211,9 @@ public class DuelTests : GameTest
 /// <summary>The other side of a duel: plain requests to the server stand-in, as NetworkGameService sends them.</summary>
 static class RemoteDuel
 {
-	static readonly HttpClient Http = new HttpClient();
-
-	public static JObject Post(int port, string path, object body)
-	{
-		var content = new StringContent(JObject.FromObject(body).ToString(), Encoding.UTF8, "application/json");
-		return JObject.Parse(Http.PostAsync("http://127.0.0.1:" + port + "/lanrilix2/v2" + path, content).Result.Content.ReadAsStringAsync().Result);
-	}
-
 	public static string CallOut(int port, string id, string opponent)
 	{
-		return (string)Post(port, "/player/" + id + "/call-out", new { opponent, pack = "music-basics" })["playerMatch"]["Id"];
+		return (string)Remote.Post(port, "/player/" + id + "/call-out", new { opponent, pack = "music-basics" })["playerMatch"]["Id"];
 	}
 
 	/// <summary>A player's rounds (right answers) over the WebSocket, as their device sends them.</summary>

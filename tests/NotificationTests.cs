@@ -36,7 +36,7 @@ public class NotificationTests : GameTest
 		return others;
 	}
 
-	void Accept(string id, string duel) { RemoteDuel.Post(Port, "/player/" + id + "/matches/" + duel + "/accept", new { timestamp = 0 }); }
+	void Accept(string id, string duel) { Remote.Post(Port, "/player/" + id + "/matches/" + duel + "/accept", new { timestamp = 0 }); }
 
 	[Fact]
 	public void NotificationsShowOutsideMatchesThreeAtATimeAndOpenWhatTheyAreAbout()

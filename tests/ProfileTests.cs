@@ -154,7 +154,7 @@ static class Remote
 {
 	static readonly HttpClient Http = new HttpClient();
 
-	static JObject Post(int port, string path, object body)
+	public static JObject Post(int port, string path, object body)
 	{
 		var content = new StringContent(JObject.FromObject(body).ToString(), Encoding.UTF8, "application/json");
 		return JObject.Parse(Http.PostAsync("http://127.0.0.1:" + port + "/lanrilix2/v2" + path, content).Result.Content.ReadAsStringAsync().Result);
