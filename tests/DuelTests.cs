@@ -11,9 +11,14 @@ public class DuelTests : GameTest
 {
 	JObject Post(string path, object body) { return Remote.Post(Port, path, body); }
 
-	void ToMainMenu()
+	/// <summary>The main menu of a player who is friends with BOB (each follows the other); BOB's account.</summary>
+	(string Id, string Token) ToMainMenuWithFriendBob()
 	{
+		var bob = Remote.NewPlayer(Port, "BOB");
 		StartAtMainMenu("--speed", "4");
+		Remote.Follow(Port, Data.player.Id, bob.Id);
+		Remote.Follow(Port, bob.Id, Data.player.Id);
+		return bob;
 	}
 
 	GameServer.MatchRec Duel { get { lock (Server.State) return Server.State.Matches.Values.Single(m => m.IsDuel && m.State != "DECLINED"); } }
@@ -46,11 +51,8 @@ public class DuelTests : GameTest
 	[Fact]
 	public void ChallengeAFollowedPlayerPlayInTurnsSkipATimedOutTurnAndOpenTheResult()
 	{
-		var bob = Remote.NewPlayer(Port, "BOB");
-		ToMainMenu();
+		var bob = ToMainMenuWithFriendBob();
 		string me = Data.player.Id;
-		Remote.Follow(Port, me, bob.Id);
-		Remote.Follow(Port, bob.Id, me);
 
 		Run("click MainMenuScreenController.OnClickDuels");
 		Run("click DuelsScreenController.ClickFilterFriends");
@@ -127,11 +129,8 @@ public class DuelTests : GameTest
 	[Fact]
 	public void DeclineAndCancelAskFirstAndRemoveTheRowAcceptPlaysTheTurn()
 	{
-		var bob = Remote.NewPlayer(Port, "BOB");
-		ToMainMenu();
+		var bob = ToMainMenuWithFriendBob();
 		string me = Data.player.Id;
-		Remote.Follow(Port, me, bob.Id);
-		Remote.Follow(Port, bob.Id, me);
 		Func<string> callOut = () => RemoteDuel.CallOut(Port, bob.Id, me);
 		string declined = callOut();
 
