@@ -103,12 +103,6 @@ public class CardController : MonoBehaviour
 		ShowResult(question.GetChoice(chosenChoice).IsCorrect);
 	}
 
-	/// <summary>The answer button (1..4) showing a choice number.</summary>
-	public int ButtonOf(int choiceNum)
-	{
-		return System.Array.IndexOf(order, choiceNum) + 1;
-	}
-
 	public void DecrementTimer(int seconds)
 	{
 		remaining -= seconds;

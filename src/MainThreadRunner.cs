@@ -6,7 +6,7 @@ using UnityEngine;
 /// <summary>
 /// Hidden host object (created on first use, kept across scenes) that runs work on the main
 /// thread: actions posted from any thread, and jobs polled each frame until they are ready.
-/// Used by Wait, W3Wrapper, WebSocketWrapper and TextureCache.
+/// Used by Wait, W3Wrapper and WebSocketWrapper.
 /// </summary>
 public class MainThreadRunner : MonoBehaviour
 {
@@ -15,24 +15,19 @@ public class MainThreadRunner : MonoBehaviour
 	readonly List<Func<bool>> ready = new List<Func<bool>>();
 	readonly List<Action> jobs = new List<Action>();
 
-	/// <summary>Counts the runners created; jobs of an earlier one (destroyed by an engine reset) never run.</summary>
-	public static int Generation { get; private set; }
-
 	/// <summary>Main thread: creates the runner if needed (it is destroyed with the scene only by an engine reset).</summary>
 	public static void Ensure() {
 		if (instance == null) {
-			Generation++;
 			var go = new GameObject("MainThreadRunner");
 			DontDestroyOnLoad(go);
 			instance = go.AddComponent<MainThreadRunner>();
 		}
 	}
 
-	/// <summary>Runs the action on the main thread during the next frame; callable from any thread. Dropped if the runner is replaced meanwhile.</summary>
+	/// <summary>Runs the action on the main thread during the next frame; callable from any thread.</summary>
 	public static void Post(Action action)
 	{
-		int generation = Generation;
-		posted.Enqueue(() => { if (generation == Generation) action(); });
+		posted.Enqueue(action);
 	}
 
 	/// <summary>Main thread: runs job in the first frame in which isReady() returns true.</summary>

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Sprites by URL: bundled art (TextureStorage) first, then downloaded once and cached. Callbacks run
+/// Sprites by URL: bundled art (TextureStorage) first, then downloaded and cached. Callbacks run
 /// on the main thread (at once when cached; with null when the download fails).
 /// </summary>
 public static class TextureCache
@@ -14,38 +14,26 @@ public static class TextureCache
 	public static int packsTotal;
 
 	static readonly Dictionary<string, Sprite> cache = new Dictionary<string, Sprite>();
-	static readonly Dictionary<string, List<ImageCacheCallBackSprite>> loading = new Dictionary<string, List<ImageCacheCallBackSprite>>();
-	static int loadingGeneration;
 
 	public static void GetAsSprite(string url, ImageCacheCallBackSprite callback) { GetAsSprite(url, false, callback); }
 
-	/// <summary>isAchievement (achievement and title art) takes the same path as any other image. A download
-	/// started before an engine reset (its runner gone) is started again.</summary>
+	/// <summary>isAchievement (achievement and title art) takes the same path as any other image.</summary>
 	public static void GetAsSprite(string url, bool isAchievement, ImageCacheCallBackSprite callback)
 	{
 		Sprite sprite;
-		MainThreadRunner.Ensure();
 		if (string.IsNullOrEmpty(url)) {
 			callback(null);
 		} else if (TextureStorage.Textures.TryGetValue(url, out sprite) || cache.TryGetValue(url, out sprite)) {
 			callback(sprite);
-		} else if (loading.ContainsKey(url) && loadingGeneration == MainThreadRunner.Generation) {
-			loading[url].Add(callback);
 		} else {
-			if (loadingGeneration != MainThreadRunner.Generation) loading.Clear();
-			loadingGeneration = MainThreadRunner.Generation;
-			loading[url] = new List<ImageCacheCallBackSprite> { callback };
 			W3Wrapper.Run(url, www => {
-				sprite = null;
 				Texture2D texture = string.IsNullOrEmpty(www.error) ? www.texture : null;
 				if (texture != null) {
 					cache[url] = sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
 				} else {
 					CustomDebug.LogWarning("Could not load image " + url + ": " + www.error);
 				}
-				var callbacks = loading[url];
-				loading.Remove(url);
-				foreach (var cb in callbacks) cb(sprite);
+				callback(sprite);
 			});
 		}
 	}

@@ -71,3 +71,13 @@ public abstract class GameTest : IDisposable
 		try { Directory.Delete(Prefs, true); } catch (IOException) { }
 	}
 }
+
+public static class CardButtons
+{
+	/// <summary>The answer button (1..4) that shows a choice number, found by its text.</summary>
+	public static int ButtonOf(this CardController card, int choiceNum)
+	{
+		string text = card.question.GetChoice(choiceNum).Text;
+		return Array.FindIndex(new[] { card.choiceText1, card.choiceText2, card.choiceText3, card.choiceText4 }, t => t.text == text) + 1;
+	}
+}
