@@ -55,7 +55,7 @@ public class GameHost
 		EngineLoop.Reset();
 		Statics.Reset();
 		EngineSettings.PlayerPrefsFolder = prefs;
-		EngineSettings.HostMap["cdn.example"] = cdn ?? "http://127.0.0.1:" + ServerPort;
+		EngineSettings.HostMap["cdn.example"] = EngineSettings.HostMap["graph.facebook.com"] = cdn ?? "http://127.0.0.1:" + ServerPort;
 		EngineSettings.SystemLanguage = lang;
 		Facebook.Unity.FB.StandInUserId = fbUser;
 		Facebook.Unity.FB.StandInUserName = fbName;
@@ -110,6 +110,7 @@ public class GameHost
 				case "screen": output = Screen(); break;
 				case "click": output = Click(rest); break;
 				case "type": output = Type(rest); break;
+				case "key": Input.PressKey(Enum.Parse<KeyCode>(rest, true)); break;
 				case "wait": RunFor(float.Parse(rest, CultureInfo.InvariantCulture)); return "";
 				case "pause": EngineLoop.SendApplicationPause(true); paused = true; return "";
 				case "resume": paused = false; EngineLoop.SendApplicationPause(false); break;
@@ -118,7 +119,7 @@ public class GameHost
 						.ToDictionary(kv => kv.Split('=')[0], kv => kv.Substring(kv.IndexOf('=') + 1)));
 					break;
 				case "quit": Quit = true; return "";
-				default: return "error: unknown command " + parts[0] + " (screen, click, type, wait, pause, resume, push, quit)";
+				default: return "error: unknown command " + parts[0] + " (screen, click, type, key, wait, pause, resume, push, quit)";
 			}
 		}
 		catch (Exception e)

@@ -8,7 +8,7 @@ public static class Program
 	const string Usage = @"usage: dotnet run --project host [-- options]
   --prefs <folder>        PlayerPrefs folder (default ./playerprefs)
   --server-port <port>    game server port on 127.0.0.1 shown on the server settings screen (default 8080)
-  --cdn <baseUrl>         where https://cdn.example/... is fetched (default http://127.0.0.1:<server-port>)
+  --cdn <baseUrl>         where https://cdn.example/... and Facebook avatars are fetched (default http://127.0.0.1:<server-port>)
   --lang <SystemLanguage> the device language, e.g. German (default English)
   --fb-user <id> --fb-name <name>  the Facebook user the sign-in stand-in returns (none: sign-in is cancelled)
   --branch key=value      a parameter of the link that opened the app (repeatable)
@@ -19,6 +19,7 @@ commands (one a line):
   screen                              current screen and overlay, then their texts (path: text)
   click <Component>[#n].<Method> [arg]  call a public method on the n-th active component, as a button would
   type <Component>[#n].<field> <text>   type into that InputField (its change handlers run)
+  key <KeyCode>                       press a device key for one frame (Escape: Android's back key)
   wait <seconds> | pause | resume | push key=value ... | quit";
 
 	public static int Main(string[] args)

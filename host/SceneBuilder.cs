@@ -130,7 +130,7 @@ public class SceneBuilder
 			new AppLanguage { isoCode = "en", languageName = "English" },
 			new AppLanguage { isoCode = "de", languageName = "Deutsch" },
 			new AppLanguage { isoCode = "es", languageName = "Espanol" },
-			new AppLanguage { isoCode = "xx", languageName = "Test", isTest = true },
+			new AppLanguage { isoCode = "en", languageName = "Test", isTest = true },
 		};
 
 		var store = Get<StoreScreenController>();

@@ -26,8 +26,6 @@ public class AudioController : MonoBehaviour
 
 	/// <summary>The music playing now, null when none.</summary>
 	public string CurrentMusic { get; private set; }
-	/// <summary>Every clip started, in order.</summary>
-	public List<string> Played { get; private set; } = new List<string>();
 
 	private const string MUSIC = "Music/";
 	// The music last asked for; it starts again when music is switched back on.
@@ -109,9 +107,8 @@ public class AudioController : MonoBehaviour
 			sources[sound] = source;
 		}
 		source.loop = music;
-		source.clip = AudioClip.Create(ClipName(sound));
+		source.clip = Resources.Load<AudioClip>(ClipName(sound));
 		source.Play();
-		Played.Add(source.clip.name);
 	}
 
 	/// <summary>A Linear sequence plays its next step; any other sound its own clip.</summary>

@@ -758,6 +758,7 @@ public class GameManager : MonoBehaviour {
     if (initialLoadingComplete && !(ScreenViewManager.CurrentController is MatchScreenController)
       && !(ScreenViewManager.CurrentController is ChallengeScreenController)) {
       redirectAction();
+      redirectAction = null;
     }
   }
   
@@ -1109,6 +1110,7 @@ public class GameManager : MonoBehaviour {
         Accessor.ScreenViewManager.GetController<MainMenuScreenController>().OnEnable();
       } else if (redirectAction != null) {
         redirectAction();
+        redirectAction = null;
       } else {
         Accessor.ScreenViewManager.Show<MainMenuScreenController> ();
       }
@@ -1502,6 +1504,7 @@ public class GameManager : MonoBehaviour {
     // Match has fully completed, contains updated ratings
     Accessor.GameService.OnMatchEnded (delegate (MatchEndedResult result) {
         Accessor.Data.result = result;
+        Accessor.Data.leaderboardFetched = false;
 
         // The background duel refresh is requested before the MatchEnded state is entered.
         if (Accessor.Data.directMatchLogic) {

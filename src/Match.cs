@@ -68,17 +68,18 @@ public class Match
 		return DirectMatch.IsTurnOf(creatorId == null || playerId == creatorId, GetRoundNumber(playerId) - 1, GetRoundNumber(opponentId) - 1, RoundCount);
 	}
 
-	/// <summary>Stores the answer a score update reports and takes over its score totals.</summary>
+	/// <summary>Takes over a score update's totals and stores the answer it reports; an update without a player (a resume's) carries only totals.</summary>
 	public void ApplyScoreUpdate(ScoreUpdate update)
 	{
-		if (Answers == null) Answers = new Dictionary<string, Dictionary<int, Answer>>();
-		if (!Answers.ContainsKey(update.PlayerId)) Answers[update.PlayerId] = new Dictionary<int, Answer>();
-		Answers[update.PlayerId][update.RoundNum] = new Answer { ChoiceNum = update.ChoiceNum, IsCorrect = update.IsCorrect, Points = update.Points };
 		if (update.Score != null)
 		{
 			if (Score == null) Score = new Dictionary<string, int>();
 			foreach (var kv in update.Score) Score[kv.Key] = kv.Value;
 		}
+		if (update.PlayerId == null) return;
+		if (Answers == null) Answers = new Dictionary<string, Dictionary<int, Answer>>();
+		if (!Answers.ContainsKey(update.PlayerId)) Answers[update.PlayerId] = new Dictionary<int, Answer>();
+		Answers[update.PlayerId][update.RoundNum] = new Answer { ChoiceNum = update.ChoiceNum, IsCorrect = update.IsCorrect, Points = update.Points };
 	}
 
 	public override string ToString()

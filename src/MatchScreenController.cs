@@ -132,6 +132,7 @@ public class MatchScreenController : ScreenBaseController {
         currentCardIndex = roundNumber - 2;
 		lastActiveCardIndex = currentCardIndex;
 		hasShownFirstCard = false;
+		playerAnswers.Clear();
 		
 		// Prepare new cards
 		PrepareCards ();

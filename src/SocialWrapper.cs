@@ -17,9 +17,13 @@ public class SocialWrapper
 		public object profile;   // the Graph "/me" result dictionary (id, name) on a successful login
 	}
 
+	/// <summary>The SDK keeps the sign-in on the device: a player who signed in before gets the profile again.</summary>
 	public static void Init()
 	{
 		if (!FB.IsInitialized) FB.Init();
+		if (FB.IsLoggedIn) FetchProfile(profile => {
+			if (profile != null) Accessor.instance.Data.player.facebookProfile = new ProfilePrototype(profile);
+		});
 	}
 
 	/// <summary>Logs in, reads the profile and sends Login with it (success false when cancelled or failed).</summary>
@@ -30,11 +34,14 @@ public class SocialWrapper
 				Send(SocialMessageType.Login, false, null);
 				return;
 			}
-			FB.API("/me?fields=id,name", HttpMethod.GET, me => {
-				bool ok = Succeeded(me) && me.ResultDictionary != null;
-				Send(SocialMessageType.Login, ok, ok ? me.ResultDictionary : null);
-			});
+			FetchProfile(profile => Send(SocialMessageType.Login, profile != null, profile));
 		});
+	}
+
+	// The Graph "/me" result dictionary (id, name); null when the query failed.
+	static void FetchProfile(Action<IDictionary<string, object>> done)
+	{
+		FB.API("/me?fields=id,name", HttpMethod.GET, me => done(Succeeded(me) ? me.ResultDictionary : null));
 	}
 
 	/// <summary>Invitation share; keys name, caption, description, pictureUrl, link.</summary>
@@ -44,14 +51,17 @@ public class SocialWrapper
 			ToUri(inviteStrings["pictureUrl"]), string.Empty, ShareDone);
 	}
 
-	/// <summary>Shares a text (with its link) and the preview image of a win, pack or leaderboard.</summary>
+	/// <summary>Posts the preview image of a win, pack or leaderboard as a photo with the text (and its link).</summary>
 	public static void ShareFacebook(MonoBehaviour caller, string text, string imageName, Texture2D image)
 	{
-		CustomDebug.Log("Sharing " + imageName + (image != null ? " (" + image.width + "x" + image.height + ")" : "") + ": " + text);
-		FB.ShareLink(null, string.Empty, text, null, ShareDone);
+		CustomDebug.Log("Sharing " + imageName + " (" + image.width + "x" + image.height + "): " + text);
+		var form = new WWWForm();
+		form.AddBinaryData("image", image.EncodeToPNG(), imageName);
+		form.AddField("message", text);
+		FB.API("me/photos", HttpMethod.POST, ShareDone, form);
 	}
 
-	static void ShareDone(IShareResult result) { Send(SocialMessageType.ShareComplete, Succeeded(result), null); }
+	static void ShareDone(IResult result) { Send(SocialMessageType.ShareComplete, Succeeded(result), null); }
 
 	static bool Succeeded(IResult result) { return result != null && !result.Cancelled && string.IsNullOrEmpty(result.Error); }
 

@@ -8,6 +8,16 @@ using Xunit;
 public class SettingsTests : GameTest
 {
 	AudioController Audio { get { return GameObject.Find("GameManager").GetComponent<AudioController>(); } }
+	// The clips the game's AudioSources hold; every play loads its clip anew.
+	AudioClip[] Clips { get { return Audio.GetComponentsInChildren<AudioSource>().Select(s => s.clip).ToArray(); } }
+
+	// The clips that the action started, by name.
+	string Played(Action action)
+	{
+		var before = Clips;
+		action();
+		return string.Join(", ", Clips.Except(before).Select(c => c.name));
+	}
 	GameSettingsScreenController Options { get { return (GameSettingsScreenController)Current; } }
 
 	void OpenOptions()
@@ -48,10 +58,9 @@ public class SettingsTests : GameTest
 		Assert.Null(Data.player.facebookProfile);
 
 		// leaving sends the settings-changed event; the back button's click sound stays silent
-		int played = Audio.Played.Count;
-		string log = Logged("click ProfileBarController.OnClickBack");
+		string log = null;
+		Assert.Equal("", Played(() => log = Logged("click ProfileBarController.OnClickBack")));
 		Assert.Contains("Track(settings_changed, {\"music_state\":\"disabled\",\"music_changed_state\":\"changed\",\"sfx_state\":\"disabled\"", log);
-		Assert.Equal(played, Audio.Played.Count);
 
 		// the choice survives a restart; switched on again, the next click sounds; Facebook connects with a user
 		string id = Data.player.Id;
@@ -63,8 +72,7 @@ public class SettingsTests : GameTest
 		Assert.Contains("soundFXButtonText: ENABLE SOUND", screen);
 		Run("click GameSettingsScreenController.UpdateSoundFXSettings");
 		Assert.Contains("soundFXButtonText: DISABLE SOUND", Run("screen"));
-		Run("click ProfileBarController.OnClickBack");
-		Assert.Equal("Buttons", Audio.Played.Last());
+		Assert.Equal("Buttons", Played(() => Run("click ProfileBarController.OnClickBack")));
 
 		OpenOptions();
 		Run("click GameSettingsScreenController.ClickCreateFacebookSession");
@@ -82,40 +90,35 @@ public class SettingsTests : GameTest
 		StartHost();
 		var audio = Audio;
 		audio.FireTrigger("CorrectAnswer/SetTo/3");
-		audio.FireTrigger("CorrectAnswer");
-		audio.FireTrigger("CorrectAnswer");
-		Assert.Equal(new[] { "CorrectAnswer/4", "CorrectAnswer/5" }, audio.Played.TakeLast(2));
+		Assert.Equal("CorrectAnswer/4", Played(() => audio.FireTrigger("CorrectAnswer")));
+		Assert.Equal("CorrectAnswer/5", Played(() => audio.FireTrigger("CorrectAnswer")));
 		audio.FireTrigger("CorrectAnswer/Reset");
-		audio.FireTrigger("CorrectAnswer");
-		Assert.Equal("CorrectAnswer/1", audio.Played.Last());
+		Assert.Equal("CorrectAnswer/1", Played(() => audio.FireTrigger("CorrectAnswer")));
 
 		// two triggers in one, the second delayed
-		audio.FireTrigger("Music/EndGame/Victory//EndGame/Victory/0.5");
+		var before = Clips;
+		Assert.Equal("Music/EndGame/Victory", Played(() => audio.FireTrigger("Music/EndGame/Victory//EndGame/Victory/0.5")));
 		Assert.Equal("Music/EndGame/Victory", audio.CurrentMusic);
-		Assert.Equal("Music/EndGame/Victory", audio.Played.Last());
-		Until(() => audio.Played.Last() == "EndGame/Victory", 2);
-		audio.FireTrigger("Music/Combat");
-		Assert.Equal("Music/Combat", audio.CurrentMusic);
+		Until(() => Clips.Except(before).Any(c => c.name == "EndGame/Victory"), 2);
+		Assert.Equal("Music/Combat", Played(() => audio.FireTrigger("Music/Combat")));
+		Assert.Equal(new[] { "Music/Combat" }, audio.GetComponentsInChildren<AudioSource>().Where(s => s.isPlaying && s.loop).Select(s => s.clip.name));
 		audio.FireTrigger("Music/Combat/Stop");
 		Assert.Null(audio.CurrentMusic);
+		Assert.DoesNotContain(audio.GetComponentsInChildren<AudioSource>(), s => s.isPlaying && s.loop);
 
 		// music off: music triggers stay silent and the last one starts when music is switched on
 		PlayerPrefsWrapper.MusicEnabled = false;
-		int played = audio.Played.Count;
-		audio.FireTrigger("Music/Explore");
-		Assert.Null(audio.CurrentMusic);
-		audio.FireTrigger("Buttons");
-		Assert.Equal(new[] { "Buttons" }, audio.Played.Skip(played));
-		PlayerPrefsWrapper.MusicEnabled = true;
-		Assert.Equal("Music/Explore", audio.CurrentMusic);
+		Assert.Equal("", Played(() => audio.FireTrigger("Music/Explore")));
+		Assert.Equal("Buttons", Played(() => audio.FireTrigger("Buttons")));
+		Assert.Equal("Music/Explore", Played(() => PlayerPrefsWrapper.MusicEnabled = true));
 
 		// sound off: effects stay silent, music plays on
 		PlayerPrefsWrapper.SoundFXEnabled = false;
-		played = audio.Played.Count;
-		audio.FireTrigger("Buttons");
-		audio.FireTrigger("VSScreen/0.2");
-		Host.RunFor(0.5f);
-		Assert.Equal(played, audio.Played.Count);
+		Assert.Equal("", Played(() => {
+			audio.FireTrigger("Buttons");
+			audio.FireTrigger("VSScreen/0.2");
+			Host.RunFor(0.5f);
+		}));
 		Assert.Equal("Music/Explore", audio.CurrentMusic);
 	}
 

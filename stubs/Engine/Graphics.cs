@@ -1,7 +1,9 @@
-// Stand-in for the Unity engine (UnityEngine): vectors, colours, textures (PNG size read), sprites, animation, audio.
+// Stand-in for the Unity engine (UnityEngine): vectors, colours, textures (PNG size read, pixels written as PNG), sprites, animation, audio.
 using System;
 using System.Buffers.Binary;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
 using System.Text;
 
 namespace UnityEngine
@@ -62,6 +64,53 @@ namespace UnityEngine
 			height = BinaryPrimitives.ReadInt32BigEndian(data.AsSpan(20));
 			px = null;
 			return true;
+		}
+
+		// An RGBA PNG of the pixels, top row first.
+		public byte[] EncodeToPNG()
+		{
+			var raw = new MemoryStream();
+			for (int y = height - 1; y >= 0; y--)
+			{
+				raw.WriteByte(0);
+				for (int x = 0; x < width; x++)
+				{
+					Color c = P[y * width + x];
+					foreach (float v in new[] { c.r, c.g, c.b, c.a }) raw.WriteByte((byte)Math.Round(Mathf.Clamp01(v) * 255));
+				}
+			}
+			var z = new MemoryStream();
+			using (var zs = new ZLibStream(z, CompressionLevel.Fastest, true)) raw.WriteTo(zs);
+			var png = new MemoryStream();
+			png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
+			var ihdr = new byte[13];
+			BinaryPrimitives.WriteInt32BigEndian(ihdr, width);
+			BinaryPrimitives.WriteInt32BigEndian(ihdr.AsSpan(4), height);
+			ihdr[8] = 8;
+			ihdr[9] = 6;
+			Chunk(png, "IHDR", ihdr);
+			Chunk(png, "IDAT", z.ToArray());
+			Chunk(png, "IEND", new byte[0]);
+			return png.ToArray();
+		}
+
+		static void Chunk(Stream s, string type, byte[] data)
+		{
+			var td = new byte[4 + data.Length];
+			Encoding.ASCII.GetBytes(type).CopyTo(td, 0);
+			data.CopyTo(td, 4);
+			uint crc = 0xFFFFFFFF;
+			foreach (byte b in td)
+			{
+				crc ^= b;
+				for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
+			}
+			var be = new byte[4];
+			BinaryPrimitives.WriteInt32BigEndian(be, data.Length);
+			s.Write(be);
+			s.Write(td);
+			BinaryPrimitives.WriteUInt32BigEndian(be, ~crc);
+			s.Write(be);
 		}
 	}
 	public enum TextureFormat { RGB24 = 3 }
@@ -126,17 +175,18 @@ namespace UnityEngine
 		public float alpha { get; set; } = 1f;
 	}
 
-	public sealed class AudioClip : Object
-	{
-		/// <summary>Stand-in extra: a named clip without samples.</summary>
-		public static AudioClip Create(string name) => new AudioClip { name = name };
-	}
+	public sealed class AudioClip : Object { }
 
 	public sealed class AudioSource : Behaviour
 	{
 		public AudioClip clip { get; set; }
 		public bool loop { get; set; }
-		public void Play() => Debug.Log("[Audio] play " + clip.name);
-		public void Stop() { }
+		public bool isPlaying { get; private set; }
+		public void Play()
+		{
+			isPlaying = true;
+			Debug.Log("[Audio] play " + clip.name);
+		}
+		public void Stop() => isPlaying = false;
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): Application, Debug, Screen, Input, Random, Mathf, PlayerPrefs, Android JNI bridge.
+// Stand-in for the Unity engine (UnityEngine): Application, Debug, Screen, Input, Random, Mathf, Resources, PlayerPrefs, Android JNI bridge.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -65,6 +65,12 @@ namespace UnityEngine
 		public static int Min(int a, int b) => Math.Min(a, b);
 		public static int Max(int a, int b) => Math.Max(a, b);
 		public static float Clamp01(float v) => Math.Clamp(v, 0f, 1f);
+	}
+
+	// No assets ship here: every path loads a blank asset of that name (missing art and sound are blank placeholders).
+	public static class Resources
+	{
+		public static T Load<T>(string path) where T : Object, new() => new T { name = path };
 	}
 
 	// Kept in <EngineSettings.PlayerPrefsFolder>/playerprefs.json; read on first use, written on every change.

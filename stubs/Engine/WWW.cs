@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.WWW): real HTTP on the thread pool; EngineSettings.HostMap redirects mapped hosts.
+// Stand-in for the Unity engine (UnityEngine.WWW, WWWForm): real HTTP on the thread pool; EngineSettings.HostMap redirects mapped hosts.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -69,5 +69,13 @@ namespace UnityEngine
 			}
 			done = true;
 		}
+	}
+
+	// The fields as added, read by the SDK stand-ins that post a form.
+	public class WWWForm
+	{
+		internal readonly List<(string name, byte[] data, string fileName)> fields = new List<(string, byte[], string)>();
+		public void AddField(string fieldName, string value) => fields.Add((fieldName, Encoding.UTF8.GetBytes(value), null));
+		public void AddBinaryData(string fieldName, byte[] contents, string fileName) => fields.Add((fieldName, contents, fileName));
 	}
 }

@@ -1,12 +1,15 @@
-// Stand-in for the Facebook SDK for Unity (Facebook.Unity): sign-in, the Graph "/me" query and sharing, answered from the FB.StandIn* settings.
+// Stand-in for the Facebook SDK for Unity (Facebook.Unity): sign-in (kept on the device beside the PlayerPrefs), the Graph "/me" query, photo posts and sharing, answered from the FB.StandIn* settings.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
 using UnityEngine;
 
 namespace Facebook.Unity
 {
 	public delegate void FacebookDelegate<T>(T result) where T : IResult;
-	public enum HttpMethod { GET }
+	public enum HttpMethod { GET, POST }
 
 	public interface IResult
 	{
@@ -34,6 +37,10 @@ namespace Facebook.Unity
 
 		// Sign-in and shares succeed only when both settings are set; otherwise they are cancelled.
 		static bool HasUser => !string.IsNullOrEmpty(StandInUserId) && !string.IsNullOrEmpty(StandInUserName);
+		static string SessionFile => Path.Combine(EngineSettings.PlayerPrefsFolder, "facebook-session");
+
+		// A user who signed in on this device before, still the device's user.
+		public static bool IsLoggedIn => HasUser && File.Exists(SessionFile) && File.ReadAllText(SessionFile) == StandInUserId;
 
 		public static void Init()
 		{
@@ -44,30 +51,39 @@ namespace Facebook.Unity
 		public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
 		{
 			Debug.Log("[Facebook] login " + (HasUser ? "as " + StandInUserId : "cancelled"));
+			if (HasUser)
+			{
+				Directory.CreateDirectory(EngineSettings.PlayerPrefsFolder);
+				File.WriteAllText(SessionFile, StandInUserId);
+			}
 			callback(new StandInResult { Cancelled = !HasUser });
 		}
 
-		// The game asks only for "/me": the user's id and name.
-		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)
+		// The game asks only for "/me" (the user's id and name) and posts only photos (an image and a message).
+		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback, WWWForm formData = null)
 		{
 			Debug.Log("[Facebook] API " + method + " " + query);
-			callback(new StandInResult { ResultDictionary = new Dictionary<string, object> { { "id", StandInUserId }, { "name", StandInUserName } } });
-		}
-
-		public static void ShareLink(Uri contentURL, string contentTitle, string contentDescription, Uri photoURL, FacebookDelegate<IShareResult> callback)
-		{
-			Share(string.Join("|", contentURL, contentTitle, contentDescription, photoURL), callback);
+			if (formData == null)
+			{
+				callback(new StandInResult { ResultDictionary = new Dictionary<string, object> { { "id", StandInUserId }, { "name", StandInUserName } } });
+				return;
+			}
+			var image = formData.fields.First(f => f.fileName != null);
+			var picture = new Texture2D(0, 0);
+			picture.LoadImage(image.data);
+			string message = Encoding.UTF8.GetString(formData.fields.First(f => f.name == "message").data);
+			callback(Share("photo " + image.fileName + " (" + picture.width + "x" + picture.height + " PNG, " + image.data.Length + " bytes): " + message));
 		}
 
 		public static void FeedShare(string toId, Uri link, string linkName, string linkCaption, string linkDescription, Uri picture, string mediaSource, FacebookDelegate<IShareResult> callback)
 		{
-			Share(string.Join("|", toId, link, linkName, linkCaption, linkDescription, picture, mediaSource), callback);
+			callback(Share(string.Join("|", toId, link, linkName, linkCaption, linkDescription, picture, mediaSource)));
 		}
 
-		static void Share(string content, FacebookDelegate<IShareResult> callback)
+		static StandInResult Share(string content)
 		{
 			Debug.Log("[Facebook] share " + (HasUser ? "posted" : "cancelled") + ": " + content);
-			callback(new StandInResult { Cancelled = !HasUser });
+			return new StandInResult { Cancelled = !HasUser };
 		}
 	}
 }
