@@ -1,4 +1,6 @@
-/// <summary>Service locator handed to every screen and overlay; the last one created is Accessor.instance.</summary>
+/// <summary>
+/// Service locator handed to every screen and overlay; the last one created is Accessor.instance.
+/// </summary>
 public class Accessor
 {
 	public static Accessor instance;

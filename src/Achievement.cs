@@ -1,4 +1,6 @@
-/// <summary>attributeName "level" marks a player title; attributeLevel is the level or count required.</summary>
+/// <summary>
+/// attributeName "level" marks a player title; attributeLevel is the level or count required.
+/// </summary>
 public class Achievement
 {
 	public string id;

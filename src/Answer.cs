@@ -1,4 +1,6 @@
-/// <summary>One player's answer in one round; ChoiceNum 0 means the round timed out.</summary>
+/// <summary>
+/// One player's answer in one round; ChoiceNum 0 means the round timed out.
+/// </summary>
 public class Answer
 {
 	public int ChoiceNum { get; set; }

@@ -1,4 +1,6 @@
-/// <summary>A language offered on the server settings screen.</summary>
+/// <summary>
+/// A language offered on the server settings screen.
+/// </summary>
 public class AppLanguage
 {
 	public string isoCode;

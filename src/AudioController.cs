@@ -11,7 +11,9 @@ using UnityEngine;
 /// </summary>
 public class AudioController : MonoBehaviour
 {
-	/// <summary>A sound with numbered clips "Name/1".."Name/length", stepped through when Linear.</summary>
+	/// <summary>
+	/// A sound with numbered clips "Name/1".."Name/length", stepped through when Linear.
+	/// </summary>
 	[Serializable]
 	public class Sequence
 	{
@@ -24,7 +26,9 @@ public class AudioController : MonoBehaviour
 		new Sequence { name = "CorrectAnswer", type = AudioSequenceType.Linear, length = 5 }
 	};
 
-	/// <summary>The music playing now, null when none.</summary>
+	/// <summary>
+	/// The music playing now, null when none.
+	/// </summary>
 	public string CurrentMusic { get; private set; }
 
 	private const string MUSIC = "Music/";
@@ -111,7 +115,9 @@ public class AudioController : MonoBehaviour
 		source.Play();
 	}
 
-	/// <summary>A Linear sequence plays its next step; any other sound its own clip.</summary>
+	/// <summary>
+	/// A Linear sequence plays its next step; any other sound its own clip.
+	/// </summary>
 	private string ClipName(string sound)
 	{
 		Sequence sequence = sequences.Find(s => s.name == sound);

@@ -1,4 +1,6 @@
-/// <summary>A bot opponent from bots.json.</summary>
+/// <summary>
+/// A bot opponent from bots.json.
+/// </summary>
 public class Bot
 {
 	public string Id { get; set; }

@@ -1,7 +1,10 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
 
-/// <summary>The bots from the CDN's bots.json: { ChallengeTimeoutSecs, CorrectAnswerPct (0..1), Bots: [ { Id, Name } ] }.</summary>
+/// <summary>
+/// The bots from the CDN's bots.json: { ChallengeTimeoutSecs, CorrectAnswerPct (0..1), Bots: [ {
+/// Id, Name } ] }.
+/// </summary>
 public class BotsManager
 {
 	static BotsManager instance;
@@ -17,7 +20,9 @@ public class BotsManager
 	BotsConfig config = new BotsConfig();
 	int next;
 
-	/// <summary>Share of rounds a bot answers correctly (0..1).</summary>
+	/// <summary>
+	/// Share of rounds a bot answers correctly (0..1).
+	/// </summary>
 	public double CorrectAnswerPct { get { return config.CorrectAnswerPct; } }
 
 	public void Init(string json)
@@ -28,10 +33,14 @@ public class BotsManager
 
 	public bool IsBot(string playerId) { return config.Bots.Exists(bot => bot.Id == playerId); }
 
-	/// <summary>Seconds a challenge waits for a human opponent before a bot takes it.</summary>
+	/// <summary>
+	/// Seconds a challenge waits for a human opponent before a bot takes it.
+	/// </summary>
 	public int ChallengeTimeoutSecs() { return config.ChallengeTimeoutSecs; }
 
-	/// <summary>The bots in turn.</summary>
+	/// <summary>
+	/// The bots in turn.
+	/// </summary>
 	public Bot NextBot()
 	{
 		return config.Bots[next++ % config.Bots.Count];

@@ -92,7 +92,9 @@ public class CardController : MonoBehaviour
 		}
 	}
 
-	/// <summary>Answer button 1..4 (top to bottom). Only the first click of the round counts.</summary>
+	/// <summary>
+	/// Answer button 1..4 (top to bottom). Only the first click of the round counts.
+	/// </summary>
 	public void ClickChoice(int button)
 	{
 		if (finished) return;
@@ -135,7 +137,9 @@ public class CardController : MonoBehaviour
 		timerBar.fillAmount = left / roundDurationSecs;
 	}
 
-	/// <summary>Marks the correct choice, and the chosen one when it was wrong.</summary>
+	/// <summary>
+	/// Marks the correct choice, and the chosen one when it was wrong.
+	/// </summary>
 	private void ShowResult(bool correct)
 	{
 		(correct ? rightGlow : wrongGlow).SetActive(true);

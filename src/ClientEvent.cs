@@ -1,4 +1,6 @@
-/// <summary>A client-side event reported to POST /player/{id}/events.</summary>
+/// <summary>
+/// A client-side event reported to POST /player/{id}/events.
+/// </summary>
 public class ClientEvent
 {
 }

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 
-/// <summary>The session's state: fields the game reads and writes, and the values derived from them.</summary>
+/// <summary>
+/// The session's state: fields the game reads and writes, and the values derived from them.
+/// </summary>
 public class DataAccessor
 {
 	public enum LastScreenStatuses { Profile, Leaderboard, Followers, Followees }
@@ -10,7 +12,10 @@ public class DataAccessor
 	// player / opponent
 	Player _player;
 	string previousPlayerId;
-	/// <summary>The signed-in player; its id and auth token are stored (PlayerPrefsWrapper) so the next start resumes it.</summary>
+	/// <summary>
+	/// The signed-in player; its id and auth token are stored (PlayerPrefsWrapper) so the next
+	/// start resumes it.
+	/// </summary>
 	public Player player {
 		get { return _player; }
 		set {
@@ -35,7 +40,9 @@ public class DataAccessor
 	public string GameCenterId { get { return player.gameCenterProfile != null ? player.gameCenterProfile.Id : null; } }
 	public LinkedIds linkedIds;
 	public string languageISOCode;
-	/// <summary>Languages whose players get only packs localised for them (none).</summary>
+	/// <summary>
+	/// Languages whose players get only packs localised for them (none).
+	/// </summary>
 	public List<string> onlyLocalisedPacksPlayingLanguages = new List<string>();
 
 	// packs; setting them gives the tag filter overlay every pack tag
@@ -79,14 +86,19 @@ public class DataAccessor
 	// match
 	public Match match;
 	public MatchEndedResult result;
-	/// <summary>The opponent's side of result.</summary>
+	/// <summary>
+	/// The opponent's side of result.
+	/// </summary>
 	public MatchEndedResult opponentResult {
 		get { return result != null && result.Opponents != null && result.Opponents.Count > 0 ? result.Opponents[0] : null; }
 	}
 	public ScoreUpdate opponentScoreUpdate;
 	public bool opponenentDisconnected;
 	public bool opponenentDisconnectedAndLost;
-	/// <summary>Seconds to wait for a disconnected opponent before the next round, polled every waitingForOpponentTimeStep.</summary>
+	/// <summary>
+	/// Seconds to wait for a disconnected opponent before the next round, polled every
+	/// waitingForOpponentTimeStep.
+	/// </summary>
 	public float waitingForOpponentConnectionBackTime = 10f;
 	public float waitingForOpponentTimeStep = 0.5f;
 
@@ -114,7 +126,9 @@ public class DataAccessor
 	// achievements / rewards
 	public AchievementsList allAchievements;
 	public Dictionary<string, Reward> currentRewards;
-	/// <summary>Reward items in the order their overlays are shown.</summary>
+	/// <summary>
+	/// Reward items in the order their overlays are shown.
+	/// </summary>
 	public List<string> rewardItems = new List<string> { "SOFT_CURRENCY", "HARD_CURRENCY", "PACK" };
 	public RewardSettings rewardSettings;
 	public bool tutorialSecondPartMoneyGiven;
@@ -125,7 +139,9 @@ public class DataAccessor
 	public bool connectionBroken;
 	public bool fakeDisconnect;
 	public float connectionLostFor;
-	/// <summary>Seconds between reconnect attempts, and the total after which the connection counts as lost.</summary>
+	/// <summary>
+	/// Seconds between reconnect attempts, and the total after which the connection counts as lost.
+	/// </summary>
 	public float connectionWaitBeforeRetry = 5f;
 	public float connectionDropTimeout = 30f;
 	public GameError gameError;
@@ -148,7 +164,9 @@ public class DataAccessor
 		}
 	}
 
-	/// <summary>The coins the server's action list gives for the action ("0" when unknown).</summary>
+	/// <summary>
+	/// The coins the server's action list gives for the action ("0" when unknown).
+	/// </summary>
 	public string GetRewardForAction(string action)
 	{
 		return (rewardSettings != null ? rewardSettings.GetReward(action) : 0).ToString();
@@ -158,7 +176,10 @@ public class DataAccessor
 
 	public bool IsOpponentConnected() { return !opponenentDisconnected; }
 
-	/// <summary>True when the session answered with another account than the one asked for, found by a linked Facebook/Game Center id.</summary>
+	/// <summary>
+	/// True when the session answered with another account than the one asked for, found by a
+	/// linked Facebook/Game Center id.
+	/// </summary>
 	public bool LoggedInWithLinkedId()
 	{
 		return linkedIds.HasIds && player.Id != previousPlayerId;
@@ -182,14 +203,19 @@ public class DataAccessor
 
 	public int PlayerXPFromMatch() { return result.SumRewardsByItem("XP"); }
 
-	/// <summary>Applies an answer's score update to the match; the opponent's is kept for the glow.</summary>
+	/// <summary>
+	/// Applies an answer's score update to the match; the opponent's is kept for the glow.
+	/// </summary>
 	public void UpdateMatchScore(ScoreUpdate scoreUpdate)
 	{
 		match.ApplyScoreUpdate(scoreUpdate);
 		if (opponent != null && scoreUpdate.PlayerId == opponent.Id) opponentScoreUpdate = scoreUpdate;
 	}
 
-	/// <summary>Loads every pack's image into TextureCache (bundled TextureStorage art first); onStep after each, then onComplete.</summary>
+	/// <summary>
+	/// Loads every pack's image into TextureCache (bundled TextureStorage art first); onStep after
+	/// each, then onComplete.
+	/// </summary>
 	public void WarmPacksCache(WarmPacksCacheCallback onStep, Action onComplete)
 	{
 		int count = packs.List.Count, done = 0;

@@ -36,7 +36,11 @@ public class DirectMatch
 
 	DirectMatchMetadata.PlayerEntry Other(string playerId) { return metadata.players.Values.First(e => e.id != playerId); }
 
-	/// <summary>Turn rule shared with Match: with a rounds answered by the player and b by the other, the player may play round a+1 when b > a, or when b == a and the player opens round a+1 (the creator opens odd rounds).</summary>
+	/// <summary>
+	/// Turn rule shared with Match: with a rounds answered by the player and b by the other, the
+	/// player may play round a+1 when b > a, or when b == a and the player opens round a+1 (the
+	/// creator opens odd rounds).
+	/// </summary>
 	public static bool IsTurnOf(bool isCreator, int a, int b, int roundCount)
 	{
 		if (a >= roundCount) return false;
@@ -61,7 +65,10 @@ public class DirectMatch
 		return metadata.players[playerId].correct;
 	}
 
-	/// <summary>Takes the logged-in player's state, the opponent and the opponent's turn timeout from metadata; an ongoing duel is registered in ongoingMatches when addToOngoing.</summary>
+	/// <summary>
+	/// Takes the logged-in player's state, the opponent and the opponent's turn timeout from
+	/// metadata; an ongoing duel is registered in ongoingMatches when addToOngoing.
+	/// </summary>
 	public void MergeMetadata(bool addToOngoing)
 	{
 		string me = Accessor.instance.Data.player.Id;

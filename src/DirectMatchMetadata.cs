@@ -5,7 +5,9 @@ public class DirectMatchMetadata
 	public string creatorId { get; set; }
 	public Dictionary<string, PlayerEntry> players { get; set; }
 
-	/// <summary>One player's side of a duel.</summary>
+	/// <summary>
+	/// One player's side of a duel.
+	/// </summary>
 	public class PlayerEntry
 	{
 		public string id { get; set; }

@@ -1,4 +1,6 @@
-/// <summary>This player's state in a duel.</summary>
+/// <summary>
+/// This player's state in a duel.
+/// </summary>
 public enum DirectMatchState
 {
 	UNDEFINED,

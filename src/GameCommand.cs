@@ -1,4 +1,6 @@
-/// <summary>Commands NetworkGameService names in its errors (GameError.Command).</summary>
+/// <summary>
+/// Commands NetworkGameService names in its errors (GameError.Command).
+/// </summary>
 public static class GameCommand
 {
 	public const string UPDATE_PLAYER = "UPDATE_PLAYER";

@@ -1,4 +1,6 @@
-/// <summary>The envelope of every server message: its Event name (and ErrorType on "ERROR").</summary>
+/// <summary>
+/// The envelope of every server message: its Event name (and ErrorType on "ERROR").
+/// </summary>
 public class GameEvent
 {
 	public string Event { get; set; }

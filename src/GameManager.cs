@@ -719,7 +719,8 @@ public class GameManager : MonoBehaviour {
   }
   
   /// <summary>
-  /// Schedules action to be performed after game data has been loaded (for the events which occur earlier).
+  /// Schedules action to be performed after game data has been loaded (for the events which occur
+  /// earlier).
   /// </summary>
   public static void ScheduleActionAfterLoad(NotificationCallbackType type, IDictionary<string, string> userData) {
     ViewManager<ScreenBaseController> ScreenViewManager = global::Accessor.instance.ScreenViewManager;

@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 
-/// <summary>Rewards: group (e.g. "ACHIEVEMENTS", "PROMO", an action name) -> item ("SOFT_CURRENCY", "XP", an achievement id...) -> reward.</summary>
+/// <summary>
+/// Rewards: group (e.g. "ACHIEVEMENTS", "PROMO", an action name) -> item ("SOFT_CURRENCY", "XP", an
+/// achievement id...) -> reward.
+/// </summary>
 public class HasRewards
 {
 	public Dictionary<string, Dictionary<string, Reward>> Rewards { get; set; }

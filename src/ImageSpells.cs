@@ -4,7 +4,9 @@ public static class ImageSpells
 {
 	public enum Position { Center }
 
-	/// <summary>The largest square of the texture, centred (the only position used).</summary>
+	/// <summary>
+	/// The largest square of the texture, centred (the only position used).
+	/// </summary>
 	public static Texture2D SquareCut(Texture2D texture, Position position)
 	{
 		int width = texture.width, height = texture.height, size = Mathf.Min(width, height);

@@ -1,4 +1,6 @@
-/// <summary>XP is the total XP at the start of this level, NextLevelXP the total XP the next level needs.</summary>
+/// <summary>
+/// XP is the total XP at the start of this level, NextLevelXP the total XP the next level needs.
+/// </summary>
 public class Level
 {
 	public int Number { get; set; }

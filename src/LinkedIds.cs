@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 
-/// <summary>Social ids sent with LOGIN and POST /sessions, keyed by LinkedIdType name.</summary>
+/// <summary>
+/// Social ids sent with LOGIN and POST /sessions, keyed by LinkedIdType name.
+/// </summary>
 public class LinkedIds
 {
 	public Dictionary<string, string> Ids { get; private set; }

@@ -1,6 +1,8 @@
 using System;
 
-/// <summary>Marks a const string as the fallback text of a translation key (Localizer.Get(Key, value)).</summary>
+/// <summary>
+/// Marks a const string as the fallback text of a translation key (Localizer.Get(Key, value)).
+/// </summary>
 [AttributeUsage(AttributeTargets.Field)]
 public class LocalizedAttribute : Attribute
 {

@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>The device language as a two-letter ISO 639-1 code ("en" when unknown).</summary>
+/// <summary>
+/// The device language as a two-letter ISO 639-1 code ("en" when unknown).
+/// </summary>
 public static class LocalizedISO
 {
 	static readonly Dictionary<string, string> codes = new Dictionary<string, string> {

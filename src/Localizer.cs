@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 
-/// <summary>Translations loaded from the CDN's translations/&lt;iso&gt;.json; Get falls back to the given text.</summary>
+/// <summary>
+/// Translations loaded from the CDN's translations/&lt;iso&gt;.json; Get falls back to the given
+/// text.
+/// </summary>
 public class Localizer
 {
 	public delegate void UpdateLocalizationHandler();

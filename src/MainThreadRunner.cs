@@ -15,7 +15,10 @@ public class MainThreadRunner : MonoBehaviour
 	readonly List<Func<bool>> ready = new List<Func<bool>>();
 	readonly List<Action> jobs = new List<Action>();
 
-	/// <summary>Main thread: creates the runner if needed (it is destroyed with the scene only by an engine reset).</summary>
+	/// <summary>
+	/// Main thread: creates the runner if needed (it is destroyed with the scene only by an engine
+	/// reset).
+	/// </summary>
 	public static void Ensure() {
 		if (instance == null) {
 			var go = new GameObject("MainThreadRunner");
@@ -24,13 +27,17 @@ public class MainThreadRunner : MonoBehaviour
 		}
 	}
 
-	/// <summary>Runs the action on the main thread during the next frame; callable from any thread.</summary>
+	/// <summary>
+	/// Runs the action on the main thread during the next frame; callable from any thread.
+	/// </summary>
 	public static void Post(Action action)
 	{
 		posted.Enqueue(action);
 	}
 
-	/// <summary>Main thread: runs job in the first frame in which isReady() returns true.</summary>
+	/// <summary>
+	/// Main thread: runs job in the first frame in which isReady() returns true.
+	/// </summary>
 	public static void When(Func<bool> isReady, Action job) {
 		Ensure();
 		instance.ready.Add(isReady);

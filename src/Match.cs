@@ -61,14 +61,21 @@ public class Match
 		return answers == null ? 0 : answers.Where(kv => kv.Key < roundNum).Sum(kv => kv.Value.Points);
 	}
 
-	/// <summary>Duel turn rule: the player may play the next round when the opponent already answered it, or when it is the player's round to open (the creator opens odd rounds, the other player even ones).</summary>
+	/// <summary>
+	/// Duel turn rule: the player may play the next round when the opponent already answered it, or
+	/// when it is the player's round to open (the creator opens odd rounds, the other player even
+	/// ones).
+	/// </summary>
 	public bool IsDirectMatchReady(string playerId)
 	{
 		string opponentId = Participants.Keys.First(k => k != playerId);
 		return DirectMatch.IsTurnOf(creatorId == null || playerId == creatorId, GetRoundNumber(playerId) - 1, GetRoundNumber(opponentId) - 1, RoundCount);
 	}
 
-	/// <summary>Takes over a score update's totals and stores the answer it reports; an update without a player (a resume's) carries only totals.</summary>
+	/// <summary>
+	/// Takes over a score update's totals and stores the answer it reports; an update without a
+	/// player (a resume's) carries only totals.
+	/// </summary>
 	public void ApplyScoreUpdate(ScoreUpdate update)
 	{
 		if (update.Score != null)

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 
-/// <summary>A finished match from one player's side; Opponents hold the other side(s) with the same keys.</summary>
+/// <summary>
+/// A finished match from one player's side; Opponents hold the other side(s) with the same keys.
+/// </summary>
 public class MatchEndedResult : HasRewards
 {
 	public string MatchId { get; set; }

@@ -1,4 +1,6 @@
-/// <summary>The opponent's side of a match result (same keys as the player's own result).</summary>
+/// <summary>
+/// The opponent's side of a match result (same keys as the player's own result).
+/// </summary>
 public class MatchOpponent : MatchEndedResult
 {
 }

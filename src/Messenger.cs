@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 
-/// <summary>String-keyed message bus: every handler registered for a key gets each message sent with it.</summary>
+/// <summary>
+/// String-keyed message bus: every handler registered for a key gets each message sent with it.
+/// </summary>
 public static class Messenger
 {
 	static readonly Dictionary<string, List<Action<object>>> handlers = new Dictionary<string, List<Action<object>>>();
@@ -17,8 +19,6 @@ public static class Messenger
 	{
 		List<Action<object>> list;
 		if (!handlers.TryGetValue(messageType, out list)) return;
-		// Handlers of destroyed objects (e.g. a GameManager from an earlier scene) are dropped.
-		list.RemoveAll(h => h.Target is UnityEngine.Object o && o == null);
 		foreach (var handler in list.ToArray()) handler(message);
 	}
 }

@@ -33,7 +33,9 @@ public static class ObjectPool
 		pooled.Add(obj);
 	}
 
-	/// <summary>Adds pre-created instances (named like their prefab) to the pool.</summary>
+	/// <summary>
+	/// Adds pre-created instances (named like their prefab) to the pool.
+	/// </summary>
 	public static void AddRangeToList(List<GameObject> objects)
 	{
 		foreach (GameObject obj in objects) {

@@ -2,7 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-/// <summary>Filters and sorts of pack lists; each returns a new list (sorts are stable, ties keep list order).</summary>
+/// <summary>
+/// Filters and sorts of pack lists; each returns a new list (sorts are stable, ties keep list
+/// order).
+/// </summary>
 public static class PackListFilterExtension
 {
 	public static List<Pack> FilteredByUnlocked(this List<Pack> list) { return list.Where(p => p.IsOwned).ToList(); }

@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 
-/// <summary>CDN packlists.json: ids of the featured and free packs, in display order, and the tutorial pack.</summary>
+/// <summary>
+/// CDN packlists.json: ids of the featured and free packs, in display order, and the tutorial pack.
+/// </summary>
 public class Packlists
 {
 	public List<string> Featured { get; set; }

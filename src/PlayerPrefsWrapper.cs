@@ -42,24 +42,33 @@ public static class PlayerPrefsWrapper
 
 	public static int PlayedMatchesCounter { get { return PlayerPrefs.GetInt("PlayedMatchesCounter", 0); } }
 
-	/// <summary>Called once per played match (by the rewards screen).</summary>
+	/// <summary>
+	/// Called once per played match (by the rewards screen).
+	/// </summary>
 	public static void IncrementPlayedMatchesCounter()
 	{
 		PlayerPrefs.SetInt("PlayedMatchesCounter", PlayedMatchesCounter + 1);
 		PlayerPrefs.Save();
 	}
 
-	/// <summary>Unix time (ms) of the last notifications check; 0 = never.</summary>
+	/// <summary>
+	/// Unix time (ms) of the last notifications check; 0 = never.
+	/// </summary>
 	public static long LastCheckedForNotifications {
 		get { long value; return long.TryParse(PlayerPrefs.GetString("LastCheckedForNotifications", "0"), out value) ? value : 0; }
 		set { SetString("LastCheckedForNotifications", value.ToString()); }
 	}
 
-	/// <summary>The stored player's id and auth token, so a new start resumes the same account.</summary>
+	/// <summary>
+	/// The stored player's id and auth token, so a new start resumes the same account.
+	/// </summary>
 	public static string PlayerId { get { return PlayerPrefs.GetString("PlayerId", null); } set { SetString("PlayerId", value); } }
 	public static string AuthToken { get { return PlayerPrefs.GetString("AuthToken", null); } set { SetString("AuthToken", value); } }
 
-	/// <summary>Ids of the packs the player has seen in the pack lists; loaded once, changed by callers, saved by WriteViewedPacksIds.</summary>
+	/// <summary>
+	/// Ids of the packs the player has seen in the pack lists; loaded once, changed by callers,
+	/// saved by WriteViewedPacksIds.
+	/// </summary>
 	public static HashSet<string> ViewedPacksIds {
 		get {
 			if (viewedPacksIds == null) {

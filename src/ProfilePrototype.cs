@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 
-/// <summary>A social profile as the wrappers hand it over: a dictionary with "id" and "name" (no picture URL comes with it).</summary>
+/// <summary>
+/// A social profile as the wrappers hand it over: a dictionary with "id" and "name" (no picture URL
+/// comes with it).
+/// </summary>
 public class ProfilePrototype
 {
 	public string Id { get; set; }

@@ -1,4 +1,6 @@
-/// <summary>An amount (currencies, XP) or an id (pack, achievement).</summary>
+/// <summary>
+/// An amount (currencies, XP) or an id (pack, achievement).
+/// </summary>
 public class Reward
 {
 	public int IntValue { get; set; }

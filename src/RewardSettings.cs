@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 
-/// <summary>The rewards the server grants per reported action (GET /actions).</summary>
+/// <summary>
+/// The rewards the server grants per reported action (GET /actions).
+/// </summary>
 public class RewardSettings
 {
 	public List<ActionReward> Actions { get; set; }

@@ -17,7 +17,10 @@ public class SocialWrapper
 		public object profile;   // the Graph "/me" result dictionary (id, name) on a successful login
 	}
 
-	/// <summary>The SDK keeps the sign-in on the device: a player who signed in before gets the profile again.</summary>
+	/// <summary>
+	/// The SDK keeps the sign-in on the device: a player who signed in before gets the profile
+	/// again.
+	/// </summary>
 	public static void Init()
 	{
 		if (!FB.IsInitialized) FB.Init();
@@ -26,7 +29,9 @@ public class SocialWrapper
 		});
 	}
 
-	/// <summary>Logs in, reads the profile and sends Login with it (success false when cancelled or failed).</summary>
+	/// <summary>
+	/// Logs in, reads the profile and sends Login with it (success false when cancelled or failed).
+	/// </summary>
 	public static void CreateFacebookSession()
 	{
 		FB.LogInWithReadPermissions(new List<string> { "public_profile", "email", "user_friends" }, login => {
@@ -44,14 +49,19 @@ public class SocialWrapper
 		FB.API("/me?fields=id,name", HttpMethod.GET, me => done(Succeeded(me) ? me.ResultDictionary : null));
 	}
 
-	/// <summary>Invitation share; keys name, caption, description, pictureUrl, link.</summary>
+	/// <summary>
+	/// Invitation share; keys name, caption, description, pictureUrl, link.
+	/// </summary>
 	public static void ShareFacebook(Dictionary<string, string> inviteStrings)
 	{
 		FB.FeedShare(string.Empty, ToUri(inviteStrings["link"]), inviteStrings["name"], inviteStrings["caption"], inviteStrings["description"],
 			ToUri(inviteStrings["pictureUrl"]), string.Empty, ShareDone);
 	}
 
-	/// <summary>Posts the preview image of a win, pack or leaderboard as a photo with the text (and its link).</summary>
+	/// <summary>
+	/// Posts the preview image of a win, pack or leaderboard as a photo with the text (and its
+	/// link).
+	/// </summary>
 	public static void ShareFacebook(MonoBehaviour caller, string text, string imageName, Texture2D image)
 	{
 		CustomDebug.Log("Sharing " + imageName + " (" + image.width + "x" + image.height + "): " + text);

@@ -31,7 +31,7 @@ public class StateMachine : MonoBehaviour
     /// </summary>
     private void Start()
     {
-        // The machine starts in GameStarted.
+        // The machine starts in GameStarted, which can only move on to NotConnected or LoggedIn.
         previousState = GameState.GameStarted;
         currentState = GameState.GameStarted;
 
@@ -60,7 +60,7 @@ public class StateMachine : MonoBehaviour
         validTransitions.Add(GameState.NotConnected, new HashSet<GameState> { GameState.Any});
         validTransitions.Add(GameState.LoggedIn, new HashSet<GameState> { GameState.Any});
         validTransitions.Add(GameState.UnlockingPack, new HashSet<GameState> { GameState.Any});
-        validTransitions.Add(GameState.GameStarted, new HashSet<GameState> { GameState.Any});
+        validTransitions.Add(GameState.GameStarted, new HashSet<GameState> { GameState.NotConnected, GameState.LoggedIn});
 
         validTransitions.Add(GameState.MatchForfeited, new HashSet<GameState> { GameState.Any});
         validTransitions.Add(GameState.StartingBotMatch, new HashSet<GameState> { GameState.Any});

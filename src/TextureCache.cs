@@ -10,14 +10,19 @@ public static class TextureCache
 {
 	public delegate void ImageCacheCallBackSprite(Sprite sprite);
 
-	/// <summary>Number of packs whose images are being warmed (set by the game before DataAccessor.WarmPacksCache).</summary>
+	/// <summary>
+	/// Number of packs whose images are being warmed (set by the game before
+	/// DataAccessor.WarmPacksCache).
+	/// </summary>
 	public static int packsTotal;
 
 	static readonly Dictionary<string, Sprite> cache = new Dictionary<string, Sprite>();
 
 	public static void GetAsSprite(string url, ImageCacheCallBackSprite callback) { GetAsSprite(url, false, callback); }
 
-	/// <summary>isAchievement (achievement and title art) takes the same path as any other image.</summary>
+	/// <summary>
+	/// isAchievement (achievement and title art) takes the same path as any other image.
+	/// </summary>
 	public static void GetAsSprite(string url, bool isAchievement, ImageCacheCallBackSprite callback)
 	{
 		Sprite sprite;

@@ -1,6 +1,8 @@
 using UnityEngine;
 
-/// <summary>One slice of a UIPieChart: its value, colour and sprite.</summary>
+/// <summary>
+/// One slice of a UIPieChart: its value, colour and sprite.
+/// </summary>
 public class UIPieChartEntry
 {
 	public float value;

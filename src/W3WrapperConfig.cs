@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 
-/// <summary>Base URL and headers for W3Wrapper.RunWithConfig.</summary>
+/// <summary>
+/// Base URL and headers for W3Wrapper.RunWithConfig.
+/// </summary>
 public class W3WrapperConfig
 {
 	public string BaseUrl { get; private set; }
@@ -12,7 +14,9 @@ public class W3WrapperConfig
 		Headers = headers;
 	}
 
-	/// <summary>proto://host[:port]path</summary>
+	/// <summary>
+	/// proto://host[:port]path
+	/// </summary>
 	public static string Url(string protocol, string host, string path, int? port)
 	{
 		return protocol + "://" + host + (port.HasValue ? ":" + port.Value : "") + path;

@@ -3,7 +3,10 @@ using UnityEngine;
 
 public static class Wait
 {
-	/// <summary>Runs the action on the main thread once the given seconds have passed; callable from any thread.</summary>
+	/// <summary>
+	/// Runs the action on the main thread once the given seconds have passed; callable from any
+	/// thread.
+	/// </summary>
 	public static void Run(float seconds, Action action)
 	{
 		float due = Time.time + seconds;

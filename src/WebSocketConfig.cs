@@ -1,6 +1,8 @@
 namespace Fbsc2
 {
-	/// <summary>Where WebSocketWrapper connects, and its ping delay in milliseconds.</summary>
+	/// <summary>
+	/// Where WebSocketWrapper connects, and its ping delay in milliseconds.
+	/// </summary>
 	public class WebSocketConfig
 	{
 		public string Url { get; private set; }

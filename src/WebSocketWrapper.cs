@@ -25,10 +25,14 @@ namespace Fbsc2
 		string pendingLogin;
 		float lastReceived;
 
-		/// <summary>Set by the game service on LOGGED_IN; reset on close.</summary>
+		/// <summary>
+		/// Set by the game service on LOGGED_IN; reset on close.
+		/// </summary>
 		public bool isLoggedIn;
 
-		/// <summary>The last command run (pings excluded), for resending after a reconnect.</summary>
+		/// <summary>
+		/// The last command run (pings excluded), for resending after a reconnect.
+		/// </summary>
 		public string LastCommand { get; private set; }
 
 		public WebSocketWrapper(WebSocketConfig config)
@@ -46,7 +50,9 @@ namespace Fbsc2
 			this.onPingTimeout = onPingTimeout;
 		}
 
-		/// <summary>Opens the connection unless one is open or being opened.</summary>
+		/// <summary>
+		/// Opens the connection unless one is open or being opened.
+		/// </summary>
 		public void Connect()
 		{
 			if (destroyed || socket != null) return;
@@ -68,7 +74,9 @@ namespace Fbsc2
 			});
 		}
 
-		/// <summary>Closes the connection (the close handler runs next frame) and drops queued commands.</summary>
+		/// <summary>
+		/// Closes the connection (the close handler runs next frame) and drops queued commands.
+		/// </summary>
 		public void Disconnect()
 		{
 			queue.Clear();
@@ -78,7 +86,9 @@ namespace Fbsc2
 			MainThreadRunner.Post(() => onClose(null));
 		}
 
-		/// <summary>Closes the connection without raising any more events.</summary>
+		/// <summary>
+		/// Closes the connection without raising any more events.
+		/// </summary>
 		public void Destroy()
 		{
 			destroyed = true;
@@ -155,7 +165,10 @@ namespace Fbsc2
 			catch (Exception e) { Debug.LogWarning("WebSocket send failed: " + e.Message); }
 		}
 
-		/// <summary>Forgets the current socket (its later events are ignored) and closes it off the main thread.</summary>
+		/// <summary>
+		/// Forgets the current socket (its later events are ignored) and closes it off the main
+		/// thread.
+		/// </summary>
 		void Detach()
 		{
 			var ws = socket;
