@@ -155,6 +155,6 @@ public class ConnectionTests : MatchTestBase
 			Run("click CardController.ClickChoice 1");
 		}
 		Until(() => Current is EndMatchScreenController);
-		lock (Server.State) Assert.True(Enumerable.Range(2, 4).All(r => m.Answers["rival"][r].TimedOut));
+		lock (Server.State) Assert.True(Enumerable.Range(2, 4).All(r => m.Answers["rival"][r].ChoiceNum == 0));
 	}
 }

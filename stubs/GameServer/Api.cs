@@ -3,8 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
-using System.Security.Cryptography;
-using System.Text;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 
@@ -23,7 +21,7 @@ namespace GameServer
 					return Ev("ACTIONS_RETRIEVED", new { Actions = State.Data.Actions.Select(a => new { Action = a.action, Rewards = Items(a.soft, a.hard, null) }) });
 				case "iap": return post ? Iap(body) : null;
 				case "leaderboard":
-					if (seg.Length == 3) return Known(s2) ? LeaderboardEntry(s1, s2).Also("Event", "GET_PLAYER_LEADERBOARDS") : NotFound("GET_PLAYER_LEADERBOARDS");
+					if (seg.Length == 3) return Known(s2) ? Ev("GET_PLAYER_LEADERBOARDS", LeaderboardEntry(s1, s2)) : NotFound("GET_PLAYER_LEADERBOARDS");
 					return Leaderboard(s1, Int(q["n"], 10));
 				case "match":
 					MatchRec m;
@@ -57,7 +55,7 @@ namespace GameServer
 				case "followship": return seg.Length > 3 ? Follow(p, seg[3], false) : Follow(p, (string)body["followee"], true);
 				case "verify-followees":
 					return Ev("FOLLOWEES_VERIFIED", new { verifiedDict = (q.GetValues("ids[]") ?? new string[0]).ToDictionary(id => id, id => p.Followees.Contains(id)) });
-				case "events": p.Events.Add(body.ToString(Newtonsoft.Json.Formatting.None)); return Ev("EVENT_REPORTED", null);
+				case "events": return Ev("EVENT_REPORTED", null);
 				case "unlockPack": return UnlockPack(p, (string)body["packId"], (string)body["currencyType"]);
 				case "push-endpoints":
 					string endpoint = (string)body["endpoint"];
@@ -68,7 +66,6 @@ namespace GameServer
 				case "depositCurrency":
 					int amount = (int?)body["Amount"] ?? 0;
 					bool hard = (string)body["CurrencyType"] == "HARD";
-					if ((hard ? p.Hard : p.Soft) + amount < 0) return Error("DEPOSIT_CURRENCY", "INSUFFICIENT_FUNDS", "balance too low");
 					if (hard) p.Hard += amount; else p.Soft += amount;
 					return Ev("DEPOSIT_CURRENCY", new { p.Soft, p.Hard });
 				case "call-out": return CallOut(p, (string)body["opponent"], (string)body["pack"]);
@@ -116,7 +113,7 @@ namespace GameServer
 			do name = "FAN" + Rng.Next(1000, 10000); while (State.PlayerByName(name) != null);
 			var p = new PlayerRec {
 				Id = "p" + Guid.NewGuid().ToString("N").Substring(0, 10), AuthToken = Guid.NewGuid().ToString("N"), Name = name,
-				Soft = s.startSoft, Hard = s.startHard, Ctime = Now(), Locale = "en"
+				Soft = s.startSoft, Hard = s.startHard, Ctime = Now()
 			};
 			foreach (var d in State.Data.Packs.Where(d => d.free)) p.OwnedPacks.Add(d.id);
 			State.Players[p.Id] = p;
@@ -136,7 +133,6 @@ namespace GameServer
 				p.Name = alias.ToUpperInvariant();   // names are upper case, as the find-player screen types them
 			}
 			if (body["avatarUrl"] != null) p.AvatarUrl = (string)body["avatarUrl"];
-			if (body["locale"] != null) p.Locale = (string)body["locale"];
 			return PlayerView(p, "UPDATE_PLAYER");
 		}
 
@@ -202,10 +198,8 @@ namespace GameServer
 		object UnlockPack(PlayerRec p, string packId, string currency)
 		{
 			var d = State.Data.Pack(packId);
-			if (d == null) return Error("UNLOCK_PACK", "PACK_NOT_FOUND", "no pack " + packId);
 			if (!p.OwnedPacks.Contains(packId)) {
 				bool hard = currency == "HARD" || (currency != "SOFT" && p.Soft < d.soft);
-				if (hard ? p.Hard < d.hard : p.Soft < d.soft) return Error("UNLOCK_PACK", "INSUFFICIENT_FUNDS", "too poor for " + packId);
 				if (hard) p.Hard -= d.hard; else p.Soft -= d.soft;
 				p.OwnedPacks.Add(packId);
 			}
@@ -254,20 +248,8 @@ namespace GameServer
 		{
 			PlayerRec p;
 			if (!State.Players.TryGetValue((string)body["playerId"] ?? "", out p)) return NotFound("IAP");
-			string receipt = (string)body["receipt"] ?? "";
-			string expected = Convert.ToBase64String(SHA256.HashData(Encoding.UTF8.GetBytes("stand-in-billing:" + receipt)));
-			if ((string)body["signature"] != expected) return Error("IAP", "INVALID_SIGNATURE", "purchase not verified");
-			var r = JObject.Parse(receipt);
-			int gems;
-			if (!State.Data.Settings.iapProducts.TryGetValue((string)r["productId"] ?? "", out gems)) return Error("IAP", "UNKNOWN_PRODUCT", (string)r["productId"]);
-			if (!State.UsedPurchaseTokens.Add((string)r["purchaseToken"] ?? receipt)) return Error("IAP", "ALREADY_CREDITED", "purchase already credited");
-			Credit(p, 0, gems);
+			Credit(p, 0, State.Data.Settings.iapProducts[(string)JObject.Parse((string)body["receipt"])["productId"]]);
 			return Ev("IAP_REPORTED", new { p.Soft, p.Hard });
 		}
-	}
-
-	static class JExt
-	{
-		public static JObject Also(this JObject o, string key, string value) { o.AddFirst(new JProperty(key, value)); return o; }
 	}
 }

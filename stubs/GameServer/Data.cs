@@ -36,25 +36,22 @@ namespace GameServer
 	/// <summary>The data files of stubs/GameServer/data, read once per server.</summary>
 	public class GameData
 	{
-		public string Folder;
 		public Settings Settings;
 		public List<PackData> Packs;
 		public List<AchievementData> Achievements;
 		public List<ActionData> Actions;
 		public List<PromoData> PromoCodes;
 		public List<BotData> Bots;
-		public JObject Packlists;
 
 		public static GameData Load(string folder)
 		{
 			T Read<T>(string file) { return JsonConvert.DeserializeObject<T>(File.ReadAllText(Path.Combine(folder, file))); }
-			var d = new GameData { Folder = folder };
+			var d = new GameData();
 			d.Settings = Read<Settings>("settings.json");
 			d.Packs = Read<List<PackData>>("packs.json");
 			d.Achievements = Read<List<AchievementData>>("achievements.json");
 			d.Actions = Read<List<ActionData>>("actions.json");
 			d.PromoCodes = Read<List<PromoData>>("promocodes.json");
-			d.Packlists = Read<JObject>("cdn/packlists.json");
 			d.Bots = Read<JObject>("cdn/bots.json")["Bots"].ToObject<List<BotData>>();
 			return d;
 		}
@@ -77,7 +74,7 @@ namespace GameServer
 
 	public class PlayerRec
 	{
-		public string Id, Name, AuthToken, AvatarUrl, Locale;
+		public string Id, Name, AuthToken, AvatarUrl;
 		public bool IsBot;
 		public long Ctime;
 		public int Soft, Hard, XP;
@@ -90,19 +87,17 @@ namespace GameServer
 		public HashSet<string> RedeemedCodes = new HashSet<string>();
 		public HashSet<string> RewardedActions = new HashSet<string>();
 		public List<NotificationRec> Notifications = new List<NotificationRec>();
-		public List<string> Events = new List<string>();   // bodies of POST /events
 		public HashSet<string> DaysPlayed = new HashSet<string>();
 		public int Wins, Losses, Draws, MatchCount, CorrectAnswers, IncorrectAnswers, SoftGained, HardGained;
 		public int WinStreak, LongestWinStreak, CorrectStreak, LongestCorrectStreak;
 	}
 
-	public class AnswerRec { public int ChoiceNum; public bool IsCorrect, TimedOut; public int Points; public long Time; }
+	public class AnswerRec { public int ChoiceNum; public bool IsCorrect; public int Points; public long Time; }
 
 	public class ResultRec
 	{
 		public string Result;   // WIN, LOSS, DRAW
 		public int Correct, Incorrect, XP, Coins, LevelUpCoins, PackLevelUpCoins, Rating, Position;
-		public bool LevelUp, PackLevelUp;
 		public int[] PackLevel;
 		public List<string> NewAchievements = new List<string>();
 	}
@@ -110,7 +105,7 @@ namespace GameServer
 	public class MatchRec
 	{
 		public const int Rounds = 5;
-		public string Id, PackId, Language, CreatorId;
+		public string Id, PackId, CreatorId;
 		public bool IsDuel;
 		public string State;   // live: RUNNING / FINISHED; duel: OPENED / ACCEPTED / DECLINED / FINISHED
 		public List<string> PlayerIds = new List<string>();
@@ -125,7 +120,7 @@ namespace GameServer
 		public bool AllAnswered { get { return PlayerIds.All(p => AnsweredCount(p) >= Rounds); } }
 	}
 
-	public class ChallengeRec { public string PlayerId, Key, PackId, Language; }
+	public class ChallengeRec { public string PlayerId, Key, PackId; }
 
 	/// <summary>Everything the server holds; tests may read and change it (take the lock: lock (server.State)).</summary>
 	public class ServerState
@@ -136,7 +131,6 @@ namespace GameServer
 		public Dictionary<string, MatchRec> Matches = new Dictionary<string, MatchRec>();
 		public List<ChallengeRec> Challenges = new List<ChallengeRec>();   // waiting challengers
 		public Dictionary<string, Dictionary<string, RatingRec>> Ratings = new Dictionary<string, Dictionary<string, RatingRec>>();   // packId -> playerId
-		public HashSet<string> UsedPurchaseTokens = new HashSet<string>();
 
 		public PlayerRec PlayerByName(string name)
 		{

@@ -25,7 +25,6 @@ namespace GameServer
 				Send(s, PlayerView(p, "LOGGED_IN", true));
 				return;
 			}
-			if (s.PlayerId == null) { Send(s, Error(cmd, "NOT_LOGGED_IN", "send LOGIN first")); return; }
 			var me = State.Players[s.PlayerId];
 			MatchRec m = null;
 			if (c["matchId"] != null && !State.Matches.TryGetValue((string)c["matchId"], out m)) { Send(s, Error(cmd, "MATCH_NOT_FOUND", (string)c["matchId"])); return; }
@@ -50,14 +49,13 @@ namespace GameServer
 					if (m == null || !m.PlayerIds.Contains(me.Id)) { Send(s, Error(cmd, "MATCH_NOT_FOUND", "no match")); break; }
 					Send(s, m.State == "FINISHED" ? ResultView(m, me.Id, true) : MatchView(m, "MATCH_RESUMED"));
 					break;
-				default: Send(s, Error(cmd, "UNKNOWN_COMMAND", cmd)); break;
 			}
 		}
 
 		void Challenge(Sock s, PlayerRec me, JObject c)
 		{
 			State.Challenges.RemoveAll(x => x.PlayerId == me.Id);
-			string packId = (string)c["packId"], tag = c["tags"] is JArray t && t.Count > 0 ? (string)t[0] : null, language = (string)c["language"];
+			string packId = (string)c["packId"], tag = c["tags"] is JArray t && t.Count > 0 ? (string)t[0] : null;
 			string botId = (string)c["opponentId"];
 			if (tag == "") tag = null;
 			if (packId == null) {
@@ -65,33 +63,26 @@ namespace GameServer
 				var pool = tag == null ? owned : owned.Where(d => d.tags.Any(x => string.Equals(x, tag, StringComparison.OrdinalIgnoreCase))).ToList();
 				if (pool.Count == 0) pool = owned.Count > 0 ? owned : State.Data.Packs;
 				packId = pool[Rng.Next(pool.Count)].id;
-			} else if (State.Data.Pack(packId) == null) {
-				Send(s, Error("CHALLENGE", "PACK_NOT_FOUND", packId));
-				return;
 			}
-			if (botId != null) {
-				if (!State.Players.ContainsKey(botId) || !State.Players[botId].IsBot) { Send(s, Error("CHALLENGE", "INVALID", "not a bot: " + botId)); return; }
-				Send(s, MatchView(NewMatch(packId, language, false, me.Id, botId), "MATCH_STARTED"));
-				return;
-			}
+			if (botId != null) { Send(s, MatchView(NewMatch(packId, false, me.Id, botId), "MATCH_STARTED")); return; }
 			string key = c["packId"] != null ? "pack:" + packId : tag != null ? "tag:" + tag.ToUpperInvariant() : "any";
 			var waiting = State.Challenges.FirstOrDefault(x => x.Key == key && Connected(x.PlayerId));
 			if (waiting == null) {
-				State.Challenges.Add(new ChallengeRec { PlayerId = me.Id, Key = key, PackId = packId, Language = language });
+				State.Challenges.Add(new ChallengeRec { PlayerId = me.Id, Key = key, PackId = packId });
 				Send(s, new { Event = "CHALLENGE_CREATED", packId });
 				return;
 			}
 			State.Challenges.Remove(waiting);
-			var m = NewMatch(waiting.PackId, waiting.Language, false, waiting.PlayerId, me.Id);
+			var m = NewMatch(waiting.PackId, false, waiting.PlayerId, me.Id);
 			var started = MatchView(m, "MATCH_STARTED");
 			SendTo(waiting.PlayerId, started);
 			Send(s, started);
 		}
 
-		MatchRec NewMatch(string packId, string language, bool duel, string a, string b)
+		MatchRec NewMatch(string packId, bool duel, string a, string b)
 		{
 			var m = new MatchRec {
-				Id = "m" + Guid.NewGuid().ToString("N").Substring(0, 10), PackId = packId, Language = language, IsDuel = duel, CreatorId = a,
+				Id = "m" + Guid.NewGuid().ToString("N").Substring(0, 10), PackId = packId, IsDuel = duel, CreatorId = a,
 				State = duel ? "OPENED" : "RUNNING", Created = Now(), Timestamp = Now(), TurnStarted = Now()
 			};
 			m.PlayerIds.Add(a);
@@ -113,7 +104,7 @@ namespace GameServer
 			var q = m.Questions[round - 1];
 			bool correct = choice == 1;
 			m.Answers[playerId][round] = new AnswerRec {
-				ChoiceNum = choice, IsCorrect = correct, TimedOut = choice == 0, Time = Now(),
+				ChoiceNum = choice, IsCorrect = correct, Time = Now(),
 				Points = correct ? s.correctAnswerPoints[q.difficulty - 1] : choice == 0 ? s.timedOutAnswerPoints : s.incorrectAnswerPoints
 			};
 			m.Timestamp = m.TurnStarted = Now();
@@ -277,8 +268,7 @@ namespace GameServer
 		object CallOut(PlayerRec p, string opponentId, string packId)
 		{
 			if (!Known(opponentId) || opponentId == p.Id || State.Players[opponentId].IsBot) return Error("PLAYER_MATCH_CREATED", "INVALID", "no such opponent");
-			if (State.Data.Pack(packId) == null) return Error("PLAYER_MATCH_CREATED", "PACK_NOT_FOUND", packId);
-			var m = NewMatch(packId, p.Locale, true, p.Id, opponentId);
+			var m = NewMatch(packId, true, p.Id, opponentId);
 			Notify(State.Players[opponentId], "DirectMatchReceived", p, m.Id);
 			return Ev("PLAYER_MATCH_CREATED", new { playerMatch = DirectMatchView(m) });
 		}

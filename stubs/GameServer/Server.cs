@@ -23,22 +23,17 @@ namespace GameServer
 		public int LiveAnswerTimeoutSeconds = 20;        // a disconnected player's round in a live match times out after this
 		public int? BotChallengeTimeoutSeconds;          // when set, served bots.json says this instead of its ChallengeTimeoutSecs
 		public double? BotCorrectAnswerPct;              // when set, served bots.json says this instead of its CorrectAnswerPct
-		public string DataFolder;                        // default: <app folder>/data
 		public Random Rng = new Random();
 		public Action<string> Log;                       // one line per request / socket message (Program sets Console.WriteLine)
 
 		public ServerState State { get; private set; }
 		public int Port { get; private set; }
 
+		static readonly string DataFolder = Path.Combine(AppContext.BaseDirectory, "data");
 		HttpServer http;
 		Timer timer;
 		BlockingCollection<KeyValuePair<Sock, string>> outbox;
 		readonly Dictionary<string, Sock> sockets = new Dictionary<string, Sock>();   // logged-in player id -> socket
-
-		public Server()
-		{
-			DataFolder = Path.Combine(AppContext.BaseDirectory, "data");
-		}
 
 		/// <summary>Starts on 127.0.0.1 (port 0 = a free port) and returns the port. Starting again after Stop keeps the state.</summary>
 		public int Start(int port)
@@ -253,14 +248,10 @@ namespace GameServer
 		{
 			var server = new Server { Log = Console.WriteLine };
 			int port = server.Start(args.Length > 0 ? int.Parse(args[0]) : 8080);
-			Console.WriteLine("Game server stand-in on http://127.0.0.1:" + port + " (CDN /config/..., REST /lanrilix2/v2, WebSocket /lanrilix2). Ctrl+C, SIGTERM or end of input stops it.");
+			Console.WriteLine("Game server stand-in on http://127.0.0.1:" + port + " (CDN /config/..., REST /lanrilix2/v2, WebSocket /lanrilix2). Ctrl+C or SIGTERM stops it.");
 			var done = new ManualResetEventSlim();
 			Console.CancelKeyPress += (s, e) => { e.Cancel = true; done.Set(); };
 			using var term = System.Runtime.InteropServices.PosixSignalRegistration.Create(System.Runtime.InteropServices.PosixSignal.SIGTERM, c => { c.Cancel = true; done.Set(); });
-			// End of input stops it too, except when input is /dev/null (a background job).
-			string stdin = null;
-			try { stdin = File.ResolveLinkTarget("/proc/self/fd/0", false)?.FullName; } catch (Exception) { }
-			if (stdin != "/dev/null") new Thread(() => { while (Console.In.ReadLine() != null) { } done.Set(); }) { IsBackground = true }.Start();
 			done.Wait();
 			server.Stop();
 		}

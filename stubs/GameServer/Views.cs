@@ -1,4 +1,4 @@
-// Stand-in for the game server and CDN: the JSON the client's models read (see /tmp/brief/JSON_SHAPES.md).
+// Stand-in for the game server and CDN: the JSON the client's models read.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
