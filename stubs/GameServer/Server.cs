@@ -3,7 +3,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -152,45 +151,7 @@ namespace GameServer
 			return new Reply { Type = "image/png", Body = BlankPng };
 		}
 
-		static readonly byte[] BlankPng = MakePng(16, 16);
-
-		// A white opaque RGBA PNG.
-		static byte[] MakePng(int w, int h)
-		{
-			var raw = new MemoryStream();
-			for (int y = 0; y < h; y++) {
-				raw.WriteByte(0);
-				for (int x = 0; x < w * 4; x++) raw.WriteByte(255);
-			}
-			var z = new MemoryStream();
-			using (var zs = new ZLibStream(z, CompressionLevel.Optimal, true)) raw.WriteTo(zs);
-			var png = new MemoryStream();
-			png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
-			var ihdr = new MemoryStream();
-			foreach (int v in new[] { w, h }) ihdr.Write(BE(v), 0, 4);
-			ihdr.Write(new byte[] { 8, 6, 0, 0, 0 }, 0, 5);
-			Chunk(png, "IHDR", ihdr.ToArray());
-			Chunk(png, "IDAT", z.ToArray());
-			Chunk(png, "IEND", new byte[0]);
-			return png.ToArray();
-		}
-
-		static byte[] BE(int v) { return new[] { (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v }; }
-
-		static void Chunk(Stream s, string type, byte[] data)
-		{
-			var td = new byte[4 + data.Length];
-			Encoding.ASCII.GetBytes(type).CopyTo(td, 0);
-			data.CopyTo(td, 4);
-			uint crc = 0xFFFFFFFF;
-			foreach (byte b in td) {
-				crc ^= b;
-				for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
-			}
-			s.Write(BE(data.Length), 0, 4);
-			s.Write(td, 0, td.Length);
-			s.Write(BE((int)~crc), 0, 4);
-		}
+		static readonly byte[] BlankPng = File.ReadAllBytes(Path.Combine(DataFolder, "blank.png"));
 
 		// ---------------- WebSocket ----------------
 
