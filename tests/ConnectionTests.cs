@@ -133,16 +133,16 @@ public class ConnectionTests : MatchTestBase
 		Server.LiveAnswerTimeoutSeconds = 1;
 		StartAtMainMenu("--speed", "4");
 		string id = Data.player.Id;
-		var rival = new Rival(Server, Port, "rival");
+		var rival = new GameClient(Port, "RIVAL");
 		rival.Send(new { command = "CHALLENGE", playerId = rival.Id, language = "en", packId = "music-basics" });
-		rival.WaitFor("CHALLENGE_CREATED");
+		rival.Next("CHALLENGE_CREATED");
 		ChallengeOnFirstPack();
 		Assert.Equal("music-basics", Data.selectedPack.Id);
 		Until(() => Current is MatchScreenController);
-		var started = rival.WaitFor("MATCH_STARTED");
+		rival.Next("MATCH_STARTED");
 		var m = ServerMatch();
 		CardOf(1);
-		rival.Answer(started, 1, 1);
+		rival.Answer(m.Id, 1);
 		rival.Dispose();
 		Until(() => !Data.IsOpponentConnected());
 
@@ -155,6 +155,6 @@ public class ConnectionTests : MatchTestBase
 			Run("click CardController.ClickChoice 1");
 		}
 		Until(() => Current is EndMatchScreenController);
-		lock (Server.State) Assert.True(Enumerable.Range(2, 4).All(r => m.Answers["rival"][r].TimedOut));
+		lock (Server.State) Assert.True(Enumerable.Range(2, 4).All(r => m.Answers[rival.Id][r].TimedOut));
 	}
 }

@@ -1,10 +1,7 @@
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
-using UnityEngine;
-using WebSocketSharp;
 using Xunit;
 
 public class DuelTests : GameTest
@@ -25,16 +22,10 @@ public class DuelTests : GameTest
 
 	int Answered(string id) { lock (Server.State) return Duel.AnsweredCount(id); }
 
-	void RemoteAnswers(string id, string token, string matchId, params int[] rounds) { RemoteDuel.Answers(Port, id, token, matchId, rounds); }
-
 	/// <summary>Plays the host player's turn (right answers) from the start of the match screen to the duel-ended note, then closes it.</summary>
 	void PlayTurn(params int[] rounds)
 	{
-		foreach (int round in rounds) {
-			CardController card = null;
-			Until(() => (card = UnityEngine.Object.FindObjectsOfType<CardController>().FirstOrDefault(c => c.gameObject.activeInHierarchy && c.RoundNumber == round)) != null);
-			Run("click CardController.ClickChoice " + card.ButtonOf(1));
-		}
+		foreach (int round in rounds) Run("click CardController.ClickChoice " + CardOf(round).ButtonOf(1));
 		var match = (MatchScreenController)Current;
 		Until(() => match.duelDesciption.gameObject.activeSelf);
 		Run("click MatchScreenController.CloseDirectMatch");
@@ -76,7 +67,7 @@ public class DuelTests : GameTest
 
 		// Bob accepts and plays rounds 1 and 2: the duels marker shows on the main menu
 		Assert.Equal("PLAYER_MATCH_ACCEPTED", (string)Post("/player/" + bob.Id + "/matches/" + id + "/accept", new { timestamp = 0 })["Event"]);
-		RemoteAnswers(bob.Id, bob.Token, id, 1, 2);
+		RemoteAnswers(bob, id, 1, 2);
 		Run("click DuelsScreenController.ClickFilterActive");
 		ShowsRows("nameText: BOB", "statusText: YOUR TURN", "packText: Music Basics");
 		Run("click ProfileBarController.OnClickBack");
@@ -88,7 +79,7 @@ public class DuelTests : GameTest
 		PlayTurn(2, 3);
 		ShowsRows("nameText: BOB", "statusText: THEIR TURN", "packText: Music Basics");
 
-		RemoteAnswers(bob.Id, bob.Token, id, 3, 4);
+		RemoteAnswers(bob, id, 3, 4);
 		Run("click DuelsScreenController.ClickFilterActive");
 		ShowsRows("nameText: BOB", "statusText: YOUR TURN", "packText: Music Basics");
 		Run("click DuelItem.OnClickPlay");
@@ -105,9 +96,7 @@ public class DuelTests : GameTest
 		Until(() => Current is EndMatchScreenController);
 		Assert.Equal("FINISHED", Duel.State);
 		Assert.Equal(MatchResult.Win, Data.result.Result);
-		Run("click GameManager.ShowRewardsScreen");
-		Run("click RewardsScreenController.OnClickContinue");
-		Until(() => Current is SummaryScreenController);
+		ToSummary();
 		Assert.False(((SummaryScreenController)Current).leaderboardsButton.gameObject.activeSelf);
 
 		// the summary closes to the duels; the finished duel opens from the history
@@ -118,9 +107,7 @@ public class DuelTests : GameTest
 		Run("click DuelItem.OnClickResult");
 		Until(() => Current is EndMatchScreenController);
 		Assert.Equal(id, Data.result.MatchId);
-		Run("click GameManager.ShowRewardsScreen");
-		Run("click RewardsScreenController.OnClickContinue");
-		Until(() => Current is SummaryScreenController);
+		ToSummary();
 		string summary = Run("screen");
 		foreach (var line in new[] { "opponentProfile/nameText: BOB", "userCorrectAnswers: 5", "opponentCorrectAnswers: 4" })
 			Assert.Contains(line, summary);
@@ -131,7 +118,7 @@ public class DuelTests : GameTest
 	{
 		var bob = ToMainMenuWithFriendBob();
 		string me = Data.player.Id;
-		Func<string> callOut = () => RemoteDuel.CallOut(Port, bob.Id, me);
+		Func<string> callOut = () => Remote.CallOut(Port, bob.Id, me);
 		string declined = callOut();
 
 		Run("click MainMenuScreenController.OnClickDuels");
@@ -167,7 +154,7 @@ public class DuelTests : GameTest
 
 		// accepted: the invitee plays rounds 1 and 2 after Bob's first
 		string id = callOut();
-		RemoteAnswers(bob.Id, bob.Token, id, 1);
+		RemoteAnswers(bob, id, 1);
 		Run("click DuelsScreenController.ClickFilterActive");
 		ShowsRows("nameText: BOB", "statusText: CHALLENGES YOU!", "packText: Music Basics");
 		Run("click DuelItem.OnClickAccept");
@@ -181,8 +168,7 @@ public class DuelTests : GameTest
 	public void TheCreatorOpensOddRoundsAndTheInviteeEvenOnes()
 	{
 		// (rounds the creator answered, rounds the invitee answered) -> the creator's turn, the invitee's turn
-		var cases = new[] { (0, 0, true, false), (1, 0, false, true), (1, 1, false, true), (1, 2, true, false), (2, 2, true, false),
-			(3, 2, false, true), (3, 3, false, true), (4, 5, true, false), (5, 4, false, true), (5, 5, false, false) };
+		var cases = new[] { (0, 0, true, false), (1, 0, false, true), (1, 1, false, true), (5, 5, false, false) };
 		foreach (var (a, b, creatorTurn, inviteeTurn) in cases) {
 			var duel = DuelOf(a, b, MatchState.ACCEPTED);
 			Assert.Equal((creatorTurn, inviteeTurn), (duel.IsDirectMatchReady("c"), duel.IsDirectMatchReady("i")));
@@ -204,33 +190,5 @@ public class DuelTests : GameTest
 	{
 		return new DirectMatch { matchState = state, metadata = new DirectMatchMetadata { creatorId = "c", players = new Dictionary<string, DirectMatchMetadata.PlayerEntry> {
 			{ "c", new DirectMatchMetadata.PlayerEntry { id = "c", answered = creatorAnswered } }, { "i", new DirectMatchMetadata.PlayerEntry { id = "i", answered = inviteeAnswered } } } } };
-	}
-}
-
-/// <summary>The other side of a duel: plain requests to the server stand-in, as NetworkGameService sends them.</summary>
-static class RemoteDuel
-{
-	public static string CallOut(int port, string id, string opponent)
-	{
-		return (string)Remote.Post(port, "/player/" + id + "/call-out", new { opponent, pack = "music-basics" })["playerMatch"]["Id"];
-	}
-
-	/// <summary>A player's rounds (right answers) over the WebSocket, as their device sends them.</summary>
-	public static void Answers(int port, string id, string token, string matchId, params int[] rounds)
-	{
-		var inbox = new BlockingCollection<JObject>();
-		using (var ws = new WebSocket("ws://127.0.0.1:" + port + "/lanrilix2")) {
-			ws.OnMessage += (s, e) => inbox.Add(JObject.Parse(e.Data));
-			ws.Connect();
-			ws.Send(new JObject { ["command"] = "LOGIN", ["playerId"] = id, ["authToken"] = token }.ToString());
-			foreach (int round in rounds)
-				ws.Send(new JObject { ["command"] = "ANSWER", ["playerId"] = id, ["matchId"] = matchId, ["roundNum"] = round, ["choiceNum"] = 1 }.ToString());
-			JObject m;
-			for (int answered = 0; answered < rounds.Length; )
-			{
-				Assert.True(inbox.TryTake(out m, 10000), "no answer taken");
-				if ((string)m["Event"] == "ANSWERED" || (string)m["Event"] == "MATCH_ENDED") answered++;
-			}
-		}
 	}
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Globalization;
 using System.Linq;
-using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
@@ -10,8 +9,6 @@ public class LeaderboardTests : GameTest
 {
 	LeaderboardsScreenController Board { get { return (LeaderboardsScreenController)Current; } }
 	LeaderboardsPosition[] Rows { get { return Board.topList.GetComponentsInChildren<LeaderboardsPosition>(); } }
-
-	static CardController[] Cards { get { return GameObject.Find("GameManager").GetComponentsInChildren<CardController>(); } }
 
 	// From the main menu's pack list: the pack's info.
 	void OpenPack(string packName)
@@ -36,27 +33,19 @@ public class LeaderboardTests : GameTest
 	{
 		var ann = Remote.NewPlayer(Port, "ANN");
 		var bob = Remote.NewPlayer(Port, "BOB");
-		Remote.PlayBotMatches(Port, ann.Id, ann.Token, "music-basics", "WIN", "WIN");
-		Remote.PlayBotMatches(Port, bob.Id, bob.Token, "music-basics", "WIN", "LOSS");
-		Remote.PlayBotMatches(Port, bob.Id, bob.Token, "pop-hits", "WIN");
-		Server.BotChallengeTimeoutSeconds = 1;
-		Server.BotCorrectAnswerPct = 0;
-		StartGame("--speed", "4");
-		Run("click FirstGameTutorialController.OnPressSkipTutorial");
+		PlayBotMatches(ann, "music-basics", "WIN", "WIN");
+		PlayBotMatches(bob, "music-basics", "WIN", "LOSS");
+		PlayBotMatches(bob, "pop-hits", "WIN");
+		LosingBots();
+		StartAtMainMenu("--speed", "4");
 		string me = Data.player.Name;
 		var requests = new ConcurrentQueue<string>();
 		Server.Log = requests.Enqueue;
 
 		// a won bot match on the pack; the summary's button opens the board with the match result's position
 		OpenPack("Music Basics");
-		Run("click PackInfoScreenController.ChallengeRandomOpponent");
-		for (int round = 1; round <= 5; round++) {
-			Until(() => Cards.Length == 1 && Cards[0].RoundNumber == round && Cards[0].opponentWrongGlow.activeSelf);   // the bot has answered
-			Run("click CardController.ClickChoice " + Cards[0].ButtonOf(1));
-		}
-		Until(() => Current is EndMatchScreenController);
-		Run("click GameManager.ShowRewardsScreen");
-		Run("click RewardsScreenController.OnClickContinue");
+		WinBotMatch();
+		ToSummary();
 		Assert.Equal(2, Data.result.LeaderboardPosition);
 		Run("click SummaryScreenController.OnLeaderBoardClick");
 		Until(() => Current is LeaderboardsScreenController && Overlay == null);
@@ -89,8 +78,7 @@ public class LeaderboardTests : GameTest
 	[Fact]
 	public void EqualRatingsShareARankAndTheNextRatingSkipsAhead()
 	{
-		StartGame();
-		Run("click FirstGameTutorialController.OnPressSkipTutorial");
+		StartAtMainMenu();
 		lock (Server.State) {
 			var board = Server.State.Ratings["pop-hits"] = new System.Collections.Generic.Dictionary<string, GameServer.RatingRec>();
 			foreach (var (name, rating) in new[] { ("ANN", 900), ("BEA", 800), ("CID", 700) }) {

@@ -1,29 +1,16 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
-using WebSocketSharp;
 using Xunit;
 
 /// <summary>Helpers of the match and connection tests.</summary>
 public abstract class MatchTestBase : GameTest
 {
-	protected static List<CardController> Cards { get { return GameObject.Find("GameManager").GetComponentsInChildren<CardController>().ToList(); } }
 	protected MatchScreenController MatchScreen { get { return Accessor.instance.ScreenViewManager.GetController<MatchScreenController>(); } }
 
 	protected GameServer.MatchRec ServerMatch()
 	{
 		lock (Server.State) return Server.State.Matches[Data.match.Id];
-	}
-
-	/// <summary>Waits until the round's card is the only one shown (the last one has gone) and passes the condition.</summary>
-	protected CardController CardOf(int round, Func<bool> also = null)
-	{
-		Until(() => Cards.Count == 1 && Cards[0].RoundNumber == round && (also == null || also()));
-		return Cards[0];
 	}
 
 	/// <summary>Chooses the first pack of the pack list and challenges from its info screen.</summary>
@@ -33,53 +20,6 @@ public abstract class MatchTestBase : GameTest
 		Run("click PackDisplayController#1.Click");
 		Assert.IsType<PackInfoScreenController>(Current);
 		Run("click PackInfoScreenController.ChallengeRandomOpponent");
-	}
-
-	/// <summary>A second player as a raw game-service client (the engine runs one game per process).</summary>
-	public class Rival : IDisposable
-	{
-		public readonly string Id;
-		readonly WebSocket socket;
-		readonly List<JObject> events = new List<JObject>();
-
-		public Rival(GameServer.Server server, int port, string id)
-		{
-			Id = id;
-			lock (server.State)
-			{
-				var p = new GameServer.PlayerRec { Id = id, Name = id.ToUpper(), AuthToken = "token", Ctime = GameServer.Server.Now() };
-				foreach (var d in server.State.Data.Packs.Where(d => d.free)) p.OwnedPacks.Add(d.id);
-				server.State.Players[id] = p;
-			}
-			socket = new WebSocket("ws://127.0.0.1:" + port + "/lanrilix2");
-			socket.OnMessage += (s, e) => { lock (events) events.Add(JObject.Parse(e.Data)); };
-			socket.Connect();
-			Send(new { command = "LOGIN", playerId = id, authToken = "token" });
-			WaitFor("LOGGED_IN");
-		}
-
-		public void Send(object command) { socket.Send(JsonConvert.SerializeObject(command)); }
-
-		public void Answer(JObject match, int round, int choice)
-		{
-			Send(new { command = "ANSWER", playerId = Id, matchId = (string)match["Id"], roundNum = round, choiceNum = choice });
-		}
-
-		public JObject WaitFor(string ev)
-		{
-			for (int i = 0; i < 200; i++)
-			{
-				lock (events)
-				{
-					var found = events.FirstOrDefault(e => (string)e["Event"] == ev);
-					if (found != null) return found;
-				}
-				Thread.Sleep(50);
-			}
-			throw new TimeoutException(ev);
-		}
-
-		public void Dispose() { socket.Close(); }
 	}
 }
 
@@ -154,8 +94,7 @@ public class MatchTests : MatchTestBase
 		Assert.Equal(m.Id, Data.result.MatchId);
 		// a rematch once the bot answers still pending at the end have come in
 		Run("wait 8");
-		Run("click GameManager.ShowRewardsScreen");
-		Run("click RewardsScreenController.OnClickContinue");
+		ToSummary();
 		Run("click SummaryScreenController.OnRematchClick");
 		Until(() => Current is MatchScreenController && Data.match.Id != m.Id);
 	}
@@ -184,10 +123,10 @@ public class MatchTests : MatchTestBase
 	{
 		Server.BotChallengeTimeoutSeconds = 4;
 		StartAtMainMenu();
-		using (var rival = new Rival(Server, Port, "rival"))
+		using (var rival = new GameClient(Port, "RIVAL"))
 		{
 			rival.Send(new { command = "CHALLENGE", playerId = rival.Id, language = "en", tags = new[] { "POP" } });
-			rival.WaitFor("CHALLENGE_CREATED");
+			rival.Next("CHALLENGE_CREATED");
 			Run("click MainMenuScreenController.OnClickStart");
 			Run("click PackChooseScreenController.FilterByTag");
 			var tags = GameObject.Find("GameManager").GetComponentsInChildren<TagObject>().ToList();
@@ -195,20 +134,20 @@ public class MatchTests : MatchTestBase
 			Assert.Contains("PLAY POP PACK", Run("screen"));
 			Run("click PackChooseScreenController.PlayRandomPack");
 			Until(() => Current is MatchScreenController);
-			var started = rival.WaitFor("MATCH_STARTED");
-			Assert.Equal((string)started["Id"], Data.match.Id);
+			string match = (string)rival.Next("MATCH_STARTED")["Id"];
+			Assert.Equal(match, Data.match.Id);
 			Assert.Equal("pop-hits", Data.selectedPack.Id);
 			Assert.False(Data.opponentIsBot);
 			Assert.Equal("RIVAL", MatchScreen.topBarController.opponentName.text);
 
 			var card = CardOf(1);
-			rival.Answer(started, 1, 1);
+			rival.Answer(match, 1);
 			Until(() => card.opponentRightGlow.activeSelf);
 			Run("click CardController.ClickChoice " + card.ButtonOf(1));
 			Until(() => MatchScreen.topBarController.playerScore.text != "0");
-			lock (Server.State) Assert.Equal(ServerMatch().Score("rival").ToString(), MatchScreen.topBarController.opponentScore.text);
+			lock (Server.State) Assert.Equal(ServerMatch().Score(rival.Id).ToString(), MatchScreen.topBarController.opponentScore.text);
 			Run("wait 5");   // past the bot timeout: still the same match
-			Assert.Equal((string)started["Id"], Data.match.Id);
+			Assert.Equal(match, Data.match.Id);
 			Assert.False(Data.opponentIsBot);
 		}
 	}

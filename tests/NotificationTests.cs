@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using UnityEngine;
 using Xunit;
 
 public class NotificationTests : GameTest
@@ -44,7 +43,8 @@ public class NotificationTests : GameTest
 		var bob = Remote.NewPlayer(Port, "BOB");
 		var others = StartFollowedBy("CAROL", "DAVE", "EVE", "FRANK");
 		var (carol, dave) = (others[0], others[1]);
-		string me = Data.player.Id, token = Data.player.AuthToken;
+		var mine = (Data.player.Id, Data.player.AuthToken);
+		string me = mine.Id;
 
 		// the first check, on the way to the main menu: three at a time, then the next, then closed
 		Shows("CAROL FOLLOWED YOU", "DAVE FOLLOWED YOU", "EVE FOLLOWED YOU");
@@ -67,10 +67,10 @@ public class NotificationTests : GameTest
 		Shows();
 
 		// Bob's duel, played up to the player's last round
-		string duel = RemoteDuel.CallOut(Port, bob.Id, me);
+		string duel = Remote.CallOut(Port, bob.Id, me);
 		Accept(me, duel);
-		foreach (var (id, tok, rounds) in new[] { (bob.Id, bob.Token, new[] { 1 }), (me, token, new[] { 1, 2 }), (bob.Id, bob.Token, new[] { 2, 3 }), (me, token, new[] { 3, 4 }), (bob.Id, bob.Token, new[] { 4, 5 }) })
-			RemoteDuel.Answers(Port, id, tok, duel, rounds);
+		foreach (var (player, rounds) in new[] { (bob, new[] { 1 }), (mine, new[] { 1, 2 }), (bob, new[] { 2, 3 }), (mine, new[] { 3, 4 }), (bob, new[] { 4, 5 }) })
+			RemoteAnswers(player, duel, rounds);
 		Shows("BOB CALLED YOU OUT!");
 		Click("BOB CALLED YOU OUT!");
 		Until(() => Current is DuelsScreenController && Run("screen").Contains("statusText: YOUR TURN"));
@@ -78,10 +78,8 @@ public class NotificationTests : GameTest
 		// nothing during the match or on its end screen; its achievement after them
 		Run("click DuelItem.OnClickPlay");
 		Until(() => Current is MatchScreenController);
-		RemoteDuel.CallOut(Port, carol.Id, me);
-		CardController card = null;
-		Until(() => (card = UnityEngine.Object.FindObjectsOfType<CardController>().FirstOrDefault(c => c.gameObject.activeInHierarchy)) != null);
-		Run("click CardController.ClickChoice " + card.ButtonOf(1));
+		Remote.CallOut(Port, carol.Id, me);
+		Run("click CardController.ClickChoice " + CardOf(5).ButtonOf(1));
 		Until(() => Current is EndMatchScreenController);
 		Host.RunFor(12);
 		Assert.Empty(Shown());
@@ -96,10 +94,10 @@ public class NotificationTests : GameTest
 		Until(() => Current is PlayerAchievementsScreenController);
 
 		// a duel of the player's that Dave finished opens its result
-		string ended = RemoteDuel.CallOut(Port, me, dave.Id);
+		string ended = Remote.CallOut(Port, me, dave.Id);
 		Accept(dave.Id, ended);
-		foreach (var (id, tok, rounds) in new[] { (me, token, new[] { 1 }), (dave.Id, dave.Token, new[] { 1, 2 }), (me, token, new[] { 2, 3 }), (dave.Id, dave.Token, new[] { 3, 4 }), (me, token, new[] { 4, 5 }), (dave.Id, dave.Token, new[] { 5 }) })
-			RemoteDuel.Answers(Port, id, tok, ended, rounds);
+		foreach (var (player, rounds) in new[] { (mine, new[] { 1 }), (dave, new[] { 1, 2 }), (mine, new[] { 2, 3 }), (dave, new[] { 3, 4 }), (mine, new[] { 4, 5 }), (dave, new[] { 5 }) })
+			RemoteAnswers(player, ended, rounds);
 		Shows("DAVE ACCEPTED YOUR CHALLENGE", "MATCH AGAINST DAVE IS FINISHED!");
 		Click("MATCH AGAINST DAVE IS FINISHED!");
 		Until(() => Current is EndMatchScreenController);

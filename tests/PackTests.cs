@@ -3,11 +3,6 @@ using Xunit;
 
 public class PackTests : GameTest
 {
-	void ToMainMenu()
-	{
-		StartAtMainMenu();
-	}
-
 	// The pack names the screen lists under that container, in order.
 	string[] Listed(string container)
 	{
@@ -39,7 +34,7 @@ public class PackTests : GameTest
 	[Fact]
 	public void PacksAreListedAndUnlockedForCoinsOrGems()
 	{
-		ToMainMenu();
+		StartAtMainMenu();
 		Assert.True(((MainMenuScreenController)Current).packsNewMarker.activeSelf);
 		Run("click MainMenuScreenController.OnClickPacks");
 		ShowsIn("featuredPacksContainer", "Luna Ray", "Electro Beats", "Soundwave Records");
@@ -72,7 +67,7 @@ public class PackTests : GameTest
 	[Fact]
 	public void BuyScreenShowsOnlyTheChosenKindAndItsTabsReorderIt()
 	{
-		ToMainMenu();
+		StartAtMainMenu();
 		Run("click MainMenuScreenController.OnClickPacks");
 		Run("click PackScreenController.ClickArtist");
 		Shows("Luna Ray", "The Velvet Foxes");
@@ -95,7 +90,7 @@ public class PackTests : GameTest
 	[Fact]
 	public void ChooseScreenOrdersTheUnlockedPacksAndATagNarrowsThem()
 	{
-		ToMainMenu();
+		StartAtMainMenu();
 		lock (Server.State) {
 			var p = Server.State.Players[Data.player.Id];
 			p.OwnedPacks.UnionWith(new[] { "rock-legends", "jazz-club" });
@@ -130,7 +125,7 @@ public class PackTests : GameTest
 	[Fact]
 	public void TooFewCoinsOpensTheStoreInstead()
 	{
-		ToMainMenu();
+		StartAtMainMenu();
 		Run("click MainMenuScreenController.OnClickPacks");
 		Run("click PackScreenController.ClickBrand");
 		Shows("Soundwave Records", "Tonecraft Guitars");

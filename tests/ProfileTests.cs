@@ -1,21 +1,10 @@
-using System;
 using System.Collections.Concurrent;
 using System.Linq;
-using System.Net.Http;
-using System.Text;
-using Newtonsoft.Json.Linq;
-using UnityEngine;
 using UnityEngine.UI;
-using WebSocketSharp;
 using Xunit;
 
 public class ProfileTests : GameTest
 {
-	void ToMainMenu()
-	{
-		StartAtMainMenu();
-	}
-
 	void OpenNameScreen()
 	{
 		Run("click MainMenuScreenController.OnClickOptions");
@@ -33,8 +22,8 @@ public class ProfileTests : GameTest
 	[Fact]
 	public void ProfileStatsAchievementsAndANewNameShowWhatTheServerHoldsAfterMatches()
 	{
-		ToMainMenu();
-		Remote.PlayBotMatches(Port, Data.player.Id, Data.player.AuthToken, "music-basics", "WIN", "WIN", "LOSS", "DRAW");
+		StartAtMainMenu();
+		PlayBotMatches((Data.player.Id, Data.player.AuthToken), "music-basics", "WIN", "WIN", "LOSS", "DRAW");
 		StartGame();   // the returning player loads what the server holds
 		Until(() => Current is MainMenuScreenController);
 		var p = ServerPlayer(Data.player.Id);
@@ -86,7 +75,7 @@ public class ProfileTests : GameTest
 	public void NameScreenRefusesEmptyTooLongAndTakenNamesAndKeepsAnUnchangedOne()
 	{
 		Remote.NewPlayer(Port, "TAKEN");
-		ToMainMenu();
+		StartAtMainMenu();
 		string name = Data.player.Name;
 		var requests = new ConcurrentQueue<string>();
 		Server.Log = requests.Enqueue;
@@ -124,8 +113,8 @@ public class ProfileTests : GameTest
 	public void AnotherPlayersAchievementsFilterByTheirsWhileOnlyTheOwnOnesOpen()
 	{
 		var bob = Remote.NewPlayer(Port, "BOB");
-		Remote.PlayBotMatches(Port, bob.Id, bob.Token, "pop-hits", "WIN");
-		ToMainMenu();
+		PlayBotMatches(bob, "pop-hits", "WIN");
+		StartAtMainMenu();
 		Run("click GameManager.ShowFindPlayerScreen");
 		Run("type FindPlayerScreenController.inputField bob");
 		Run("click FindPlayerScreenController.ClickFind");
@@ -146,58 +135,5 @@ public class ProfileTests : GameTest
 		Run("click MainMenuScreenController.OnClickProfile");
 		Run("click PlayerProfileScreenController.ClickAchievements");
 		Until(() => ActiveAchievements().Length == 17 && !ActiveAchievements().Contains("level-1"));
-	}
-}
-
-/// <summary>Other devices and past matches: plain requests to the server stand-in, as NetworkGameService sends them.</summary>
-static class Remote
-{
-	static readonly HttpClient Http = new HttpClient();
-
-	public static JObject Post(int port, string path, object body)
-	{
-		var content = new StringContent(JObject.FromObject(body).ToString(), Encoding.UTF8, "application/json");
-		return JObject.Parse(Http.PostAsync("http://127.0.0.1:" + port + "/lanrilix2/v2" + path, content).Result.Content.ReadAsStringAsync().Result);
-	}
-
-	/// <summary>A new account (POST /sessions), renamed when a name is given.</summary>
-	public static (string Id, string Token) NewPlayer(int port, string name = null)
-	{
-		var p = Post(port, "/sessions", new { appVersion = "9.9" });
-		string id = (string)p["Id"];
-		if (name != null) Assert.Equal("UPDATE_PLAYER", (string)Post(port, "/player/" + id, new { playerAlias = name })["Event"]);
-		return (id, (string)p["AuthToken"]);
-	}
-
-	public static void Follow(int port, string id, string followee)
-	{
-		Assert.Equal("PLAYER_FOLLOWED", (string)Post(port, "/player/" + id + "/followship", new { followee })["Event"]);
-	}
-
-	/// <summary>Bot matches over the WebSocket on a pack, one per result (WIN: 3 right answers to the bot's 1, LOSS: 1 to 3, DRAW: 2 to 2).</summary>
-	public static void PlayBotMatches(int port, string id, string token, string pack, params string[] results)
-	{
-		var inbox = new BlockingCollection<JObject>();
-		using (var ws = new WebSocket("ws://127.0.0.1:" + port + "/lanrilix2")) {
-			ws.OnMessage += (s, e) => inbox.Add(JObject.Parse(e.Data));
-			ws.Connect();
-			Func<string, JObject> until = ev => {
-				JObject m;
-				do Assert.True(inbox.TryTake(out m, 10000), "no " + ev); while ((string)m["Event"] != ev);
-				return m;
-			};
-			ws.Send(new JObject { ["command"] = "LOGIN", ["playerId"] = id, ["authToken"] = token }.ToString());
-			until("LOGGED_IN");
-			foreach (var result in results) {
-				ws.Send(new JObject { ["command"] = "CHALLENGE", ["playerId"] = id, ["language"] = "en", ["packId"] = pack, ["opponentId"] = "bot-1" }.ToString());
-				string match = (string)until("MATCH_STARTED")["Id"];
-				int mine = result == "WIN" ? 3 : result == "LOSS" ? 1 : 2, bots = 4 - mine;
-				for (int round = 1; round <= 5; round++) {
-					foreach (var (who, right) in new[] { (id, round <= mine), ("bot-1", round <= bots) })
-						ws.Send(new JObject { ["command"] = "ANSWER", ["playerId"] = who, ["matchId"] = match, ["roundNum"] = round, ["choiceNum"] = right ? 1 : 2 }.ToString());
-				}
-				Assert.Equal(result, (string)until("MATCH_ENDED")["Result"]);
-			}
-		}
 	}
 }

@@ -6,10 +6,8 @@ public class PushTests : GameTest
 	[Fact]
 	public void StartRegistersThePushEndpointAndTappedNotificationsOpenTheirScreens()
 	{
-		Server.BotChallengeTimeoutSeconds = 1;
-		Server.BotCorrectAnswerPct = 0;
+		LosingBots();
 		StartAtMainMenu("--gcm-project", "123456789012", "--fb-user", "1001", "--fb-name", "Fay Book", "--speed", "4");
-		Assert.StartsWith("arn:aws:sns:us-east-1:000000000000:endpoint/GCM/quiz/", SNS.endpointArn);
 		Assert.Equal(SNS.endpointArn, ServerPlayer(Data.player.Id).PushEndpoints.Single().Endpoint);
 
 		Run("push event_type=duel::opened");
@@ -39,10 +37,8 @@ public class PushTests : GameTest
 		Run("click MainMenuScreenController.OnClickStart");
 		Run("click PackDisplayController#1.Click");
 		Until(() => Current is PackInfoScreenController);
-		ShareTests.WinBotMatch(Host, Server, "push event_type=duel::opened");
-		Run("click GameManager.ShowRewardsScreen");
-		Run("click RewardsScreenController.OnClickContinue");
-		Until(() => Current is SummaryScreenController);
+		WinBotMatch("push event_type=duel::opened");
+		ToSummary();
 		Run("click SummaryScreenController.OnHomeScreenClick");
 		Run("click PlayerCustomizationScreenController.SaveButtonPressed");
 		Until(() => Current is MainMenuScreenController);

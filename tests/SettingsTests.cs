@@ -125,18 +125,15 @@ public class SettingsTests : GameTest
 		Run("click MainMenuScreenController.OnClickStart");
 		Run("click PackDisplayController#1.Click");
 		Until(() => Current is PackInfoScreenController);
-		ShareTests.WinBotMatch(Host, Server);
-		Run("click GameManager.ShowRewardsScreen");
-		Run("click RewardsScreenController.OnClickContinue");
-		Until(() => Current is SummaryScreenController);
+		WinBotMatch();
+		ToSummary();
 		Run("click SummaryScreenController.OnHomeScreenClick");
 	}
 
 	[Fact]
 	public void MainMenuAsksToConnectFacebookAfterTheFirstMatchAndForARatingAtTheFifteenth()
 	{
-		Server.BotChallengeTimeoutSeconds = 1;
-		Server.BotCorrectAnswerPct = 0;
+		LosingBots();
 		StartAtMainMenu("--fb-user", "1001", "--fb-name", "Fay Book", "--rate", "HS_RATE_ALERT_SUCCESS", "--speed", "4");
 		PlayAMatch();
 		Until(() => Overlay is FacebookConnectOverlay);

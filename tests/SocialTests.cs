@@ -6,11 +6,6 @@ public class SocialTests : GameTest
 {
 	PlayerProfileScreenController Profile { get { return (PlayerProfileScreenController)Current; } }
 
-	void ToMainMenu()
-	{
-		StartAtMainMenu();
-	}
-
 	void Find(string name)
 	{
 		Run("click GameManager.ShowFindPlayerScreen");
@@ -24,9 +19,9 @@ public class SocialTests : GameTest
 	public void FindFollowAndUnfollowAPlayerThenFollowBackFromTheFollowersList()
 	{
 		var bob = Remote.NewPlayer(Port, "BOB");
-		Remote.PlayBotMatches(Port, bob.Id, bob.Token, "pop-hits", "WIN", "WIN");
+		PlayBotMatches(bob, "pop-hits", "WIN", "WIN");
 		lock (Server.State) ServerPlayer(bob.Id).OwnedPacks.Add("jazz-club");
-		ToMainMenu();
+		StartAtMainMenu();
 		string me = Data.player.Id;
 
 		Find("bob");
@@ -90,7 +85,7 @@ public class SocialTests : GameTest
 	[Fact]
 	public void FindPlayerRefusesAnEmptyNameNamesTheUnknownOneAndOpensTheOwnProfile()
 	{
-		ToMainMenu();
+		StartAtMainMenu();
 		var requests = new ConcurrentQueue<string>();
 		Server.Log = requests.Enqueue;
 		Run("click GameManager.ShowFindPlayerScreen");

@@ -73,8 +73,7 @@ public class StartTests : GameTest
 	[Fact]
 	public void ProfileBarShowsTitleAndWalletAndGoesBackAndHome()
 	{
-		StartGame();
-		Run("click FirstGameTutorialController.OnPressSkipTutorial");
+		StartAtMainMenu();
 		var bar = GameObject.Find("GameManager").GetComponentInChildren<ProfileBarController>();
 		System.Action<string> shows = title => {
 			Assert.Equal(title, bar.textTitle.text);

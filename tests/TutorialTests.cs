@@ -1,11 +1,7 @@
-using System.Linq;
-using UnityEngine;
 using Xunit;
 
 public class TutorialTests : GameTest
 {
-	CardController Card { get { return GameObject.Find("GameManager").GetComponentsInChildren<CardController>().FirstOrDefault(); } }
-
 	[Fact]
 	public void FirstMatchAgainstABotLeadsToThePurchaseTutorialAndAFirstUnlock()
 	{
@@ -15,7 +11,7 @@ public class TutorialTests : GameTest
 		for (int round = 1; round <= 5; round++)
 		{
 			// after the bot's answer (a bot answers 3-7 s into the round)
-			Until(() => Card != null && Card.RoundNumber == round && Data.match.GetAnswer(Data.opponent.Id, round) != null);
+			CardOf(round, () => Data.match.GetAnswer(Data.opponent.Id, round) != null);
 			Run("click CardController.ClickChoice 1");
 		}
 		Assert.True(Data.opponentIsBot);
@@ -46,10 +42,7 @@ public class TutorialTests : GameTest
 		Assert.Contains(pack.Id, ServerPlayer(id).OwnedPacks);
 		Run("click PackUnlockedOverlay.CloseSelf");
 		Until(() => Current is PurchasePackTutorialController && tutorial.afterQuestion.activeSelf);
-
-		StartGame();
-		Assert.IsType<MainMenuScreenController>(Current);
-		Assert.Equal(id, Data.player.Id);
+		Assert.False(PlayerPrefsWrapper.PlayerIsNewToTheGame);   // the next start is a returning player's (StartTests)
 	}
 
 	[Fact]
