@@ -1111,7 +1111,9 @@ public class GameManager : MonoBehaviour {
         Accessor.ScreenViewManager.GetController<MainMenuScreenController>().OnEnable();
       } else if (redirectAction != null) {
         redirectAction();
-        redirectAction = null;
+        // Runs once: the load's other FinishLoading (packs and achievements both call it) keeps
+        // the screen it opened, and later loads run no redirect.
+        redirectAction = delegate { redirectAction = null; };
       } else {
         Accessor.ScreenViewManager.Show<MainMenuScreenController> ();
       }

@@ -24,14 +24,17 @@ public class ConnectionTests : MatchTestBase
 		Until(() => Current is MatchScreenController);
 		var m = ServerMatch();
 
-		// backgrounded for 3 s: reconnects, logs in and resumes round 1 with 3 s less on the card
+		// backgrounded for 3 s: reconnects, logs in and resumes round 1 with 3 s less on the card and the resumed totals
 		var card = CardOf(1, () => Seconds(Cards[0].timerText) < 30);
 		int before = Seconds(card.timerText);
 		Run("pause");
 		Run("wait 12");
-		Run("resume");
-		Assert.InRange(before - Seconds(card.timerText), 3, 5);
-		Until(() => States.GetPreviousState() == GameState.MatchResumed);
+		Assert.DoesNotContain("Exception", Logged(() => {
+			Run("resume");
+			Assert.InRange(before - Seconds(card.timerText), 3, 5);
+			Until(() => States.GetPreviousState() == GameState.MatchResumed);
+		}));
+		lock (Server.State) Assert.Equal(m.Score(m.Opponent(id)).ToString(), MatchScreen.topBarController.opponentScore.text);
 		Assert.Equal(1, card.RoundNumber);
 		Assert.Same(card, Cards.Single());
 		Run("click CardController.ClickChoice 1");

@@ -111,6 +111,16 @@ public abstract class GameTest : IDisposable
 		return output;
 	}
 
+	// The console lines (Debug.Log) written while the steps run.
+	protected string Logged(Action steps)
+	{
+		var log = new StringWriter();
+		var console = Console.Out;
+		Console.SetOut(log);
+		try { steps(); } finally { Console.SetOut(console); }
+		return log.ToString();
+	}
+
 	protected void Until(Func<bool> condition, float seconds = 30)
 	{
 		Assert.True(Host.RunUntil(condition, seconds), Host.Run("screen"));

@@ -73,6 +73,14 @@ public class LeaderboardTests : GameTest
 		OpenLeaderboard("Pop Hits");
 		Assert.Equal(new[] { "1 BOB 1025" }, Rows.Select(Row));
 		Assert.False(Board.playerLeaderboardObj.activeSelf);
+
+		// after a match on it, the summary's button fetches the board again
+		OpenPack("Pop Hits");
+		WinBotMatch();
+		ToSummary();
+		Run("click SummaryScreenController.OnLeaderBoardClick");
+		Until(() => Current is LeaderboardsScreenController && Overlay == null);
+		Assert.Contains(me, Rows.Select(r => r.nameText.text));
 	}
 
 	[Fact]

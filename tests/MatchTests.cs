@@ -76,7 +76,7 @@ public class MatchTests : MatchTestBase
 	}
 
 	[Fact]
-	public void ARandomPackSearchBecomesABotMatchOnTheAnnouncedPackThatEndsThoughThePlayerAnswersFirst()
+	public void ARandomPackSearchBecomesABotMatchOnTheAnnouncedPackThatEndsThoughThePlayerAnswersFirstAndItsRematchSendsOnlyNewAnswers()
 	{
 		Server.BotChallengeTimeoutSeconds = 1;
 		StartAtMainMenu("--speed", "4");
@@ -97,6 +97,17 @@ public class MatchTests : MatchTestBase
 		ToSummary();
 		Run("click SummaryScreenController.OnRematchClick");
 		Until(() => Current is MatchScreenController && Data.match.Id != m.Id);
+
+		// in the rematch the player answers wrong, slowly in rounds 2 and 4: the server gets those answers only
+		var rematch = ServerMatch();
+		for (int round = 1; round <= 5; round++)
+		{
+			var card = CardOf(round);
+			if (round % 2 == 0) Run("wait 8");
+			Run("click CardController.ClickChoice " + card.ButtonOf(2));
+		}
+		Until(() => Current is EndMatchScreenController);
+		lock (Server.State) Assert.All(rematch.Answers[Data.player.Id].Values, a => Assert.Equal(2, a.ChoiceNum));
 	}
 
 	[Fact]

@@ -49,6 +49,22 @@ public class PushTests : GameTest
 	}
 
 	[Fact]
+	public void ATappedNotificationsScreenOpensOnceNotAgainOnTheNextLoad()
+	{
+		StartAtMainMenu("--fb-user", "1001", "--fb-name", "Fay Book");
+		Run("push event_type=action::invitation-accepted accepted_by=" + Remote.NewPlayer(Port).Id);
+		Until(() => Current is PlayerProfileScreenController && Overlay == null);
+		Run("click ProfileBarController.OnClickBack");
+		Until(() => Current is MainMenuScreenController);
+		Run("click MainMenuScreenController.OnClickOptions");
+		Run("click GameSettingsScreenController.ClickCreateFacebookSession");
+		Until(() => Overlay is CoinsUnlockedOverlay);
+		Run("wait 3");
+		Assert.IsType<MainMenuScreenController>(Current);
+		Assert.IsType<CoinsUnlockedOverlay>(Overlay);
+	}
+
+	[Fact]
 	public void NotificationTappedWhileLoadingOpensAfterLoading()
 	{
 		StartAtMainMenu();

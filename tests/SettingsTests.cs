@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using Helpshift;
 using UnityEngine;
@@ -26,16 +25,6 @@ public class SettingsTests : GameTest
 		Until(() => Current is GameSettingsScreenController);
 	}
 
-	// The console lines (Debug.Log) written while the command runs.
-	string Logged(string command)
-	{
-		var log = new StringWriter();
-		var console = Console.Out;
-		Console.SetOut(log);
-		try { Run(command); } finally { Console.SetOut(console); }
-		return log.ToString();
-	}
-
 	[Fact]
 	public void OptionsSwitchSoundAndMusicOpenHelpAndConnectFacebook()
 	{
@@ -59,7 +48,7 @@ public class SettingsTests : GameTest
 
 		// leaving sends the settings-changed event; the back button's click sound stays silent
 		string log = null;
-		Assert.Equal("", Played(() => log = Logged("click ProfileBarController.OnClickBack")));
+		Assert.Equal("", Played(() => log = Logged(() => Run("click ProfileBarController.OnClickBack"))));
 		Assert.Contains("Track(settings_changed, {\"music_state\":\"disabled\",\"music_changed_state\":\"changed\",\"sfx_state\":\"disabled\"", log);
 
 		// the choice survives a restart; switched on again, the next click sounds; Facebook connects with a user
@@ -82,6 +71,13 @@ public class SettingsTests : GameTest
 		Assert.Equal("1001", Data.linkedIds.Ids["Facebook"]);
 		Assert.Equal("1001", ServerPlayer(id).LinkedIds["FACEBOOK"]);
 		Assert.Equal(22000, ServerPlayer(id).Soft);
+
+		// the device keeps the sign-in: after a restart the session sends the linked id and Options offers no connect
+		StartGame("--fb-user", "1001", "--fb-name", "Fay Book");
+		Until(() => Current is MainMenuScreenController);
+		Assert.Equal("1001", Data.linkedIds.Ids["Facebook"]);
+		OpenOptions();
+		Assert.False(Options.connectFacebookButton.activeSelf);
 	}
 
 	[Fact]

@@ -22,10 +22,10 @@ public class ShareTests : GameTest
 	}
 
 	// Shares the open share overlay on Facebook; the complete overlay, then the coins the server granted.
-	void ShareAndCollect(string shared, int coins)
+	string ShareAndCollect(string shared, int coins)
 	{
 		int soft = ServerPlayer(Data.player.Id).Soft;
-		Run("click ShareOverlay.ShareFacebook");
+		string log = Logged(() => Run("click ShareOverlay.ShareFacebook"));
 		Until(() => Overlay is ShareCompleteOverlay);
 		Assert.Contains("hintText: " + shared, Run("screen"));
 		Run("click ShareCompleteOverlay.CloseSelf");
@@ -33,6 +33,7 @@ public class ShareTests : GameTest
 		Assert.Contains("CoinsText: " + coins + " NuCoins", Run("screen"));
 		Assert.Equal(soft + coins, ServerPlayer(Data.player.Id).Soft);
 		Run("click CoinsUnlockedOverlay.CloseSelf");
+		return log;
 	}
 
 	[Fact]
@@ -57,7 +58,8 @@ public class ShareTests : GameTest
 		Assert.Equal(ShareMaster.sharePreview.width, ShareMaster.sharePreview.height);
 		Assert.Contains("shareText: Just rocked the hell outta " + Data.opponent.Name + " on #MusicBasics! Gg, man. " + ShareOverlay.InviteLink, Run("screen"));
 		Run("type ShareOverlay.shareText What a win!");
-		ShareAndCollect("Your victory was shared on Facebook", 50);
+		int side = ShareMaster.sharePreview.width;
+		Assert.Matches(@"\[Facebook\] share posted: photo /SharingVictory.png \(" + side + "x" + side + @" PNG, \d+ bytes\): What a win!", ShareAndCollect("Your victory was shared on Facebook", 50));
 		Assert.Equal("What a win!", ShareMaster.shareText);
 
 		ToSummary();
