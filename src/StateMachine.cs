@@ -31,8 +31,8 @@ public class StateMachine : MonoBehaviour
     /// </summary>
     private void Start()
     {
-        // The machine starts in GameStarted, which can only move on to NotConnected, LoggedIn or
-        // Disconnected (a first connection that fails).
+        // The machine starts in GameStarted, which can only move on to NotConnected, LoggedIn,
+        // Disconnected (a first connection that fails) or UnlockingPack.
         previousState = GameState.GameStarted;
         currentState = GameState.GameStarted;
 
@@ -61,7 +61,7 @@ public class StateMachine : MonoBehaviour
         validTransitions.Add(GameState.NotConnected, new HashSet<GameState> { GameState.Any});
         validTransitions.Add(GameState.LoggedIn, new HashSet<GameState> { GameState.Any});
         validTransitions.Add(GameState.UnlockingPack, new HashSet<GameState> { GameState.Any});
-        validTransitions.Add(GameState.GameStarted, new HashSet<GameState> { GameState.NotConnected, GameState.LoggedIn, GameState.Disconnected});
+        validTransitions.Add(GameState.GameStarted, new HashSet<GameState> { GameState.NotConnected, GameState.LoggedIn, GameState.Disconnected, GameState.UnlockingPack});
 
         validTransitions.Add(GameState.MatchForfeited, new HashSet<GameState> { GameState.Any});
         validTransitions.Add(GameState.StartingBotMatch, new HashSet<GameState> { GameState.Any});
