@@ -50,8 +50,16 @@ public class ConnectionTests : MatchTestBase
 		Until(() => States.GetPreviousState() == GameState.MatchResumed);
 		Until(() => { lock (Server.State) return m.Answers[id].ContainsKey(2); });   // round 2 ran out meanwhile
 
+		// backgrounded after the bot answered round 3: the server closes the player's round meanwhile, and the resume goes on to round 4
+		CardOf(3, () => Data.match.GetAnswer(Data.opponent.Id, 3) != null);
+		Server.LiveAnswerTimeoutSeconds = 1;
+		Run("pause");
+		Run("wait 12");
+		lock (Server.State) Assert.Equal(0, m.Answers[id][3].ChoiceNum);
+		Run("resume");
+		CardOf(4);
+
 		// stopped again: closing the overlay returns to the main menu
-		CardOf(3);
 		Server.Stop();
 		Until(() => Overlay is ConnectionLostOverlay, 60);
 		Run("click ConnectionLostOverlay.ClickClose");

@@ -47,7 +47,12 @@ namespace GameServer
 					break;
 				case "RESUME_MATCH":
 					if (m == null || !m.PlayerIds.Contains(me.Id)) { Send(s, Error(cmd, "MATCH_NOT_FOUND", "no match")); break; }
-					Send(s, m.State == "FINISHED" ? ResultView(m, me.Id, true) : MatchView(m, "MATCH_RESUMED"));
+					if (m.State == "FINISHED") { Send(s, ResultView(m, me.Id, true)); break; }
+					// The resume also carries the latest score update, as ANSWERED does, so a round closed meanwhile closes on the client.
+					var last = m.Answers.SelectMany(a => a.Value.Select(r => new { a.Key, r.Value.Time, Round = r.Key })).OrderBy(x => x.Time).LastOrDefault();
+					var resumed = last == null ? new JObject() : ScoreUpdateView(m, last.Key, last.Round);
+					resumed.Merge(MatchView(m, "MATCH_RESUMED"));
+					Send(s, resumed);
 					break;
 			}
 		}
