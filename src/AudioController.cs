@@ -5,7 +5,8 @@ using UnityEngine;
 
 /// <summary>
 /// Receives FireTrigger on the GameManager object. A trigger is "Name[/Action[/n]][/delay]", several
-/// joined by "//": "Buttons", "Music/Combat/Stop", "CorrectAnswer/SetTo/3", "VSScreen/0.5".
+/// joined by "//": "Buttons", "Music/Combat/Stop", "CorrectAnswer/SetTo/3", "VSScreen/0.5" (the delay
+/// as float.ToString writes it in the current culture).
 /// Names under "Music/" are music: looping, one at a time, silent while music is off. Other names
 /// are effects, silent while sound effects are off. Each name gets its own AudioSource on first use.
 /// </summary>
@@ -53,7 +54,7 @@ public class AudioController : MonoBehaviour
 			{
 				float number;
 				AudioActionType word;
-				if (float.TryParse(words[i], NumberStyles.Float, CultureInfo.InvariantCulture, out number)) delay = number;
+				if (float.TryParse(words[i], NumberStyles.Float, CultureInfo.CurrentCulture, out number)) delay = number;
 				else if (Enum.TryParse(words[i], out word))
 				{
 					action = word;

@@ -1083,6 +1083,10 @@ public class GameManager : MonoBehaviour {
   }
   
   void FinishLoading () {
+    // After the first load only a social login's reload finishes, once: its packs and
+    // achievements callbacks both call this.
+    if (initialLoadingComplete && !postLogin) return;
+
     // Reports the pending share action only on the load that follows a social login.
     if (postLogin && ShareMaster.actionToReport != null) {
       Accessor.GameService.ReportPlayerAction(Accessor.Data.player.Id, ShareMaster.actionToReport);
@@ -1111,9 +1115,7 @@ public class GameManager : MonoBehaviour {
         Accessor.ScreenViewManager.GetController<MainMenuScreenController>().OnEnable();
       } else if (redirectAction != null) {
         redirectAction();
-        // Runs once: the load's other FinishLoading (packs and achievements both call it) keeps
-        // the screen it opened, and later loads run no redirect.
-        redirectAction = delegate { redirectAction = null; };
+        redirectAction = null;
       } else {
         Accessor.ScreenViewManager.Show<MainMenuScreenController> ();
       }
@@ -1138,6 +1140,9 @@ public class GameManager : MonoBehaviour {
   /// </summary>
   /// <param name="config">Config.</param>
   void InitGameService (GameServiceConfig config) {
+    if (Accessor.GameService != null) {
+      Accessor.GameService.Destroy ();
+    }
     Accessor.GameService = new NetworkGameService(this, config);
 
     // Session created (pack fetch)
@@ -1913,7 +1918,7 @@ public class GameManager : MonoBehaviour {
   void GiftFromLink () {
     // Accepts three groups of four characters separated by hyphens, such as "AB12-CD34-EF56". The
     // code must not be null, because Regex.Match throws on null input.
-    Regex codeRegex = new Regex(@"^[0-9A-z]{4}-[0-9A-z]{4}-[0-9A-z]{4}$");
+    Regex codeRegex = new Regex(@"^[0-9A-Za-z]{4}-[0-9A-Za-z]{4}-[0-9A-Za-z]{4}$");
     string code = Accessor.Data.giftRedeemCode;
     if (codeRegex.Match(code).Success) {
       Accessor.GameService.SendRedeemPromoCode (Accessor.Data.player.Id, code);

@@ -42,7 +42,11 @@ public class HelpDeskWrapper : MonoBehaviour {
 
     public static void RateApp() 
     {
+        #if(UNITY_IOS)
+        HelpshiftSdk.getInstance().showAlertToRateAppWithURL(RATE_URI_IOS);
+        #else
         HelpshiftSdk.getInstance().showAlertToRateAppWithURL(RATE_URI_ANDROID);
+        #endif
     }
 
     public static void Log(string tag, string message)

@@ -105,7 +105,7 @@ public class LeaderboardsScreenController : ScreenBaseController {
 				// example, ratings 900, 800, 800, 700 show as 1, 2, 2, 4.
 				int leaderboardsPos = 0;
 				int visPos = 0;
-				int ratingCache = 0;
+				int ratingCache = int.MinValue;
 				
 				foreach (LeaderboardsPlayer item in leaderboard.List) {
 					

@@ -18,7 +18,7 @@ public class MainMenuScreenController : ScreenBaseController {
 	
 	/// <summary>
 	/// Set in Start so static callers can update the duels marker. Before that, only the flag is
-	/// stored, and OnEnable applies it.
+	/// stored, and Start applies it.
 	/// </summary>
 	private static MainMenuScreenController instance;
 	
@@ -26,6 +26,7 @@ public class MainMenuScreenController : ScreenBaseController {
 
 	private void Start() {
 		instance = this;
+		DisplayDuelsNewMarker(newDuelsEventsPresent);
 	}
 
 	public void OnEnable() {

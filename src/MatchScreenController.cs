@@ -97,7 +97,7 @@ public class MatchScreenController : ScreenBaseController {
         {
             // Only the card at currentCardIndex gets its timer reduced, so the round cannot
             // outlast its real duration after a stay in the background.
-            var card = (this.cardList != null && this.cardList.Count > currentCardIndex) ? cardList[this.currentCardIndex] : null;
+            var card = (this.cardList != null && currentCardIndex >= 0 && this.cardList.Count > currentCardIndex) ? cardList[this.currentCardIndex] : null;
             if (card != null)
             {
                 CustomDebug.Log("We have a card; decrementing timer by " + backgroundedSecs + " seconds");
@@ -282,7 +282,7 @@ public class MatchScreenController : ScreenBaseController {
 
         // If our answer was not resent and the current card ran out of time meanwhile, the round
         // is closed with a timeout instead of being resumed.
-        if (!resentMyAnswer && cardList[currentCardIndex].IsTimedOut())
+        if (!resentMyAnswer && hasShownFirstCard && cardList[currentCardIndex].IsTimedOut())
         {
             CustomDebug.Log("Round " + localRoundNum + " already timed out; sending timeout");
             AnswerTimedOut(localRoundNum);

@@ -382,9 +382,9 @@ public class NetworkGameService {
 					if ( rc.Event.Equals( "ERROR" ) ) {
 						var err = JsonConvert.DeserializeObject<GameError>( www.text );
 						if ( err.ErrorType == "UNSUPPORTED_APP_VERSION" ) {
-							onVersionNotSupported( err );
+							if ( onVersionNotSupported != null ) onVersionNotSupported( err );
 						}
-						else {
+						else if ( onError != null ) {
 							onError( err );
 						}
 						return;
@@ -430,13 +430,16 @@ public class NetworkGameService {
 	}
 	
 	public void FetchPlayerByName ( string playerName ) {
-		string escapedPlayerName = Uri.EscapeUriString( playerName );
+		string escapedPlayerName = Uri.EscapeDataString( playerName );
 		W3Wrapper.RunWithConfig( "/player/by-name/" + escapedPlayerName,
 			www => {
+				if ( httpErrorHandled( www, "GET_PLAYER" ) ) return;
 				GameEvent rc = JsonConvert.DeserializeObject <GameEvent>(www.text);
 				if (rc.Event == "ERROR") {
 					if (rc.ErrorType == "PLAYER_NAME_NOT_FOUND") {
 						onPlayerFetchedByNameError( playerName );
+					} else if ( onError != null ) {
+						onError( JsonConvert.DeserializeObject <GameError>( www.text ) );
 					}
 					return;
 				}
@@ -526,7 +529,7 @@ public class NetworkGameService {
 			www => {
 				if ( httpErrorHandled( www, "FOLLOWEES_RETRIEVED" ) ) return;
 					
-				if ( onGetFolloweesList != null && onGetFriendsList != null ) {
+				if ( ( friendsOnly ? onGetFriendsList : onGetFolloweesList ) != null ) {
 					var followeesList = JsonConvert.DeserializeObject<FolloweesList>( www.text );
 					if (friendsOnly) {
 						onGetFriendsList( followeesList, playerId );
@@ -880,8 +883,8 @@ public class NetworkGameService {
 
 		W3Wrapper.RunWithConfig( cmd, 
 			www => {
-				var rc = JsonConvert.DeserializeObject <GameEvent>( www.text );
 				if ( httpErrorHandled( www, "MATCH_RETRIEVED" ) ) return;
+				var rc = JsonConvert.DeserializeObject <GameEvent>( www.text );
 				if ( onMatchFetched != null && onMatchResultFetched != null ) {
 					if ( rc.Event.Equals("MATCH_RETRIEVED" ) ) {
 						onMatchFetched( JsonConvert.DeserializeObject<Match>( www.text ) );
@@ -890,7 +893,7 @@ public class NetworkGameService {
 
 					if ( isMatchOver ) {
 						onMatchResultFetched( JsonConvert.DeserializeObject <MatchEndedResult>( www.text ) );
-					} else {
+					} else if ( onMatchEnded != null ) {
 						onMatchEnded( JsonConvert.DeserializeObject<MatchEndedResult>( www.text ) );
 					}
 				}

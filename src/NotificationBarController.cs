@@ -217,6 +217,7 @@ public class NotificationBarController : MonoBehaviour
 		{
 			instance.closeNotificationsButton.SetActive(true);
 			notificationBarOpen = true;
+			nextNotificationBunchInProgress = true;
 			// Clears the flag once the last item of this batch has had time to appear.
 			Wait.Run(notificationsShown * instance.delayBetweenNotifications, delegate ()
 			{
@@ -270,8 +271,8 @@ public class NotificationBarController : MonoBehaviour
 
 	public void CloseAllNotificationsOrScrollToNext()
 	{
-		// Pressing while a follow-up batch is in progress closes everything. Otherwise it moves on
-		// to the next batch.
+		// Pressing while a batch is still appearing closes everything. Otherwise it moves on to the
+		// next batch.
 		CloseAllNotificationsOrScrollToNext(nextNotificationBunchInProgress);
 	}
 

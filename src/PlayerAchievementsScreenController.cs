@@ -35,7 +35,7 @@ public class PlayerAchievementsScreenController : ScreenBaseController
 		// The filters test this player, who may be another player.
 		_player = Accessor.Data.fetchOtherPlayer ? Accessor.Data.otherPlayer : Accessor.Data.player;
 
-		// The lock look always follows the local player, while the filters follow _player.
+		// The lock look follows _player, as the filters do.
 		UpdateLocked();
 		// An instant fade-out hides the list before the remembered filter is applied.
 		Filter(lastFilter, true);
@@ -138,7 +138,7 @@ public class PlayerAchievementsScreenController : ScreenBaseController
 	void UpdateLocked() {
 		foreach(string id in _achievements.Keys) {
 			PlayerAchievementItem item = _achievements[id].GetComponent<PlayerAchievementItem>();
-			item.Locked = !Accessor.Data.player.HasAchievement(id);
+			item.Locked = !_player.HasAchievement(id);
 		}
 	}
 

@@ -16,7 +16,7 @@ public class RedeemCodeOverlay : OverlayBaseController
     /// <summary>
     /// Three groups of four letters or digits joined by hyphens, e.g. AB12-CD34-EF56.
     /// </summary>
-    private Regex inputValidator = new Regex("^[0-9A-z]{4}-[0-9A-z]{4}-[0-9A-z]{4}$");
+    private Regex inputValidator = new Regex("^[0-9A-Za-z]{4}-[0-9A-Za-z]{4}-[0-9A-Za-z]{4}$");
 
     private void OnEnable()
     {

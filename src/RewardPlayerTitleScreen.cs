@@ -21,6 +21,7 @@ public class RewardPlayerTitleScreen : ScreenBaseController {
 	public Text description;
 
 	private void OnEnable() {
+		image.gameObject.SetActive(true);
 		title.text = chosenPlayerTitle.title;
 		description.text = chosenPlayerTitle.description;
 		TextureCache.GetAsSprite(chosenPlayerTitle.images.big, true, delegate (Sprite s) {
@@ -36,7 +37,7 @@ public class RewardPlayerTitleScreen : ScreenBaseController {
 
 	private void OnDisable() {
 		chosenPlayerTitle = null;
-		// These stay hidden on the next showing until Continue is pressed.
+		// The buttons and bubble stay hidden on the next showing until Continue is pressed.
 		image.gameObject.SetActive(false);
 		lowerButtonsAnimator.gameObject.SetActive(false);
 		messageBubble.gameObject.SetActive(false);

@@ -290,8 +290,8 @@ public class SegmentAnalytics : MonoBehaviour
     {
         var opponentEntries = new Dictionary<string, object>
         {
-            { "opponent_id", Accessor.Data.opponent.Id },
-            { "opponent_username", Accessor.Data.opponent.Name },
+            { "opponent_id", Accessor.Data.opponent == null ? null : Accessor.Data.opponent.Id },
+            { "opponent_username", Accessor.Data.opponent == null ? null : Accessor.Data.opponent.Name },
             { "opponent_type", opponentType },
         };
 

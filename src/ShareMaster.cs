@@ -202,14 +202,18 @@ public class ShareMaster : MonoBehaviour
 		var width = Screen.width;
 		var height = Screen.height;
 
+		// The previous share's preview is released before the new capture.
+		if (sharePreview != null) Destroy(sharePreview);
 		sharePreview = new Texture2D(width, height, TextureFormat.RGB24, false);
 
 		// Read screen contents into the texture
 		sharePreview.ReadPixels(new Rect(0, 0, width, height), 0, 0);
 		sharePreview.Apply();
 
-		// Crops the full-screen capture to a centred square.
+		// Crops the full-screen capture to a centred square and releases the capture.
+		Texture2D capture = sharePreview;
 		sharePreview = ImageSpells.SquareCut(sharePreview, ImageSpells.Position.Center);
+		Destroy(capture);
 
 		//opening share screen here
 		Accessor.OverlayViewManager.Show<ShareOverlay>();

@@ -43,6 +43,7 @@ public class SummaryScreenController : ScreenBaseController {
 
     private MatchEndedResult result;
     private MatchEndedResult opponentResult;
+    private string leaderboardPacknameCache;
 
     private void SetWinner(Text winner, Text loser)
     {
@@ -120,7 +121,14 @@ public class SummaryScreenController : ScreenBaseController {
         var loserColor = LoseColor;
         // The user's slice is always drawn in WinColor and the opponent's in LoseColor, whatever
         // the counts.
-        SetWinner(userCorrectAnswers, opponentCorrectAnswers);
+        if (correct < opponentCorrect)
+        {
+            SetWinner(opponentCorrectAnswers, userCorrectAnswers);
+        }
+        else
+        {
+            SetWinner(userCorrectAnswers, opponentCorrectAnswers, correct == opponentCorrect);
+        }
 
         pieChartElements.Add(new UIPieChartEntry(correct, winnerColor, chartView));
         pieChartElements.Add(new UIPieChartEntry(opponentCorrect, loserColor, chartView));
@@ -181,9 +189,10 @@ public class SummaryScreenController : ScreenBaseController {
         opponentGoldGained.text = opponentCoinsGrained.ToString();
 
         // Inserts the upper-cased name of the selected pack into the "<PACKNAME>" placeholder
-        // after a 0.1 second wait.
+        // after a 0.1 second wait; the text with the placeholder is cached on the first showing.
         Wait.Run(0.1f, () => {
-            leaderboardPackname.text = leaderboardPackname.text.Replace("<PACKNAME>", Accessor.Data.selectedPack.Name.ToUpper());
+            if (leaderboardPacknameCache == null) leaderboardPacknameCache = leaderboardPackname.text;
+            leaderboardPackname.text = leaderboardPacknameCache.Replace("<PACKNAME>", Accessor.Data.selectedPack.Name.ToUpper());
         });
     }
 

@@ -127,8 +127,8 @@ public class TopBarController : MonoBehaviour
 
     private void Update()
     {
-        // Relies on UpdatePointsBar having created the curve.
-        pointsBar.fillAmount =curve.Evaluate(Time.time);
+        // The fill stays as it is until UpdatePointsBar has created the curve.
+        if (curve != null) pointsBar.fillAmount =curve.Evaluate(Time.time);
     }
 
 }

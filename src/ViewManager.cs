@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Shows one controller of the T components under root at a time (SetActive on its GameObject,
-/// so OnEnable/OnDisable fire). Screens: Show pushes the screen it replaces onto the history;
+/// so OnEnable/OnDisable fire). Screens: Show pushes the screen it replaces onto the history
+/// (the preload screen excepted: a screen opened from loading goes back home);
 /// Back returns to the last one; showing a screen already in the history cuts the history back to
 /// before it; the main menu is home and clears it. Overlays use a second instance:
 /// Show replaces the open overlay, HideCurrent closes it.
@@ -70,7 +71,7 @@ public class ViewManager<T> where T : ViewController
 	{
 		if (target == null) return;
 		T previous = CurrentController;
-		if (addToHistory && previous != null && previous != target) history.Add(previous);
+		if (addToHistory && previous != null && previous != target && !(previous is PreloadScreenController)) history.Add(previous);
 		int index = history.IndexOf(target);
 		if (index >= 0) history.RemoveRange(index, history.Count - index);
 		if (target is MainMenuScreenController) history.Clear();

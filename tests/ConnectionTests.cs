@@ -68,6 +68,23 @@ public class ConnectionTests : MatchTestBase
 	}
 
 	[Fact]
+	public void BackgroundingDuringTheFirstDifficultyPopupResumesWithTheFirstCard()
+	{
+		Server.BotChallengeTimeoutSeconds = 1;
+		StartAtMainMenu("--speed", "4");
+		MatchScreen.difficultyScreenDelay = 30;
+		ChallengeOnFirstPack();
+		Until(() => Current is MatchScreenController);
+		Run("pause");
+		Run("wait 3");
+		Assert.DoesNotContain("Exception", Logged(() => {
+			Run("resume");
+			Until(() => States.GetPreviousState() == GameState.MatchResumed);
+		}));
+		CardOf(1);
+	}
+
+	[Fact]
 	public void ALostConnectionIsRetriedSixTimesBeforeTheOverlay()
 	{
 		Server.BotChallengeTimeoutSeconds = 100;

@@ -111,6 +111,40 @@ public class MatchTests : MatchTestBase
 	}
 
 	[Fact]
+	public void EachMatchOfASessionShowsItsOwnLevelTitleAndSummary()
+	{
+		LosingBots();
+		StartAtMainMenu("--speed", "4");
+		var summary = Accessor.instance.ScreenViewManager.GetController<SummaryScreenController>();
+		var title = Accessor.instance.ScreenViewManager.GetController<RewardPlayerTitleScreen>();
+		summary.leaderboardPackname.text = "<PACKNAME> LEADERBOARD";   // the scene's text
+		(summary.WinColor, summary.LoseColor) = (Color.white, Color.grey);
+
+		// won with all answers right to level 3, then drawn with none right (the bots answer wrong) to level 5
+		foreach (var (pack, xp, choice) in new[] { ("Music Basics", 240, 1), ("Pop Hits", 690, 2) })
+		{
+			lock (Server.State) ServerPlayer(Data.player.Id).XP = xp;
+			Run("click MainMenuScreenController.OnClickStart");
+			Run("click PackDisplayController#" + (1 + Array.FindIndex(Current.GetComponentsInChildren<PackDisplayController>(), d => d.textName.text == pack)) + ".Click");
+			Run("click PackInfoScreenController.ChallengeRandomOpponent");
+			for (int round = 1; round <= 5; round++)
+				Run("click CardController.ClickChoice " + CardOf(round, () => Data.match.GetAnswer(Data.opponent.Id, round) != null).ButtonOf(choice));
+			Until(() => Current is EndMatchScreenController);
+			Run("click GameManager.ShowRewardsScreen");
+			Until(() => ((RewardsScreenController)Current).xpCoinPair.txtXP.text != "");
+			Run("click RewardsScreenController.OnClickContinue");
+			Assert.IsType<RewardPlayerTitleScreen>(Current);
+			Assert.True(title.image.gameObject.activeSelf);
+			Run("click RewardPlayerTitleScreen.OnClickContinue");
+			Run("click RewardPlayerTitleScreen.OnClickThanks");
+			Until(() => summary.leaderboardPackname.text == pack.ToUpper() + " LEADERBOARD");
+			Run("click SummaryScreenController.OnHomeScreenClick");
+			if (Current is PlayerCustomizationScreenController) Run("click PlayerCustomizationScreenController.SaveButtonPressed");
+		}
+		Assert.Equal(Color.grey, summary.userCorrectAnswers.color);
+	}
+
+	[Fact]
 	public void CancellingTheSearchWithdrawsTheChallengeAndNoBotMatchFollows()
 	{
 		Server.BotChallengeTimeoutSeconds = 2;

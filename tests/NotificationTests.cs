@@ -22,12 +22,16 @@ public class NotificationTests : GameTest
 		Run("click NotificationItem#" + n + ".ClickNotification");
 	}
 
+	// Seconds between the bar's items (the scene's 0.3 unless a test sets it before the start).
+	float itemDelay = 0.3f;
+
 	/// <summary>New players follow the player before the first check, which polls every 10 s instead of every minute.</summary>
 	(string Id, string Token)[] StartFollowedBy(params string[] names)
 	{
 		var others = names.Select(name => Remote.NewPlayer(Port, name)).ToArray();
 		StartHost("--speed", "4");
 		Bar.checkTimeout = 10;
+		Bar.delayBetweenNotifications = itemDelay;
 		Run("click ServerSettingsScreenController.OnClickStart");
 		Until(() => Current is FirstGameTutorialController);
 		foreach (var f in others) Remote.Follow(Port, f.Id, Data.player.Id);
@@ -102,6 +106,17 @@ public class NotificationTests : GameTest
 		Click("MATCH AGAINST DAVE IS FINISHED!");
 		Until(() => Current is EndMatchScreenController);
 		Assert.Equal(ended, Data.result.MatchId);
+	}
+
+	[Fact]
+	public void PressingBeforeTheFirstItemsHaveAppearedClosesTheBarWithoutShowingThemAgain()
+	{
+		itemDelay = 2;
+		StartFollowedBy("CAROL", "DAVE", "EVE", "FRANK");
+		Shows("CAROL FOLLOWED YOU");
+		Run("click NotificationBarController.CloseAllNotificationsOrScrollToNext");
+		Run("wait 5");   // past the last item's time, before the next check
+		Assert.Empty(Shown());
 	}
 
 	[Fact]

@@ -110,7 +110,7 @@ public class ProfileTests : GameTest
 	}
 
 	[Fact]
-	public void AnotherPlayersAchievementsFilterByTheirsWhileOnlyTheOwnOnesOpen()
+	public void AnotherPlayersAchievementsFilterAndOpenByTheirs()
 	{
 		var bob = Remote.NewPlayer(Port, "BOB");
 		PlayBotMatches(bob, "pop-hits", "WIN");
@@ -123,12 +123,12 @@ public class ProfileTests : GameTest
 		Assert.Equal(ServerPlayer(bob.Id).Achievements.OrderBy(x => x), ActiveAchievements().OrderBy(x => x));
 		Assert.Contains("wins-1", ActiveAchievements());
 		Run("click PlayerAchievementItem#2.OnClick");   // Debut: Bob's, not the player's
-		Assert.Null(Overlay);
-		Run("click PlayerAchievementItem#1.OnClick");   // Newcomer: both hold it
 		Assert.IsType<AchievementOverlay>(Overlay);
 		Run("click ProfileBarController.OnClickOverlayClose");
 		Run("click PlayerAchievementsScreenController.ClickLockedAchievements");
 		Until(() => ActiveAchievements().Length == 18 - ServerPlayer(bob.Id).Achievements.Count);
+		Run("click PlayerAchievementItem#1.OnClick");   // locked for Bob
+		Assert.Null(Overlay);
 
 		// the own achievements open on the tab chosen last
 		Run("click ProfileBarController.OnClickScreenClose");

@@ -51,8 +51,11 @@ public class PushTests : GameTest
 	[Fact]
 	public void ATappedNotificationsScreenOpensOnceNotAgainOnTheNextLoad()
 	{
-		StartAtMainMenu("--fb-user", "1001", "--fb-name", "Fay Book");
+		StartAtMainMenu();
+		// tapped while the app starts: it opens after loading
+		StartHost("--fb-user", "1001", "--fb-name", "Fay Book");
 		Run("push event_type=action::invitation-accepted accepted_by=" + Remote.NewPlayer(Port).Id);
+		Run("click ServerSettingsScreenController.OnClickStart");
 		Until(() => Current is PlayerProfileScreenController && Overlay == null);
 		Run("click ProfileBarController.OnClickBack");
 		Until(() => Current is MainMenuScreenController);

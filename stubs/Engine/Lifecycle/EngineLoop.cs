@@ -125,7 +125,8 @@ namespace UnityEngine
 
 		// ---- destruction ----
 		// The game destroys only GameObjects.
-		internal static void QueueDestroy(Object obj, float delay) => doomed.Add(((GameObject)obj, Time.time + delay));
+		// Only objects in the tree are destroyed; a texture holds no native memory here.
+		internal static void QueueDestroy(Object obj, float delay) { if (obj is GameObject go) doomed.Add((go, Time.time + delay)); }
 
 		static void DestroyNow(GameObject go)
 		{
