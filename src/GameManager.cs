@@ -1944,28 +1944,28 @@ public class GameManager : MonoBehaviour {
   }
   
   IEnumerator runNextRoundIfOpponentConnected () {
-      float isWaitingOver = Accessor.Data.waitingForOpponentConnectionBackTime;
+      float waitTimeLeft = Accessor.Data.waitingForOpponentConnectionBackTime;
       bool opponentConnected = Accessor.Data.IsOpponentConnected();
       // This will wait until opponent is connected till ~10sec timeout or until game decides to break the waiting (yield return false)
       if (!opponentConnected && !Accessor.Data.opponenentDisconnectedAndLost) {
 		  // Polls every waitingForOpponentTimeStep seconds until the opponent is back or the
 		  // budget runs out. A budget of 10 with a step of 0.5 gives at most 20 polls. The loop is
 		  // skipped if the opponent is connected or was already marked as lost.
-		  while (isWaitingOver > 0f) {
+		  while (waitTimeLeft > 0f) {
 			  opponentConnected = Accessor.Data.IsOpponentConnected();
 			  if (opponentConnected) {
 				  break;  
 			  }
-			  isWaitingOver -= Accessor.Data.waitingForOpponentTimeStep;
+			  waitTimeLeft -= Accessor.Data.waitingForOpponentTimeStep;
 			  yield return new WaitForSeconds(Accessor.Data.waitingForOpponentTimeStep);
 		  }
 	  }
 	  // Timeout has occured and opponent is not idle and we don't display opponentNotConnected Alert
-    if (isWaitingOver <= 0) {
-		// isWaitingOver only reaches zero or below when the wait fully ran out. A budget of zero
+    if (waitTimeLeft <= 0) {
+		// waitTimeLeft only reaches zero or below when the wait fully ran out. A budget of zero
 		// or less also lands here, even when the opponent is connected. The next round runs in
 		// both cases.
-		CustomDebug.LogError (isWaitingOver.ToString ());
+		CustomDebug.LogError (waitTimeLeft.ToString ());
 		ShowOpponentDisconnected ();
 	}
 	RunNextRound();

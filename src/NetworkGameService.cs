@@ -524,8 +524,8 @@ public class NetworkGameService {
 		);
 	}
 	
-	public void GetFolloweesList(string playerId, int followersLimit, string order, string lastKey, bool friendsOnly = false) {
-		W3Wrapper.RunWithConfig( "/player/" + playerId + "/followees?n=" + followersLimit.ToString() + "&order=" + order + "&friends=" + friendsOnly.ToString(), 
+	public void GetFolloweesList(string playerId, int followeesLimit, string order, string lastKey, bool friendsOnly = false) {
+		W3Wrapper.RunWithConfig( "/player/" + playerId + "/followees?n=" + followeesLimit.ToString() + "&order=" + order + "&friends=" + friendsOnly.ToString(), 
 			www => {
 				if ( httpErrorHandled( www, "FOLLOWEES_RETRIEVED" ) ) return;
 					

@@ -300,14 +300,14 @@ public class SegmentAnalytics : MonoBehaviour
 
     private static Dictionary<string, object> PromoCodeEntries(string id, string campaignName, string screenName)
     {
-        var opponentEntries = new Dictionary<string, object>
+        var promoCodeEntries = new Dictionary<string, object>
         {
             { "id", id },
             { "campaign_name", campaignName },
             { "redeemed_from", screenName },
         };
 
-        return opponentEntries;
+        return promoCodeEntries;
     }
 
     public struct ECommerceProduct
@@ -838,7 +838,7 @@ public class SegmentAnalytics : MonoBehaviour
         }
         
 
-        var ics = new[]
+        var allEntries = new[]
         {
             new Dictionary<string, object>
             {
@@ -855,7 +855,7 @@ public class SegmentAnalytics : MonoBehaviour
             PackEntries(match.packId)
         };
 
-        Event("direct_match_event", Merge(ics));
+        Event("direct_match_event", Merge(allEntries));
     }
 
     /// <summary>
