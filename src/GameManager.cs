@@ -188,7 +188,7 @@ public class GameManager : MonoBehaviour {
 			if (lastBackgroundedTs != null) {
 				// The cast truncates, so 90.7 seconds becomes 90. The value stays null if no pause
 				// was recorded first.
-				secondsInBackground = (int)((TimeSpan)now.Subtract((DateTime)lastBackgroundedTs)).TotalSeconds;
+				secondsInBackground = (int)now.Subtract((DateTime)lastBackgroundedTs).TotalSeconds;
 			}
 			CustomDebug.Log("App foregrounded at " + now.ToString("u") +
 				(secondsInBackground != null ? "; backgrounded for " + secondsInBackground + " seconds" : string.Empty));
@@ -570,7 +570,7 @@ public class GameManager : MonoBehaviour {
     }
     
     if (fromSummaryScreen) {
-      Accessor.Data.leaderboardPosition = (int)Accessor.Data.result.LeaderboardPosition;
+      Accessor.Data.leaderboardPosition = Accessor.Data.result.LeaderboardPosition;
       Accessor.ScreenViewManager.GetController<LeaderboardsScreenController> ().UpdatePlayerLeaderboardsPosition (Accessor.Data.player.Name, Accessor.Data.result.LeaderboardRating.ToString());
     } else if (Accessor.Data.callbacksLeft == 0) {
       // A player with no games in this pack has no meaningful position, so the position row is

@@ -331,7 +331,7 @@ public class NetworkGameService {
 				MatchEndedResult rc = JsonConvert.DeserializeObject <MatchEndedResult>( e.Data );
 				if ( onMatchEnded != null )
 				{
-					CustomDebug.Log((rc as MatchEndedResult).ToString());
+					CustomDebug.Log(rc.ToString());
 					onMatchEnded( rc );
 				}
 			}

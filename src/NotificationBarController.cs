@@ -184,10 +184,8 @@ public class NotificationBarController : MonoBehaviour
 			if (i >= instance.notificationsToShow) {
 				break;
 			}
-			// The closure captures j, a copy made on each pass.
-			int j = i;
 			notificationsShown = i+1;
-			Wait.Run((j + 1) * instance.delayBetweenNotifications, delegate ()
+			Wait.Run((i + 1) * instance.delayBetweenNotifications, delegate ()
 			{
 				if (notificationBarOpen == true)
 				{

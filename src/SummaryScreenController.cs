@@ -117,8 +117,6 @@ public class SummaryScreenController : ScreenBaseController {
         opponentCorrectAnswers.text = opponentCorrect.ToString();
 
         var pieChartElements = new List<UIPieChartEntry>();
-        var winnerColor = WinColor;
-        var loserColor = LoseColor;
         // The user's slice is always drawn in WinColor and the opponent's in LoseColor, whatever
         // the counts.
         if (correct < opponentCorrect)
@@ -130,8 +128,8 @@ public class SummaryScreenController : ScreenBaseController {
             SetWinner(userCorrectAnswers, opponentCorrectAnswers, correct == opponentCorrect);
         }
 
-        pieChartElements.Add(new UIPieChartEntry(correct, winnerColor, chartView));
-        pieChartElements.Add(new UIPieChartEntry(opponentCorrect, loserColor, chartView));
+        pieChartElements.Add(new UIPieChartEntry(correct, WinColor, chartView));
+        pieChartElements.Add(new UIPieChartEntry(opponentCorrect, LoseColor, chartView));
         correctAnswersChart.Run(pieChartElements, forceUpdate: false);
 
         userLeaderboardPosition.text = result.LeaderboardPosition.ToString() + getNumberEnding(result.LeaderboardPosition);

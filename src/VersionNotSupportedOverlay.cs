@@ -21,7 +21,7 @@ public class VersionNotSupportedOverlay : OverlayBaseController
             {
                 // Notes are one localized string split on '|', so the default gives four lines.
                 // The result is cached for the rest of the run.
-                updateNotes = Localizer.Instance.Get("VersionNotSupportedOverlay/UpdateNotes", "NEW PACKS|BUGHUNT 9000|MASSIVE JUICE-UP|SOCIAL LEADERBOARDS").Split('|').OfType<string>().ToList();
+                updateNotes = Localizer.Instance.Get("VersionNotSupportedOverlay/UpdateNotes", "NEW PACKS|BUGHUNT 9000|MASSIVE JUICE-UP|SOCIAL LEADERBOARDS").Split('|').ToList();
             }
             
             return updateNotes;
