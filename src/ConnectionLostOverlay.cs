@@ -57,11 +57,11 @@ public class ConnectionLostOverlay : OverlayBaseController
         {
             switch (error.ErrorType)
             {
-                case "HTTP_ERROR":
+                case GameError.Types.HTTP_ERROR:
                     CustomDebug.Log("HTTP error; returning to previous state");
                     SendMessageUpwards("StateMachineTransitionToPrevious");
                     break;
-                case "WS_ERROR":
+                case GameError.Types.WS_ERROR:
                     CustomDebug.Log("WebSocket error; attempting to reconnect");
                     Accessor.GameService.Connect();
                     SendMessageUpwards("ShowConnectingOverlay");

@@ -256,7 +256,7 @@ public class GameManager : MonoBehaviour {
     ShowConnectingOverlay ();
     isTutorialFirstMatch = false;
     Accessor.Data.randomPackChosen = true;
-    SegmentAnalytics.packSelectionStatus = "random pack";
+    SegmentAnalytics.packSelectionStatus = SegmentAnalytics.PACK_SELECTION_RANDOM;
     Accessor.GameService.Connect ();
   }
 
@@ -267,7 +267,7 @@ public class GameManager : MonoBehaviour {
     ShowConnectingOverlay ();
     opponentIsBot = false;                             // Make sure we're playing against humans
     Accessor.GameService.Connect ();
-    SegmentAnalytics.packSelectionStatus = "chosen pack";
+    SegmentAnalytics.packSelectionStatus = SegmentAnalytics.PACK_SELECTION_CHOSEN;
     SegmentAnalytics.SendDirectMatchEvent(SegmentAnalytics.DirectMatchEvent.Played, Accessor.Data.chosenDuel, 0);
   }
   

@@ -99,10 +99,10 @@ public class NetworkGameService {
 			},
 			o => { // OnError
 				var e = o as ErrorEventArgs;
-				HandleError( new GameError( "UNKNOWN", "WS_ERROR", e.Message ) );
+				HandleError( new GameError( "UNKNOWN", GameError.Types.WS_ERROR, e.Message ) );
 			},
 			o => { // OnPingTimeout
-				HandleError ( new GameError( "PING", "WS_ERROR", "Websocket ping timed out at " + DateTime.UtcNow.ToString() ) );
+				HandleError ( new GameError( "PING", GameError.Types.WS_ERROR, "Websocket ping timed out at " + DateTime.UtcNow.ToString() ) );
 			}
 		);
 	}
@@ -921,7 +921,7 @@ public class NetworkGameService {
 	bool httpErrorHandled( WWW www, string command ) {
 		if ( !String.IsNullOrEmpty( www.error ) ) {
 			if ( onError != null ) {
-				onError( new GameError( command, "HTTP_ERROR", www.error ) );
+				onError( new GameError( command, GameError.Types.HTTP_ERROR, www.error ) );
 			}
 			return true;
 		}

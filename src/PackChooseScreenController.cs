@@ -53,7 +53,7 @@ public class PackChooseScreenController : PackBaseScreenController {
 	
     public void OnEnable() {
 
-		SegmentAnalytics.packSelectionStatus = "chosen pack";
+		SegmentAnalytics.packSelectionStatus = SegmentAnalytics.PACK_SELECTION_CHOSEN;
 
         if (Accessor.Data.fetchOtherPlayer) {
             allPacks = Accessor.Data.otherPlayersPacks.List.FilteredByUnlocked();
