@@ -145,9 +145,10 @@ public class MatchScreenController : ScreenBaseController {
         Accessor.Data.opponenentDisconnectedAndLost = false;
 		ShowDifficultyPopup ();
         // The round-start transition waits difficultyScreenDelay seconds so the difficulty popup
-        // stays on screen first.
+        // stays on screen first. A resume in the meantime may have shown the first card already.
         Wait.Run(difficultyScreenDelay, () => {
-            SendMessageUpwards("StateMachineTransition", GameState.RoundStart);
+            if (!hasShownFirstCard)
+                SendMessageUpwards("StateMachineTransition", GameState.RoundStart);
         });
 
 	    var isOpponentBot = BotsManager.Instance.IsBot(Accessor.Data.opponent.Id);

@@ -72,7 +72,8 @@ public class ConnectionTests : MatchTestBase
 	{
 		Server.BotChallengeTimeoutSeconds = 1;
 		StartAtMainMenu("--speed", "4");
-		MatchScreen.difficultyScreenDelay = 30;
+		MatchScreen.difficultyScreenDelay = 15;
+		string id = Data.player.Id;
 		ChallengeOnFirstPack();
 		Until(() => Current is MatchScreenController);
 		Run("pause");
@@ -81,7 +82,14 @@ public class ConnectionTests : MatchTestBase
 			Run("resume");
 			Until(() => States.GetPreviousState() == GameState.MatchResumed);
 		}));
-		CardOf(1);
+		// the popup's delay passes: round 1's card stays the only one, and an answer counts for round 1
+		var card = CardOf(1);
+		Run("wait 15");
+		Assert.Same(card, Cards.Single());
+		Run("click CardController.ClickChoice 1");
+		var m = ServerMatch();
+		Until(() => { lock (Server.State) return m.Answers[id].ContainsKey(1); });
+		lock (Server.State) Assert.NotEqual(0, m.Answers[id][1].ChoiceNum);
 	}
 
 	[Fact]
